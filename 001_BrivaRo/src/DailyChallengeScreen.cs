@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using SelnoRelClient.HugoTrollRace2.Challenge;
+using UnityEngine;
+
+public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
+{
+	[Header("-Todays Challenge-")]
+	public UILabel m_GoalLabel;
+
+	public UILabel m_ConditionLabel;
+
+	public UILabel m_CompleteLabel;
+
+	public GameObject m_DistanceSprite;
+
+	public GameObject m_CoinSprite;
+
+	public GameObject m_ScoreSprite;
+
+	public GameObject m_HideForClaim;
+
+	[Header("-Other-")]
+	public GameObject m_GoalTileTemplate;
+
+	public UIGrid m_GoalGrid;
+
+	public FFNGUIScrollView m_ScrollView;
+
+	private SpringPanel m_SpringPanel;
+
+	private UIPanel m_ScrollViewPanel;
+
+	private UIButton m_ClaimButton;
+
+	private DailyChallengeTile m_TodayTile;
+
+	private SelnorelChallengeDaily m_TodaysChallenge;
+
+	private void OnEnable()
+	{
+		this.m_GameObject = base.gameObject;
+		this.m_Transform = base.transform;
+		this.Init();
+	}
+
+	/// <summary>
+	/// Tiles are destroyed when the screen is disabled and rebuilt on each challenge callback.
+	/// </summary>
+	private void OnDisable()
+	{
+		if (this.m_GoalGrid != null)
+		{
+			Generic.DestroyChildren(this.m_GoalGrid.gameObject);
+		}
+	}
+
+	public void Init()
+	{
+	}
+
+	/// <summary>
+	/// Later steps need the entry at DailyChallengeIndex to be a non-null SelnorelChallengeDaily,
+	/// because m_TodaysChallenge is read without checks.
+	/// </summary>
+	private void _ChallengeCallback(List<SelnorelChallengeBasic> lChallenges)
+	{
+		this.m_TodaysChallenge = null;
+		this.m_ScrollViewPanel = this.m_ScrollView.GetComponent<UIPanel>();
+		this.m_ClaimButton = SingletonMonoBehaviour<UI>.Instance.GetButton("ManagedButton Claim Daily");
+		Generic.DestroyChildren(this.m_GoalGrid.gameObject);
+		GameObject gameObject = null;
+		DailyChallengeTile dailyChallengeTile = null;
+		for (int i = 0; i < lChallenges.Count; i++)
+		{
+			if (lChallenges[i] != null)
+			{
+				gameObject = (GameObject)UnityEngine.Object.Instantiate(this.m_GoalTileTemplate);
+				gameObject.name = string.Format("DailyGoal_{0}", i);
+				Generic.ObjectAttach(gameObject.transform, this.m_GoalGrid.transform);
+				dailyChallengeTile = gameObject.GetComponent<DailyChallengeTile>();
+				dailyChallengeTile.Init(lChallenges[i], i);
+				// The index is compared with the list position, counting skipped null entries, so
+				// tile names and today's index stay aligned with the list.
+				if (i == (int)SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex)
+				{
+					this.m_TodaysChallenge = (lChallenges[i] as SelnorelChallengeDaily);
+					this.m_TodayTile = dailyChallengeTile;
+				}
+			}
+			else
+			{
+				Debug.LogError("Encountered a null challenge.");
+			}
+		}
+		this.m_GoalGrid.repositionNow = true;
+		this.m_ScrollView.ResetPosition();
+		// Half of (clip width minus one cell) lets the end tiles scroll to the centre. For
+		// example, a 600 clip and 200 cells give 200.
+		this.m_ScrollView.m_BoundsOverAllowance = (this.m_ScrollViewPanel.finalClipRegion.z - this.m_GoalGrid.cellWidth) * 0.5f;
+		// This is the offset of the row's centre, shifted by today's index. With 5 cells of 200:
+		// (1000 - 200) / 2 = 400, and index 2 gives 400 - 400 = 0.
+		float num = (this.m_GoalGrid.cellWidth * this.m_GoalGrid.GetChildList().Count - this.m_GoalGrid.cellWidth) * 0.5f;
+		num -= (int)SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex * this.m_GoalGrid.cellWidth;
+		// A spring of strength 10 animates the scroll view to that offset instead of jumping.
+		SpringPanel.Begin(this.m_ScrollView.gameObject, new Vector3(num, 0f, 0f), 10f);
+		this._SetTodayPanelClaim();
+		this._SetTodayPanelNormal();
+		if (this.m_TodaysChallenge.m_IsComplete && !this.m_TodaysChallenge.m_Reward.m_IsCollected)
+		{
+			this.m_HideForClaim.SetActive(false);
+			this.m_ClaimButton.gameObject.SetActive(true);
+		}
+		else
+		{
+			this.m_HideForClaim.SetActive(true);
+			this.m_ClaimButton.gameObject.SetActive(false);
+		}
+	}
+
+	private void _SetTodayPanelClaim()
+	{
+		UILabel label = SingletonMonoBehaviour<UI>.Instance.GetLabel("ManagedLabel DailyChallengeClaim");
+		UISprite sprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Coin");
+		UISprite sprite2 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Gem");
+		UISprite sprite3 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Skateboard");
+		UISprite sprite4 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Boost");
+		// Enum.Parse throws if the stored reward type names no enum value. A type missing from the
+		// switch leaves all four sprites as they were.
+		ChallengeManager.ChallengeRewardType challengeRewardType = (ChallengeManager.ChallengeRewardType)Enum.Parse(typeof(ChallengeManager.ChallengeRewardType), this.m_TodaysChallenge.m_Reward.m_RewardType);
+		switch (challengeRewardType)
+		{
+		case ChallengeManager.ChallengeRewardType.Coins:
+			sprite.gameObject.SetActive(true);
+			sprite2.gameObject.SetActive(false);
+			sprite3.gameObject.SetActive(false);
+			sprite4.gameObject.SetActive(false);
+			break;
+		case ChallengeManager.ChallengeRewardType.Skateboards:
+			sprite.gameObject.SetActive(false);
+			sprite2.gameObject.SetActive(false);
+			sprite3.gameObject.SetActive(true);
+			sprite4.gameObject.SetActive(false);
+			break;
+		case ChallengeManager.ChallengeRewardType.Gems:
+			sprite.gameObject.SetActive(false);
+			sprite2.gameObject.SetActive(true);
+			sprite3.gameObject.SetActive(false);
+			sprite4.gameObject.SetActive(false);
+			break;
+		case ChallengeManager.ChallengeRewardType.Boosts:
+			sprite.gameObject.SetActive(false);
+			sprite2.gameObject.SetActive(false);
+			sprite3.gameObject.SetActive(false);
+			sprite4.gameObject.SetActive(true);
+			break;
+		}
+		string text = string.Concat(new object[]
+		{
+			"Claim ",
+			this.m_TodaysChallenge.m_Reward.m_RewardValue,
+			" ",
+			this.m_TodaysChallenge.m_Reward.m_RewardType.ToString()
+		});
+		// This makes the reward singular, so "Claim 1 Coins" becomes "Claim 1 Coin". Only one
+		// trailing "s" is removed.
+		if (this.m_TodaysChallenge.m_Reward.m_RewardValue == 1 && text.EndsWith("s"))
+		{
+			text = text.Substring(0, text.Length - 1);
+		}
+		label.text = text;
+		// The handler list is replaced rather than added to, so repeated setup never stacks claim
+		// handlers.
+		this.m_ClaimButton.onClick = new List<EventDelegate>
+		{
+			new EventDelegate(new EventDelegate.Callback(this._ClaimButtonPressed))
+		};
+	}
+
+	private void _SetTodayPanelNormal()
+	{
+		this.m_DistanceSprite.SetActive(false);
+		this.m_CoinSprite.SetActive(false);
+		this.m_ScoreSprite.SetActive(false);
+		if (this.m_TodaysChallenge.m_IsComplete && this.m_TodaysChallenge.m_Reward.m_IsCollected)
+		{
+			this.m_CompleteLabel.gameObject.SetActive(true);
+			this.m_GoalLabel.gameObject.SetActive(false);
+			this.m_ConditionLabel.gameObject.SetActive(false);
+		}
+		else
+		{
+			this.m_CompleteLabel.gameObject.SetActive(false);
+			this.m_GoalLabel.gameObject.SetActive(true);
+			this.m_ConditionLabel.gameObject.SetActive(true);
+			ChallengeManager.ChallengeGoalType challengeGoalType = (ChallengeManager.ChallengeGoalType)Enum.Parse(typeof(ChallengeManager.ChallengeGoalType), this.m_TodaysChallenge.m_GoalType);
+			switch (challengeGoalType)
+			{
+			case ChallengeManager.ChallengeGoalType.Coins:
+				this.m_CoinSprite.SetActive(true);
+				break;
+			case ChallengeManager.ChallengeGoalType.Score:
+				this.m_ScoreSprite.SetActive(true);
+				break;
+			case ChallengeManager.ChallengeGoalType.Distance:
+				this.m_DistanceSprite.SetActive(true);
+				break;
+			}
+			// Each '#' in the summary becomes the target value.
+			this.m_GoalLabel.text = SingletonMonoBehaviour<ChallengeManager>.Instance.GetSummary(this.m_TodaysChallenge).Replace("#", this.m_TodaysChallenge.m_TargetValue.ToString());
+			string text = string.Empty;
+			GameController.Character challengeCharacter = SingletonMonoBehaviour<ChallengeManager>.Instance.GetChallengeCharacter(this.m_TodaysChallenge);
+			// The condition text joins the character and single-run parts with ", ". When both are
+			// absent it falls back to the "in any way" text.
+			if (challengeCharacter != GameController.Character.Any)
+			{
+				text += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_Character.ToString()).Replace("#", challengeCharacter.ToString());
+			}
+			if (this.m_TodaysChallenge.m_InSingleRun)
+			{
+				if (text.Length > 0)
+				{
+					text += ", ";
+				}
+				text += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_SingleRun.ToString());
+			}
+			if (text.Length == 0)
+			{
+				text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_InAnyWay.ToString());
+			}
+			this.m_ConditionLabel.text = text;
+		}
+	}
+
+	private void _ClaimButtonPressed()
+	{
+		// Collected is set before the panel refresh, so _SetTodayPanelNormal switches to the
+		// complete label.
+		this.m_TodaysChallenge.m_Reward.m_IsCollected = true;
+		SingletonMonoBehaviour<ChallengeManager>.Instance.CollectReward(this.m_TodaysChallenge.m_Reward);
+		// The claim clears the alert value to 0.
+		SingletonMonoBehaviour<ChallengeManager>.Instance.UpdateAlertValue(0);
+		SingletonUIPanel<Message>.Instance.DisplaySimpleMessage(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Challenge_TitleCollected.ToString()), SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Challenge_DailyCollected.ToString()), null);
+		this._SetTodayPanelNormal();
+		this.m_HideForClaim.SetActive(true);
+		this.m_ClaimButton.gameObject.SetActive(false);
+		this.m_TodayTile.SetFooter(DailyChallengeTile.FooterType.Claimed);
+	}
+
+	private static void _DebugLog(string lMessage)
+	{
+		MoonBug.Log(string.Format("[UI]DailyChallengeScreen: {0}", lMessage), false);
+	}
+}
