@@ -1,0 +1,62 @@
+// Stand-in for Unity's inspector attributes, asset types and Resources. No renderer stands behind it: textures,
+// materials and renderers are plain data holders, and missing art is a blank placeholder.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public abstract class PropertyAttribute : Attribute { }
+	public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } }
+	public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
+
+	public class Material : Object
+	{
+		public Texture mainTexture;
+	}
+
+	public class Renderer : Component
+	{
+		public Material material;
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+	}
+
+	/// <summary>Reads what a Resources folder would hold from EngineHost.ResourcesPath: text files and views.</summary>
+	public static class Resources
+	{
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (typeof(TextAsset).IsAssignableFrom(systemTypeInstance))
+			{
+				foreach (string lExtension in new[] { ".txt", ".json", ".csv", ".xml", ".bytes" })
+				{
+					string lFile = Path.Combine(EngineHost.ResourcesPath, path + lExtension);
+					if (File.Exists(lFile)) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(lFile) };
+				}
+				return null;
+			}
+			GameObject lView = ViewLoader.LoadPrefab(path);
+			if (lView == null || systemTypeInstance.IsAssignableFrom(typeof(GameObject))) return lView;
+			return lView.GetComponent(systemTypeInstance);
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+public class MoonBugTests
+{
+	static readonly Vector2[] kEdgeTouch = { new Vector2(50, 960), new Vector2(1040, 960), new Vector2(540, 20) };
+
+	static void Open(params Vector2[] touches)
+	{
+		EngineHost.Touch(touches);
+		EngineHost.RunFrames(1);
+		EngineHost.Touch();
+		EngineHost.RunFrames(1);
+	}
+
+	[Fact]
+	public void EdgeTouchOpensTheConsoleWithEarlierLogsFiledUnderTheirPages()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(2);
+		Debug.Log("[Metrics] event sent");
+		Debug.Log("plain line");
+		MoonBug.Log("[Award] progress");
+
+		Open(kEdgeTouch);
+		Assert.True(EngineHost.ClickGui("Console"));
+		EngineHost.RunFrames(1);
+		string lScreen = EngineHost.ScreenText();
+		Assert.Contains("plain line", lScreen);
+		Assert.DoesNotContain("event sent", lScreen);
+
+		EngineHost.ClickGui("Filter");
+		EngineHost.ClickGui("All", 2);
+		EngineHost.ClickGui("Console");
+		lScreen = EngineHost.ScreenText();
+		Assert.Contains("[Metrics] event sent", lScreen);
+		Assert.Contains("[Award] progress", lScreen);
+	}
+
+	[Fact]
+	public void TouchesThatDoNotHoldThreeEdgesLeaveItClosed()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		Open(new Vector2(50, 960), new Vector2(60, 900), new Vector2(540, 20));
+		Assert.False(EngineHost.ClickGui("Console"));
+	}
+
+	[Fact]
+	public void WhileOffNothingIsCaptured()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.SetField("MoonBug", "MoonBug", "m_State", "\"Off\"");
+		EngineHost.RunFrames(1);
+		MoonBug.Log("[Metrics] dropped");
+		Open(kEdgeTouch);
+		Assert.False(EngineHost.ClickGui("Console"));
+		Assert.Equal("", EngineHost.ScreenText());
+	}
+}
