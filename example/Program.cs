@@ -10,14 +10,16 @@ static class Program
 {
 	static int Main(string[] args)
 	{
-		string lData = "save", lScript = null;
+		string lData = "save", lOverlay = null, lScript = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data") lData = args[++i];
+			else if (args[i] == "--overlay") lOverlay = args[++i];
 			else lScript = args[i];
 		}
 		EngineHost.Reset(Path.GetFullPath(lData));
 		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineHost.OverlayPath = lOverlay == null ? null : Path.GetFullPath(lOverlay);
 		EngineHost.LogWriter = Console.Out;
 
 		TextReader lInput = lScript == null ? Console.In : new StringReader(File.ReadAllText(lScript));
@@ -41,6 +43,7 @@ static class Program
 				return 1;
 			}
 		}
+		if (EngineHost.HasQuit) Console.WriteLine("(the application has quit)");
 		return 0;
 	}
 

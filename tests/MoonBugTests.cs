@@ -58,6 +58,6 @@ public class MoonBugTests
 		MoonBug.Log("[Metrics] dropped");
 		Open(kEdgeTouch);
 		Assert.False(EngineHost.ClickGui("Console"));
-		Assert.Equal("", EngineHost.ScreenText());
+		Assert.DoesNotContain("== window", EngineHost.ScreenText());
 	}
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
 			{
 				foreach (string lExtension in new[] { ".txt", ".json", ".csv", ".xml", ".bytes" })
 				{
-					string lFile = Path.Combine(EngineHost.ResourcesPath, path + lExtension);
+					string lFile = EngineHost.ResourceFile(path + lExtension);
 					if (File.Exists(lFile)) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(lFile) };
 				}
 				return null;

@@ -256,7 +256,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = routine.GetType().Name };
+			Coroutine c = new Coroutine { m_Owner = owner };
 			c.m_Stack.Push(routine);
 			s_Coroutines.Add(c);
 			Step(c);

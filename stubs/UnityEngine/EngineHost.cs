@@ -12,6 +12,9 @@ namespace UnityEngine
 		/// <summary>The folder that stands for Unity's Resources folders (data files and views).</summary>
 		public static string ResourcesPath = "";
 
+		/// <summary>A folder searched before ResourcesPath, for data that stands in for the shipped files.</summary>
+		public static string OverlayPath;
+
 		/// <summary>Every log line since the last Reset, as "Type: message".</summary>
 		public static readonly List<string> Log = new List<string>();
 
@@ -34,6 +37,14 @@ namespace UnityEngine
 			Screen.width = 1080;
 			Screen.height = 1920;
 			Log.Clear();
+			OverlayPath = null;
+		}
+
+		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
+		internal static string ResourceFile(string relativePath)
+		{
+			string lOverlay = OverlayPath == null ? null : Path.Combine(OverlayPath, relativePath);
+			return lOverlay != null && File.Exists(lOverlay) ? lOverlay : Path.Combine(ResourcesPath, relativePath);
 		}
 
 		public static void Seed(int seed) { Random.Seed(seed); }
@@ -145,6 +156,7 @@ namespace UnityEngine
 		public static string ScreenText()
 		{
 			StringBuilder lText = new StringBuilder();
+			NGUIScreen.Describe(lText);
 			Engine.GuiPass(EventType.Repaint);
 			foreach (string lLine in GUI.s_LastFrame) lText.AppendLine(lLine);
 			return lText.ToString();

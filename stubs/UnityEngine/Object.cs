@@ -250,6 +250,8 @@ namespace UnityEngine
 			object lResult = Engine.CallByName(this, methodName, value);
 			return lResult is IEnumerator ? StartCoroutine((IEnumerator)lResult) : null;
 		}
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
+
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
@@ -266,8 +268,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
 		internal int m_ResumeFrame;

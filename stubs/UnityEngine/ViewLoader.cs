@@ -6,6 +6,7 @@
 //   { "name": "UI", "active": true, "layer": 5, "tag": "T", "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],
 //     "components": [ { "type": "UILabel", "enabled": true, "mText": "Hi" } ], "children": [ ... ] }
 // An object { "view": "Other" } (with an optional "name" and "active") builds the view Other in its place.
+// A reference is "path/in/view" or "view:Other", with "#Type" to pick a component; an object is an inline asset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,7 +53,7 @@ namespace UnityEngine
 			return lPrefab;
 		}
 
-		static string FilePath(string view) { return Path.Combine(EngineHost.ResourcesPath, view + ".json"); }
+		static string FilePath(string view) { return EngineHost.ResourceFile(view + ".json"); }
 
 		static GameObject[] Build(string view)
 		{
@@ -214,7 +215,10 @@ namespace UnityEngine
 			return lValue;
 		}
 
-		/// <summary>"path/in/view", "view:Other" (a prefab), or an object that makes an inline asset (blank art).</summary>
+		/// <summary>
+		/// "path/in/view", "view:Other" (a prefab), either with "#Type" for a component of that type, or an object
+		/// that makes an inline asset (blank art).
+		/// </summary>
 		static object Reference(JsonElement v, Type t, Pending context)
 		{
 			if (v.ValueKind == JsonValueKind.Object)
@@ -223,7 +227,13 @@ namespace UnityEngine
 				SetFields(lAsset, v, context);
 				return lAsset;
 			}
-			string lRef = v.GetString();
+			string lRef = v.GetString(), lComponentType = null;
+			int lHash = lRef.IndexOf('#');
+			if (lHash >= 0)
+			{
+				lComponentType = lRef.Substring(lHash + 1);
+				lRef = lRef.Substring(0, lHash);
+			}
 			GameObject go = null;
 			if (lRef.StartsWith("view:")) go = LoadPrefab(lRef.Substring(5));
 			else
@@ -239,7 +249,7 @@ namespace UnityEngine
 				return null;
 			}
 			if (t.IsAssignableFrom(typeof(GameObject))) return go;
-			Component lComponent = go.GetComponent(t);
+			Component lComponent = lComponentType == null ? go.GetComponent(t) : go.GetComponent(lComponentType);
 			if (lComponent == null) Debug.LogError("View " + context.m_View + ": " + lRef + " has no " + t.Name);
 			return lComponent;
 		}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs the game's states. At start-up it shows the loading page while the start-up steps run, then the main
+/// menu. Escape runs BackButtonFN while BackButtonEnabled, and the application pause is handed to PauseCallback.
+/// </summary>
+public class GameController : SingletonMonoBehaviour<GameController>
+{
+	public enum State
+	{
+		Intro,
+		MainMenu,
+		Endless,
+		Result
+	}
+
+	[Tooltip("Seconds the loading page stays up at least, so that its hints can be read")]
+	public float m_MinimumLoadingTime = 2f;
+
+	/// <summary>
+	/// Raised with the old and the new state: exit before the state changes, begin after.
+	/// </summary>
+	public event Action<State, State> OnDidExitState;
+	public event Action<State, State> OnDidBeginState;
+
+	public Action BackButtonFN;
+	public bool BackButtonEnabled = true;
+	public Action<bool> PauseCallback;
+
+	private State m_State = State.Intro;
+
+	public State state
+	{
+		get { return m_State; }
+		set
+		{
+			State lOldState = m_State;
+			if (OnDidExitState != null)
+			{
+				OnDidExitState(lOldState, value);
+			}
+			m_State = value;
+			Debug.Log("[GameController] State " + lOldState + " -> " + value);
+			if (OnDidBeginState != null)
+			{
+				OnDidBeginState(lOldState, value);
+			}
+		}
+	}
+
+	public bool tutorialComplete
+	{
+		get
+		{
+			bool lComplete;
+			return User.Instance.GetSetting("TutorialComplete", out lComplete) && lComplete;
+		}
+		set { User.Instance.SetSetting("TutorialComplete", value); }
+	}
+
+	void Start()
+	{
+		StartCoroutine(StartUp());
+	}
+
+	void Update()
+	{
+		if (BackButtonEnabled && BackButtonFN != null && Input.GetKeyDown(KeyCode.Escape))
+		{
+			BackButtonFN();
+		}
+	}
+
+	void OnApplicationPause(bool pPaused)
+	{
+		if (PauseCallback != null)
+		{
+			PauseCallback(pPaused);
+		}
+	}
+
+	/// <summary>
+	/// The loading bar shows the share of start-up steps done, but moves no faster than m_MinimumLoadingTime
+	/// allows.
+	/// </summary>
+	private IEnumerator StartUp()
+	{
+		UIProgressBar lLoadingBar = UI.Instance.m_LoadingBar;
+		UI.Instance.DisplayPanel("Loading", true);
+		lLoadingBar.value = 0f;
+		float lStartTime = Time.unscaledTime;
+
+		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay() };
+		for (int i = 0; i < lSteps.Count; i++)
+		{
+			yield return StartCoroutine(lSteps[i]);
+			lLoadingBar.value = Mathf.Min((i + 1f) / lSteps.Count, (Time.unscaledTime - lStartTime) / m_MinimumLoadingTime);
+		}
+		while (lLoadingBar.value < 1f)
+		{
+			yield return null;
+			lLoadingBar.value = (Time.unscaledTime - lStartTime) / m_MinimumLoadingTime;
+		}
+
+		UI.Instance.DisplayPanel("Loading", false);
+		state = State.MainMenu;
+		UI.Instance.DisplayPanel("MainMenu", true);
+		BackButtonFN = UI.Instance.ExitApplicationCallback;
+	}
+
+	/// <summary>
+	/// The first start stores "FirstPlayedDate" (epoch milliseconds, UTC), which the daily offers and reminders
+	/// read back.
+	/// </summary>
+	private IEnumerator RecordFirstPlay()
+	{
+		long lFirstPlayed;
+		if (!User.Instance.GetSetting("FirstPlayedDate", out lFirstPlayed))
+		{
+			lFirstPlayed = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			User.Instance.SetSetting("FirstPlayedDate", lFirstPlayed);
+		}
+		Debug.Log("[GameController] First played " + DateTimeOffset.FromUnixTimeMilliseconds(lFirstPlayed).ToString("u"));
+		yield break;
+	}
+}

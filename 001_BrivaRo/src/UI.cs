@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The root of the game's NGUI screens. Each panel is a UIPanel below it, named after the screen, and the
+/// managed widgets ("ManagedLabel ...", "ManagedButton ...") are found by their full object name.
+/// </summary>
+public class UI : SingletonMonoBehaviour<UI>
+{
+	public UIProgressBar m_LoadingBar;
+
+	/// <summary>
+	/// The top-level panels: those with no other panel between them and the UI.
+	/// </summary>
+	private List<UIPanel> Panels()
+	{
+		List<UIPanel> lPanels = new List<UIPanel>();
+		foreach (UIPanel lPanel in GetComponentsInChildren<UIPanel>(true))
+		{
+			Transform lParent = lPanel.transform.parent;
+			while (lParent != transform && lParent.GetComponent<UIPanel>() == null)
+			{
+				lParent = lParent.parent;
+			}
+			if (lParent == transform)
+			{
+				lPanels.Add(lPanel);
+			}
+		}
+		return lPanels;
+	}
+
+	public UIPanel GetPanel(string pName)
+	{
+		return Find<UIPanel>(pName);
+	}
+
+	public UIPanel DisplayPanel(string pName, bool pShow = true)
+	{
+		UIPanel lPanel = GetPanel(pName);
+		if (lPanel != null)
+		{
+			lPanel.gameObject.SetActive(pShow);
+		}
+		return lPanel;
+	}
+
+	public void DisableAllPanels()
+	{
+		foreach (UIPanel lPanel in Panels())
+		{
+			lPanel.gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Hides every shown panel but the one named, and returns them so that they can be shown again.
+	/// </summary>
+	public List<UIPanel> GetAndDisableActivePanels(string pExcept)
+	{
+		List<UIPanel> lActive = Panels().FindAll(p => p.gameObject.activeSelf && p.name != pExcept);
+		foreach (UIPanel lPanel in lActive)
+		{
+			lPanel.gameObject.SetActive(false);
+		}
+		return lActive;
+	}
+
+	public UILabel GetLabel(string pName)
+	{
+		return Find<UILabel>(pName);
+	}
+
+	public UIButton GetButton(string pName)
+	{
+		return Find<UIButton>(pName);
+	}
+
+	public UISprite GetSprite(string pName)
+	{
+		return Find<UISprite>(pName);
+	}
+
+	public UITexture GetTexture(string pName)
+	{
+		return Find<UITexture>(pName);
+	}
+
+	public void ExitApplicationCallback()
+	{
+		Application.Quit();
+	}
+
+	private T Find<T>(string pName) where T : Component
+	{
+		foreach (T lWidget in GetComponentsInChildren<T>(true))
+		{
+			if (lWidget.name == pName)
+			{
+				return lWidget;
+			}
+		}
+		Debug.LogError("[UI] No " + typeof(T).Name + " named " + pName);
+		return null;
+	}
+}

@@ -1,0 +1,333 @@
+// Stand-in for NGUI, the UI library the game's screens are built with: the widgets, panels, buttons, layout
+// helpers and event delegates the game calls. Nothing is drawn; EngineHost.ScreenText lists the active panels
+// with their labels and buttons.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+	[SerializeField] protected float mAlpha = 1f;
+
+	public virtual float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+}
+
+public class UIWidget : UIRect
+{
+	[SerializeField] protected Color mColor = Color.white;
+	[SerializeField] protected int mDepth;
+
+	public Color color { get { return mColor; } set { mColor = value; } }
+	public override float alpha { get { return mColor.a; } set { mColor.a = Mathf.Clamp01(value); } }
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+}
+
+public class UILabel : UIWidget
+{
+	[SerializeField] string mText = "";
+
+	public string text { get { return mText; } set { mText = value ?? ""; } }
+}
+
+public class UISprite : UIWidget
+{
+	[SerializeField] string mSpriteName = "";
+
+	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
+}
+
+public class UITexture : UIWidget
+{
+	[SerializeField] Texture mTexture;
+
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+}
+
+public class UIPanel : UIRect
+{
+	[SerializeField] int mDepth;
+
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+}
+
+public class UIProgressBar : UIWidget
+{
+	[SerializeField] protected float mValue = 1f;
+
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			float lValue = Mathf.Clamp01(value);
+			if (lValue == mValue) return;
+			mValue = lValue;
+			EventDelegate.Execute(onChange);
+		}
+	}
+}
+
+public class UISlider : UIProgressBar { }
+
+/// <summary>Runs its onClick delegates when clicked while enabled; UIButton.current is the button meanwhile.</summary>
+public class UIButton : UIWidget
+{
+	public static UIButton current;
+
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	[SerializeField] bool mIsEnabled = true;
+
+	public bool isEnabled { get { return mIsEnabled && enabled; } set { mIsEnabled = value; } }
+
+	protected virtual void OnClick()
+	{
+		if (current != null || !isEnabled) return;
+		current = this;
+		try { EventDelegate.Execute(onClick); }
+		finally { current = null; }
+	}
+}
+
+/// <summary>A call to make later: a callback, or a method named on a target script.</summary>
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+	Callback mCallback;
+
+	public EventDelegate() { }
+	public EventDelegate(Callback call) { mCallback = call; }
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		mTarget = target;
+		mMethodName = methodName;
+	}
+
+	public MonoBehaviour target { get { return mTarget; } }
+	public string methodName { get { return mCallback != null ? mCallback.Method.Name : mMethodName; } }
+
+	public bool Execute()
+	{
+		if (mCallback != null)
+		{
+			mCallback();
+			return true;
+		}
+		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
+		MethodInfo lMethod = null;
+		for (Type t = mTarget.GetType(); lMethod == null && t != null; t = t.BaseType)
+			lMethod = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+		if (lMethod == null)
+		{
+			Debug.LogError("[EventDelegate] " + mTarget.GetType().Name + " has no method " + mMethodName + "()");
+			return false;
+		}
+		lMethod.Invoke(mTarget, null);
+		return true;
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		foreach (EventDelegate d in list.ToArray())
+			if (d != null) d.Execute();
+	}
+}
+
+/// <summary>Lays its active children out in cells, a row (or column) at a time.</summary>
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+	public delegate void OnReposition();
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive = true;
+	public bool repositionNow;
+	public OnReposition onReposition;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		int i = 0;
+		foreach (Transform t in transform)
+		{
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+			int lLine = maxPerLine > 0 ? i / maxPerLine : 0, lCell = maxPerLine > 0 ? i % maxPerLine : i;
+			t.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(cellWidth * lCell, -cellHeight * lLine, t.localPosition.z)
+				: new Vector3(cellWidth * lLine, -cellHeight * lCell, t.localPosition.z);
+			i++;
+		}
+		if (onReposition != null) onReposition();
+	}
+}
+
+/// <summary>Stacks its active children in columns, each row as tall as the height it is given.</summary>
+public class UITable : MonoBehaviour
+{
+	public delegate void OnReposition();
+
+	public int columns;
+	public Vector2 padding = Vector2.zero;
+	public float rowHeight = 100f;
+	public float columnWidth = 100f;
+	public bool hideInactive = true;
+	public bool repositionNow;
+	public OnReposition onReposition;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		int i = 0;
+		foreach (Transform t in transform)
+		{
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+			int lRow = columns > 0 ? i / columns : i, lColumn = columns > 0 ? i % columns : 0;
+			t.localPosition = new Vector3(lColumn * (columnWidth + padding.x * 2f), -lRow * (rowHeight + padding.y * 2f), t.localPosition.z);
+			i++;
+		}
+		if (onReposition != null) onReposition();
+	}
+}
+
+/// <summary>Its content moves with drags; ResetPosition puts it back where it started.</summary>
+public class UIScrollView : MonoBehaviour
+{
+	public delegate void OnDragNotification();
+
+	public OnDragNotification onDragStarted;
+	Vector3 mStart;
+	bool mStarted;
+
+	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+	void Awake()
+	{
+		mStart = transform.localPosition;
+		mStarted = true;
+	}
+
+	public void ResetPosition()
+	{
+		if (mStarted) transform.localPosition = mStart;
+	}
+}
+
+public static class NGUITools
+{
+	/// <summary>A copy of the prefab under the parent, in the parent's layer, with its local pose reset.</summary>
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(prefab);
+		go.name = prefab.name;
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+			go.layer = parent.layer;
+		}
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
+		go.transform.localScale = Vector3.one;
+		return go;
+	}
+
+	/// <summary>The first T on the object or its parents, active or not.</summary>
+	public static T FindInParents<T>(GameObject go) where T : Component
+	{
+		for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
+		{
+			T c = t.GetComponent<T>();
+			if (c != null) return c;
+		}
+		return null;
+	}
+}
+
+/// <summary>Copies a field or property of one component into another every frame (NGUI's inspector binding).</summary>
+public class PropertyBinding : MonoBehaviour
+{
+	public PropertyReference source;
+	public PropertyReference target;
+
+	void Update()
+	{
+		if (source != null && target != null) target.Set(source.Get());
+	}
+}
+
+[Serializable]
+public class PropertyReference
+{
+	[SerializeField] Component mTarget;
+	[SerializeField] string mName;
+
+	public object Get()
+	{
+		FieldInfo f = mTarget.GetType().GetField(mName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		return f != null ? f.GetValue(mTarget) : mTarget.GetType().GetProperty(mName).GetValue(mTarget);
+	}
+
+	public void Set(object value)
+	{
+		FieldInfo f = mTarget.GetType().GetField(mName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		Type lType = f != null ? f.FieldType : mTarget.GetType().GetProperty(mName).PropertyType;
+		if (lType == typeof(string) && value != null) value = value.ToString();
+		if (f != null) f.SetValue(mTarget, value);
+		else mTarget.GetType().GetProperty(mName).SetValue(mTarget, value);
+	}
+}
+
+/// <summary>What the active panels show, for EngineHost.ScreenText.</summary>
+internal static class NGUIScreen
+{
+	internal static void Describe(StringBuilder text)
+	{
+		foreach (UIPanel lPanel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
+		{
+			if (lPanel.alpha <= 0f) continue;
+			text.AppendLine("== panel " + lPanel.name + " ==");
+			DescribeChildren(lPanel.transform, text, lPanel);
+		}
+	}
+
+	static void DescribeChildren(Transform parent, StringBuilder text, UIPanel panel)
+	{
+		foreach (Transform t in parent)
+		{
+			if (!t.gameObject.activeSelf || (t.GetComponent<UIPanel>() != null && t.GetComponent<UIPanel>() != panel)) continue;
+			UILabel lLabel = t.GetComponent<UILabel>();
+			UIButton lButton = t.GetComponent<UIButton>();
+			UIProgressBar lBar = t.GetComponent<UIProgressBar>();
+			if (lLabel != null && lLabel.enabled && lLabel.text.Length > 0) text.AppendLine("  | " + lLabel.text.Replace("\n", "\n    "));
+			if (lButton != null) text.AppendLine("  [" + t.name + "]" + (lButton.isEnabled ? "" : " (disabled)"));
+			if (lBar != null) text.AppendLine("  " + t.name + " " + lBar.value.ToString("0.00"));
+			DescribeChildren(t, text, panel);
+		}
+	}
+}
