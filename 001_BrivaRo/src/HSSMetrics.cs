@@ -64,14 +64,14 @@ public class HSSMetrics : MonoBehaviour
 	{
 		// Must run before any AddModule call, or every module is rejected. Silent hides all
 		// metrics output, including errors.
-		MetricsManager.Init(MetricsManager.LoggingMode.Silent);
+		BrivaRo.Metrics.MetricsManager.Init(BrivaRo.Metrics.MetricsManager.LoggingMode.Silent);
 
 		// ---- UNITY ANALYTICS ----
 		MetricsModule lModule = null;
 
 		lModule = new UnityAnalyticsModule();
 		lModule.SetCategoryFilter(ALL_CATS);
-		MetricsManager.AddModule(lModule);
+		BrivaRo.Metrics.MetricsManager.AddModule(lModule);
 
 		// ---- GOOGLE ANALYTICS ----
 		lModule = new GoogleAnalyticsModule();
@@ -90,7 +90,7 @@ public class HSSMetrics : MonoBehaviour
 		// events are reported as errors.
 		lModuleRef.Init(lInitParams);
 		
-		MetricsManager.AddModule(lModule);
+		BrivaRo.Metrics.MetricsManager.AddModule(lModule);
 
 		// ---- FLURRY ANALYTICS ----
 		lModule = new FlurryAnalyticsModule();
@@ -105,6 +105,6 @@ public class HSSMetrics : MonoBehaviour
 		
 		lFlurryModuleRef.Init(lFlurryInitParams);
 		
-		MetricsManager.AddModule(lModule);
+		BrivaRo.Metrics.MetricsManager.AddModule(lModule);
 	}
 }

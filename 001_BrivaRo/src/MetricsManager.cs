@@ -36,7 +36,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
 
         FFFlurryAnalytics.initialise(BuildConfig.GetData("FlurryKey"));
         
-        GameController.Instance.PauseCallback = ApplicationPause;
+        GameController.Instance.PauseCallback += ApplicationPause;
     }
 
     private void ApplicationPause(bool paused)
