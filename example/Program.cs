@@ -32,7 +32,7 @@ static class Program
 			Console.WriteLine("> " + lLine);
 			string[] lArgs = lLine.Split(new[] { ' ' }, 2);
 			string lRest = lArgs.Length > 1 ? lArgs[1] : "";
-			if (!lLoaded && lArgs[0] != "platform")
+			if (!lLoaded && lArgs[0] != "platform" && lArgs[0] != "server")
 			{
 				EngineHost.LoadView("Main");
 				lLoaded = true;
@@ -97,6 +97,10 @@ static class Program
 			case "set":
 				string[] lSet = rest.Split(new[] { ' ' }, 4);
 				return lSet.Length == 4 && EngineHost.SetField(lSet[0], lSet[1], lSet[2], lSet[3]);
+			case "server":
+				string[] lServer = rest.Split(new[] { ' ' }, 2);
+				EngineHost.SetServerData(lServer[0], lServer.Length > 1 ? lServer[1] : null);
+				return true;
 			case "log":
 				Debug.Log(rest);
 				return true;

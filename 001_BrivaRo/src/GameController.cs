@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using SelnoRelClient;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,8 @@ public class GameController : SingletonMonoBehaviour<GameController>
 	/// </summary>
 	public event Action<State, State> OnDidExitState;
 	public event Action<State, State> OnDidBeginState;
+
+	public AuthenticatedSelnoRelter selnoRelter = new AuthenticatedSelnoRelter();
 
 	public Action BackButtonFN;
 	public bool BackButtonEnabled = true;

@@ -28,8 +28,8 @@ public class PushSaleMgr : SingletonMonoBehaviour<PushSaleMgr>
         // check if already have a sale
         User.Instance.GetSetting("PushSale LastSeen", out lastSeenIdentifier);
         string serialisedSale;
-        // Only the saved sale is restored from the settings, and activeSale stays null. If the
-        // same bulletin arrives again later, its message is shown a second time.
+        // The saved sale is restored from the settings and becomes the active sale when shown, so
+        // closing it can mark it seen and a repeat delivery of it is ignored.
         if (User.Instance.GetSetting("PushSale", out serialisedSale))
         {
             var sale = new PushSalesBulletin();
@@ -39,6 +39,7 @@ public class PushSaleMgr : SingletonMonoBehaviour<PushSaleMgr>
             // milliseconds to them, so they are compared in that unit.
             if (lastSeenIdentifier != sale.Identifier && sale.EndTimestamp > SelnoRelTime.DateTimeToEpoch(SelnoRelTime.UtcNow, false))
             {
+                activeSale = sale;
                 MessageManager.Instance.CreateMessage("PushSale", sale);
             }
         }
@@ -46,9 +47,8 @@ public class PushSaleMgr : SingletonMonoBehaviour<PushSaleMgr>
 
     public void OnBulletin(PushSalesBulletin sale)
     {
-        // Ignores repeat deliveries of the sale that is already active. This compares only with
-        // activeSale and not with lastSeenIdentifier.
-        if (activeSale != null && activeSale.Identifier == sale.Identifier)
+        // Ignores repeat deliveries of the sale that is already active, and a sale already seen.
+        if ((activeSale != null && activeSale.Identifier == sale.Identifier) || sale.Identifier == lastSeenIdentifier)
         {
             return;
         }
@@ -65,8 +65,7 @@ public class PushSaleMgr : SingletonMonoBehaviour<PushSaleMgr>
     }
 
     /// <summary>
-    /// Throws if no sale has arrived through OnBulletin this session, because activeSale is null
-    /// then.
+    /// Throws if no sale has been shown this session, because activeSale is null then.
     /// </summary>
     public void MarkAsSeen()
     {

@@ -38,6 +38,7 @@ namespace UnityEngine
 			Screen.height = 1920;
 			Log.Clear();
 			OverlayPath = null;
+			s_ServerData.Clear();
 		}
 
 		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
@@ -45,6 +46,21 @@ namespace UnityEngine
 		{
 			string lOverlay = OverlayPath == null ? null : Path.Combine(OverlayPath, relativePath);
 			return lOverlay != null && File.Exists(lOverlay) ? lOverlay : Path.Combine(ResourcesPath, relativePath);
+		}
+
+		static readonly Dictionary<string, string> s_ServerData = new Dictionary<string, string>();
+
+		/// <summary>What the stand-in servers answer to a request type (its class name), as JSON; null removes it.</summary>
+		public static void SetServerData(string requestType, string json)
+		{
+			if (json == null) s_ServerData.Remove(requestType);
+			else s_ServerData[requestType] = json;
+		}
+
+		public static string GetServerData(string requestType)
+		{
+			string lJson;
+			return s_ServerData.TryGetValue(requestType, out lJson) ? lJson : null;
 		}
 
 		public static void Seed(int seed) { Random.Seed(seed); }

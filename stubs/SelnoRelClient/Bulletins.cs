@@ -1,0 +1,63 @@
+// Stand-in for the SelnoRel client's bulletins: messages the server holds for the game, such as a push sale.
+using System.Collections.Generic;
+
+namespace SelnoRelClient.Bulletin.Core
+{
+	/// <summary>A bulletin: its identifier and when it runs (epoch milliseconds), repeated every TimeWindow.</summary>
+	public class Bulletin : SelnoRelObject
+	{
+		public string Identifier { get; set; }
+		public long StartTimestamp { get; set; }
+		public long EndTimestamp { get; set; }
+		public long TimeWindow { get; set; }
+
+		public override void Deserialise(Dictionary<string, object> data)
+		{
+			object lIdentifier;
+			Identifier = data.TryGetValue("Identifier", out lIdentifier) ? lIdentifier as string : null;
+			StartTimestamp = Long(data, "StartTimestamp");
+			EndTimestamp = Long(data, "EndTimestamp");
+			TimeWindow = Long(data, "TimeWindow");
+		}
+
+		public override Dictionary<string, object> ToDictionary()
+		{
+			Dictionary<string, object> lData = base.ToDictionary();
+			lData["Identifier"] = Identifier;
+			lData["StartTimestamp"] = StartTimestamp;
+			lData["EndTimestamp"] = EndTimestamp;
+			lData["TimeWindow"] = TimeWindow;
+			return lData;
+		}
+	}
+
+	/// <summary>Asks the server for the bulletins it holds for the game.</summary>
+	public class GetBulletins : SelnoRelRequest
+	{
+		internal override SelnoRelObject CreateResponse() { return new GetBulletinsResponse(); }
+	}
+
+	public class GetBulletinsResponse : SelnoRelObject
+	{
+		public Bulletin[] Bulletins = new Bulletin[0];
+
+		public override void Deserialise(Dictionary<string, object> data)
+		{
+			List<Bulletin> lBulletins = new List<Bulletin>();
+			object lList;
+			if (data != null && data.TryGetValue("Bulletins", out lList) && lList is List<object>)
+				foreach (object b in (List<object>)lList)
+				{
+					Bulletin lBulletin = SelnoRelClientTools.ConvertObject(b as Dictionary<string, object>) as Bulletin;
+					if (lBulletin != null) lBulletins.Add(lBulletin);
+				}
+			Bulletins = lBulletins.ToArray();
+		}
+	}
+}
+
+namespace SelnoRelClient.HugoTrollRace2.GameBulletins
+{
+	/// <summary>A sale pushed from the server.</summary>
+	public class PushSalesBulletin : SelnoRelClient.Bulletin.Core.Bulletin { }
+}
