@@ -141,78 +141,64 @@ public class EventDelegate
 	}
 }
 
-/// <summary>Lays its active children out in cells, a row (or column) at a time.</summary>
-public class UIGrid : MonoBehaviour
+/// <summary>Lays its active children out at Start, on Reposition(), and in the frame after repositionNow is set.</summary>
+public abstract class UIWidgetContainer : MonoBehaviour
+{
+	public delegate void OnReposition();
+
+	public bool hideInactive = true;
+	public bool repositionNow;
+	public OnReposition onReposition;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		int i = 0;
+		foreach (Transform t in transform)
+			if (!hideInactive || t.gameObject.activeSelf) t.localPosition = Place(i++, t.localPosition.z);
+		if (onReposition != null) onReposition();
+	}
+
+	protected abstract Vector3 Place(int index, float z);
+}
+
+/// <summary>Cells of a fixed size, a row (or column) of maxPerLine at a time.</summary>
+public class UIGrid : UIWidgetContainer
 {
 	public enum Arrangement { Horizontal, Vertical }
-	public delegate void OnReposition();
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
-	public bool repositionNow;
-	public OnReposition onReposition;
 
-	void Start() { Reposition(); }
-
-	void Update()
+	protected override Vector3 Place(int index, float z)
 	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
-
-	public void Reposition()
-	{
-		int i = 0;
-		foreach (Transform t in transform)
-		{
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			int lLine = maxPerLine > 0 ? i / maxPerLine : 0, lCell = maxPerLine > 0 ? i % maxPerLine : i;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * lCell, -cellHeight * lLine, t.localPosition.z)
-				: new Vector3(cellWidth * lLine, -cellHeight * lCell, t.localPosition.z);
-			i++;
-		}
-		if (onReposition != null) onReposition();
+		int lLine = maxPerLine > 0 ? index / maxPerLine : 0, lCell = maxPerLine > 0 ? index % maxPerLine : index;
+		return arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * lCell, -cellHeight * lLine, z) : new Vector3(cellWidth * lLine, -cellHeight * lCell, z);
 	}
 }
 
-/// <summary>Stacks its active children in columns, each row as tall as the height it is given.</summary>
-public class UITable : MonoBehaviour
+/// <summary>Rows of the given height, in the given number of columns (one when none), with padding around each.</summary>
+public class UITable : UIWidgetContainer
 {
-	public delegate void OnReposition();
-
 	public int columns;
 	public Vector2 padding = Vector2.zero;
 	public float rowHeight = 100f;
 	public float columnWidth = 100f;
-	public bool hideInactive = true;
-	public bool repositionNow;
-	public OnReposition onReposition;
 
-	void Start() { Reposition(); }
-
-	void Update()
+	protected override Vector3 Place(int index, float z)
 	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
-
-	public void Reposition()
-	{
-		int i = 0;
-		foreach (Transform t in transform)
-		{
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			int lRow = columns > 0 ? i / columns : i, lColumn = columns > 0 ? i % columns : 0;
-			t.localPosition = new Vector3(lColumn * (columnWidth + padding.x * 2f), -lRow * (rowHeight + padding.y * 2f), t.localPosition.z);
-			i++;
-		}
-		if (onReposition != null) onReposition();
+		int lRow = columns > 0 ? index / columns : index, lColumn = columns > 0 ? index % columns : 0;
+		return new Vector3(lColumn * (columnWidth + padding.x * 2f), -lRow * (rowHeight + padding.y * 2f), z);
 	}
 }
 
