@@ -12,12 +12,11 @@ static class TestHost
 	/// <summary>A new, empty application; pass the data folder of an earlier one to restart it.</summary>
 	public static string Start(string dataPath = null)
 	{
-		dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.Reset(dataPath);
 		ResetStatics();
 		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineHost.LogWriter = null;
-		return dataPath;
+		return Application.persistentDataPath;
 	}
 
 	/// <summary>

@@ -21,11 +21,12 @@ namespace UnityEngine
 		/// <summary>Where log lines are printed as they are written; null prints nothing.</summary>
 		public static TextWriter LogWriter;
 
-		static EngineHost() { Reset(Path.Combine(Path.GetTempPath(), "unity-stand-in")); }
+		static EngineHost() { Reset(); }
 
-		/// <summary>A new, empty application whose saved data lives in dataPath.</summary>
-		public static void Reset(string dataPath)
+		/// <summary>A new, empty application whose saved data lives in dataPath (by default a new temporary folder).</summary>
+		public static void Reset(string dataPath = null)
 		{
+			dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "unity-stand-in", Guid.NewGuid().ToString("N"));
 			Engine.Reset();
 			ViewLoader.Reset();
 			Time.Reset();
