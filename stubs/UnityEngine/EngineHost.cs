@@ -66,10 +66,6 @@ namespace UnityEngine
 
 		public static void Seed(int seed) { Random.Seed(seed); }
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
-		public static void SetInternet(bool reachable)
-		{
-			Application.internetReachability = reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-		}
 
 		internal static void WriteLog(LogType type, string message)
 		{
@@ -103,8 +99,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 		public static void ReleaseKey(KeyCode key) { Input.Release(key); }
 		public static KeyCode KeyFromName(string name) { return Input.KeyFromName(name); }
-		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
-		public static void SetAcceleration(Vector3 value) { Input.acceleration = value; }
 
 		/// <summary>Puts fingers down at these screen positions and holds them there; no positions lifts them.</summary>
 		public static void Touch(params Vector2[] positions) { Input.Hold(positions.Length == 0 ? null : positions); }
@@ -128,8 +122,8 @@ namespace UnityEngine
 			try { return Send(objectName, "OnDrag", delta); }
 			finally
 			{
-				Input.SetAxis("Mouse X", 0f);
-				Input.SetAxis("Mouse Y", 0f);
+				Input.SetAxis("Mouse X", null);
+				Input.SetAxis("Mouse Y", null);
 			}
 		}
 

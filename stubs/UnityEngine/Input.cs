@@ -54,7 +54,12 @@ namespace UnityEngine
 
 		internal static void Press(KeyCode key) { if (s_Held.Add(key)) s_Down.Add(key); }
 		internal static void Release(KeyCode key) { if (s_Held.Remove(key)) s_Up.Add(key); }
-		internal static void SetAxis(string name, float value) { s_Axes[name] = value; }
+		/// <summary>Overrides an axis; null hands it back to the pointer.</summary>
+		internal static void SetAxis(string name, float? value)
+		{
+			if (value.HasValue) s_Axes[name] = value.Value;
+			else s_Axes.Remove(name);
+		}
 
 		/// <summary>Each entry is the finger positions for one frame; the fingers lift after the last.</summary>
 		internal static void QueueTouches(params Vector2[][] frames) { foreach (Vector2[] f in frames) s_TouchScript.Enqueue(f); }
