@@ -29,6 +29,12 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	public AuthenticatedSelnoRelter selnoRelter = new AuthenticatedSelnoRelter();
 
+	public FuzzNetClient.BasicFuzzNetter fuzzNetter = new FuzzNetClient.BasicFuzzNetter();
+
+	public EndlessController endlessController;
+
+	public DailyReward[] dailyRewards = new DailyReward[0];
+
 	public Action BackButtonFN;
 	public bool BackButtonEnabled = true;
 	public Action<bool> PauseCallback;
@@ -128,5 +134,37 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		}
 		Debug.Log("[GameController] First played " + DateTimeOffset.FromUnixTimeMilliseconds(lFirstPlayed).ToString("u"));
 		yield break;
+	}
+
+	/// <summary>
+	/// A run from the start line: the menu and the last run's values and pickups go, the track is laid again,
+	/// and the runner starts at its start.
+	/// </summary>
+	public void NewGame()
+	{
+		UI.Instance.DisplayPanel("MainMenu", false);
+		UI.Instance.ResetValues();
+		PickupManager.Instance.ClearPickups();
+		endlessController.BeginTrack();
+		HugoController lRunner = HugoController.Instance;
+		lRunner.NewGame();
+		lRunner.SetPositionAndOrientation(Vector3.zero);
+		lRunner.ClearRespawnPoint();
+		lRunner.ResetCamera();
+		state = State.Endless;
+		lRunner.StartRunning();
+	}
+
+	/// <summary>
+	/// The runner has died; the save-me offer follows.
+	/// </summary>
+	public void Death()
+	{
+		Debug.Log("[GameController] Death: score " + UI.Instance.m_Score + ", distance " + UI.Instance.m_Distance);
+	}
+
+	public void ResetLaneItemsNextFixedUpdate()
+	{
+		endlessController.ResetLaneItemsNextFixedUpdate();
 	}
 }

@@ -9,6 +9,20 @@ public class UI : SingletonMonoBehaviour<UI>
 {
 	public UIProgressBar m_LoadingBar;
 
+	public GameObject m_MainCameraGO;
+
+	/// <summary>
+	/// The run's totals, kept after it ends for the results.
+	/// </summary>
+	public int m_Score;
+	public int m_Distance;
+	public int m_Tokens;
+
+	public HUDEndlessPage GetHUDEndlessPage
+	{
+		get { return UISingletonScreen<HUDEndlessPage>.Instance; }
+	}
+
 	/// <summary>
 	/// The top-level panels: those with no other panel between them and the UI.
 	/// </summary>
@@ -89,6 +103,78 @@ public class UI : SingletonMonoBehaviour<UI>
 	public void ExitApplicationCallback()
 	{
 		Application.Quit();
+	}
+
+	public void MainMenuPlayCallback()
+	{
+		GameController.Instance.NewGame();
+	}
+
+	/// <summary>
+	/// Leaves the run for the main menu; the run's totals stay until the next run begins.
+	/// </summary>
+	public void PauseMenuExitYesCallback()
+	{
+		DisableAllPanels();
+		SingletonMonoBehaviour<PickupManager>.Instance.ClearPickups();
+		GameController.Instance.endlessController.ClearTrack();
+		GameController.Instance.state = GameController.State.MainMenu;
+		DisplayPanel("MainMenu", true);
+	}
+
+	/// <summary>
+	/// Scores whole units run: pUnits times the runner's score multiplier.
+	/// </summary>
+	public void AddScoreMultiplier(int pUnits)
+	{
+		m_Score += pUnits * HugoController.Instance.CurrentScoreMultiplier;
+		m_Distance = (int)HugoController.Instance.Distance;
+		UpdateValues();
+	}
+
+	public void ResetValues()
+	{
+		m_Score = 0;
+		m_Distance = 0;
+		m_Tokens = 0;
+		UpdateValues();
+	}
+
+	public void UpdateValues()
+	{
+		GetLabel("ManagedLabel Score").text = m_Score.ToString();
+		GetLabel("ManagedLabel Distance").text = m_Distance + "m";
+	}
+
+	/// <summary>
+	/// Shows the tutorial's text of that name.
+	/// </summary>
+	public void TutorialDisplay(string pName)
+	{
+		GetLabel("ManagedLabel Tutorial").text = LocalisationManager.Instance.GetLocalisation(pName);
+	}
+
+	/// <summary>
+	/// Fades the screen to the colour (pIn) or back from it.
+	/// </summary>
+	public void FadeScreen(bool pIn, Color pColour)
+	{
+		GetSprite("ManagedSprite Fade").color = pColour;
+		DisplayPanel("Fade", pIn);
+	}
+
+	/// <summary>
+	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting); false when there is none.
+	/// </summary>
+	public bool UseSkateboard()
+	{
+		int lBoards;
+		if (!User.Instance.GetSetting("Boost_Skateboard", out lBoards) || lBoards <= 0)
+		{
+			return false;
+		}
+		User.Instance.IncrementSetting("Boost_Skateboard", -1);
+		return true;
 	}
 
 	private T Find<T>(string pName) where T : Component

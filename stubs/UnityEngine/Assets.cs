@@ -24,6 +24,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
+		public Color color = Color.white;
 	}
 
 	public class Renderer : Component

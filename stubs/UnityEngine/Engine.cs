@@ -17,6 +17,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<Type, List<FieldInfo>> s_Fields = new Dictionary<Type, List<FieldInfo>>();
 		static readonly object s_NotCopied = new object();
+		static readonly List<Animation> s_Animations = new List<Animation>();
 
 		/// <summary>Above zero while a view or a clone is built: components wait to be woken until it is whole.</summary>
 		internal static int s_Suspend;
@@ -35,6 +36,8 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			s_Suspend = 0;
 			s_BuildingAsset = false;
+			s_Animations.Clear();
+			Physics.Reset();
 		}
 
 		internal static void Register(GameObject go)
@@ -55,6 +58,8 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
+			if (c is Collider) Physics.Register((Collider)c);
+			if (c is Animation && !go.m_IsAsset) s_Animations.Add((Animation)c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && !go.m_IsAsset)
 			{
@@ -416,7 +421,7 @@ namespace UnityEngine
 				lClone.transform.rotation = lSource.transform.rotation;
 				lClone.name = lSource.name + "(Clone)";
 				foreach (KeyValuePair<Object, Object> p in lMap)
-					if (p.Key is MonoBehaviour) CopyFields(p.Key, p.Value, lMap);
+					if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, lMap);
 			}
 			finally
 			{
@@ -444,6 +449,7 @@ namespace UnityEngine
 				if (c is Transform || c.m_Destroyed) continue;
 				Component lCopy = AddComponent(go, c.GetType());
 				if (c is Behaviour) ((Behaviour)lCopy).m_Enabled = ((Behaviour)c).m_Enabled;
+				if (c is Collider) ((Collider)lCopy).m_Enabled = ((Collider)c).m_Enabled;
 				map[c] = lCopy;
 			}
 			foreach (Transform child in src.transform.m_Children) CloneTree(child.gameObject, go.transform, map);
@@ -522,6 +528,7 @@ namespace UnityEngine
 			Each("Update");
 			TickCoroutines();
 			TickInvokes();
+			TickAnimations();
 			Each("LateUpdate");
 			GuiPass(EventType.Repaint);
 			s_EndOfFrame = true;
@@ -530,6 +537,14 @@ namespace UnityEngine
 			foreach (var d in s_PendingDestroy.ToArray())
 				if (Time.time >= d.Value && s_PendingDestroy.Remove(d)) DestroyNow(d.Key);
 			Input.EndFrame();
+		}
+
+		/// <summary>As Unity does between Update and LateUpdate: the legacy animations advance by the scaled frame time.</summary>
+		static void TickAnimations()
+		{
+			s_Animations.RemoveAll(a => a.m_Destroyed);
+			foreach (Animation a in s_Animations.ToArray())
+				if (a.m_Enabled && a.gameObject.activeInHierarchy) a.Tick(Time.deltaTime);
 		}
 
 		static void RunStarts()

@@ -187,6 +187,16 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) { return Engine.Find(name); }
+
+		/// <summary>A shape with its renderer and collider (a box for a cube); no mesh is made.</summary>
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString(), typeof(MeshRenderer));
+			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
+			else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
+			else go.AddComponent<BoxCollider>();
+			return go;
+		}
 	}
 
 	public class Component : Object

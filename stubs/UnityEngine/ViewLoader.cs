@@ -6,7 +6,9 @@
 //   { "name": "UI", "active": true, "layer": 5, "tag": "T", "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],
 //     "components": [ { "type": "UILabel", "enabled": true, "mText": "Hi" } ], "children": [ ... ] }
 // An object { "view": "Other" } (with an optional "name" and "active") builds the view Other in its place.
-// A reference is "path/in/view" or "view:Other", with "#Type" to pick a component; an object is an inline asset.
+// A reference is "path/in/view" (a view built inside another also finds the paths of the one around it) or
+// "view:Other", with "#Type" to pick a component; an object is an inline asset
+// (its "name" names it).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,11 +23,24 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
+		/// <summary>The roots of a view file; a view built inside another also sees the roots of the one around it.</summary>
+		sealed class Scope
+		{
+			public readonly List<GameObject> m_Roots = new List<GameObject>();
+			public Scope m_Outer;
+
+			public GameObject Find(string name)
+			{
+				GameObject go = m_Roots.Find(r => r.name == name);
+				return go != null || m_Outer == null ? go : m_Outer.Find(name);
+			}
+		}
+
 		sealed class Pending
 		{
 			public object m_Target;
 			public JsonElement m_Spec;
-			public List<GameObject> m_Roots;
+			public Scope m_Roots;
 			public string m_View;
 		}
 
@@ -62,35 +77,36 @@ namespace UnityEngine
 			Engine.s_Suspend++;
 			try
 			{
-				lRoots = BuildFile(view, null, lPending);
+				lRoots = BuildFile(view, null, lPending, null);
 				foreach (Pending p in lPending) SetFields(p.m_Target, p.m_Spec, p);
 			}
 			finally { Engine.s_Suspend--; }
 			return lRoots.ToArray();
 		}
 
-		static List<GameObject> BuildFile(string view, Transform parent, List<Pending> pending)
+		static List<GameObject> BuildFile(string view, Transform parent, List<Pending> pending, Scope outer)
 		{
 			string lPath = FilePath(view);
 			if (!File.Exists(lPath)) throw new FileNotFoundException("View not found: " + view, lPath);
 			using (JsonDocument lDoc = JsonDocument.Parse(File.ReadAllText(lPath), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
 			{
-				List<GameObject> lRoots = new List<GameObject>();
+				Scope lScope = new Scope { m_Outer = outer };
+				List<GameObject> lRoots = lScope.m_Roots;
 				JsonElement lRoot = lDoc.RootElement.Clone();
 				if (lRoot.ValueKind == JsonValueKind.Array)
-					foreach (JsonElement e in lRoot.EnumerateArray()) lRoots.Add(BuildObject(e, parent, view, lRoots, pending));
-				else lRoots.Add(BuildObject(lRoot, parent, view, lRoots, pending));
+					foreach (JsonElement e in lRoot.EnumerateArray()) lRoots.Add(BuildObject(e, parent, view, lScope, pending));
+				else lRoots.Add(BuildObject(lRoot, parent, view, lScope, pending));
 				return lRoots;
 			}
 		}
 
-		static GameObject BuildObject(JsonElement spec, Transform parent, string view, List<GameObject> roots, List<Pending> pending)
+		static GameObject BuildObject(JsonElement spec, Transform parent, string view, Scope roots, List<Pending> pending)
 		{
 			JsonElement e;
 			GameObject go;
 			if (spec.TryGetProperty("view", out e))
 			{
-				go = BuildFile(e.GetString(), parent, pending)[0];
+				go = BuildFile(e.GetString(), parent, pending, roots)[0];
 				if (spec.TryGetProperty("name", out e)) go.name = e.GetString();
 				if (spec.TryGetProperty("active", out e)) go.m_ActiveSelf = e.GetBoolean();
 				return go;
@@ -158,6 +174,11 @@ namespace UnityEngine
 			foreach (JsonProperty p in spec.EnumerateObject())
 			{
 				if (target is Component && (p.Name == "type" || p.Name == "enabled")) continue;
+				if (target is Object && !(target is Component) && p.Name == "name")
+				{
+					((Object)target).name = p.Value.GetString();
+					continue;
+				}
 				FieldInfo lField = lFields.Find(f => f.Name == p.Name);
 				if (lField == null)
 				{
@@ -172,7 +193,7 @@ namespace UnityEngine
 		internal static void SetField(Component target, string field, string json)
 		{
 			using (JsonDocument lDoc = JsonDocument.Parse("{\"" + field + "\":" + json + "}"))
-				SetFields(target, lDoc.RootElement, new Pending { m_Roots = new List<GameObject>(), m_View = "(host)" });
+				SetFields(target, lDoc.RootElement, new Pending { m_Roots = new Scope(), m_View = "(host)" });
 		}
 
 		static object Convert(JsonElement v, Type t, Pending context)
@@ -239,7 +260,7 @@ namespace UnityEngine
 			else
 			{
 				string[] lParts = lRef.Split(new[] { '/' }, 2);
-				GameObject lRoot = context.m_Roots.Find(r => r.name == lParts[0]);
+				GameObject lRoot = context.m_Roots.Find(lParts[0]);
 				Transform lFound = lRoot == null ? null : (lParts.Length > 1 ? lRoot.transform.Find(lParts[1]) : lRoot.transform);
 				if (lFound != null) go = lFound.gameObject;
 			}

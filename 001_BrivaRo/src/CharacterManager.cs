@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// The character the runner wears: its name and voice, its face, wingsuit and colour, and the board it rides,
+/// which it hands to the runner at start.
+/// </summary>
+public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
+{
+	public string[] CharacterNames = new string[] { "Troll", "Ronaldo", "Hugo" };
+
+	/// <summary>
+	/// 0 speaks with the default voice, 1 with Ronaldo's.
+	/// </summary>
+	public int m_CharacterIndex;
+
+	public int MaxTokens = 100;
+
+	public Renderer m_CharacterRenderer;
+
+	public Renderer m_FaceRenderer;
+
+	public Texture m_DefaultFace;
+
+	public GameObject m_WingSuit;
+
+	public GameObject m_SkateboardRoot;
+
+	public GameObject m_Skateboard;
+
+	public ParticleSystem m_SkateboardTrail;
+
+	public int CharacterIndex
+	{
+		get { return m_CharacterIndex; }
+		set { m_CharacterIndex = value; }
+	}
+
+	public string CharacterName
+	{
+		get { return CharacterNames[m_CharacterIndex]; }
+	}
+
+	void Start()
+	{
+		HugoController lRunner = HugoController.Instance;
+		lRunner.SkateboardRoot = m_SkateboardRoot;
+		lRunner.Skateboard = m_Skateboard;
+		lRunner.TrailEmitter = m_SkateboardTrail;
+	}
+
+	public void ResetFace()
+	{
+		m_FaceRenderer.material.mainTexture = m_DefaultFace;
+	}
+
+	public void WingSuit(bool pOn)
+	{
+		m_WingSuit.SetActive(pOn);
+	}
+
+	public void CharacterAdditiveColour(Color pColour)
+	{
+		m_CharacterRenderer.material.color = pColour;
+	}
+
+	/// <summary>
+	/// A character whose tokens reach MaxTokens is unlocked.
+	/// </summary>
+	public void CheckForTokenUnlocks()
+	{
+		foreach (string lName in CharacterNames)
+		{
+			int lTokens;
+			if (User.Instance.GetSetting("Tokens_" + lName, out lTokens) && lTokens >= MaxTokens)
+			{
+				User.Instance.SetSetting("Unlocked" + lName, true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The bonus character is Hugo, won with the bonus word of the daily challenge.
+	/// </summary>
+	public bool IsBonusCharacterUnlocked()
+	{
+		bool lUnlocked;
+		return User.Instance.GetSetting("UnlockedHugo", out lUnlocked) && lUnlocked;
+	}
+
+	public void SetBonusCharacterUnlocked()
+	{
+		User.Instance.SetSetting("UnlockedHugo", true);
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The mystery boxes a player can win.
+/// </summary>
+public class MysteryBoxManager : SingletonMonoBehaviour<MysteryBoxManager>
+{
+	public enum EMysteryBoxType
+	{
+		Normal,
+		Super
+	}
+}

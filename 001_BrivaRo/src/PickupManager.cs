@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using AssetLookup;
+using UnityEngine;
+
+/// <summary>
+/// Runs the pickups. OnPickup starts the handler of a timed pickup, calling PickupCallback_&lt;type&gt;(true) on the
+/// runner, and PickupCallback_&lt;type&gt;(false) when its time is spent or it is ended; a pickup of no duration
+/// calls PickupCollect_&lt;type&gt;() at once. The runner needs no receiver for a type it does not handle.
+/// </summary>
+public class PickupManager : SingletonMonoBehaviour<PickupManager>
+{
+	/// <summary>
+	/// A timed pickup while it runs.
+	/// </summary>
+	public class PickupHandler
+	{
+		internal Pickup m_Pickup;
+
+		internal bool m_Paused;
+
+		public PickupBase ParentObject { get; internal set; }
+
+		public float Duration { get; internal set; }
+
+		/// <summary>
+		/// Seconds left; it counts down each frame unless the handler is paused.
+		/// </summary>
+		public float TimeLeft { get; internal set; }
+
+		public ePickups Type
+		{
+			get { return m_Pickup.m_Type; }
+		}
+
+		public void ExtraTime(float pTime)
+		{
+			TimeLeft += pTime;
+		}
+
+		public void AddTime(float pTime)
+		{
+			ExtraTime(pTime);
+		}
+
+		/// <summary>
+		/// Spends the time left, so the pickup ends on the next frame unless it is ended before.
+		/// </summary>
+		public void StopCooldown()
+		{
+			TimeLeft = 0f;
+		}
+	}
+
+	public List<Pickup> m_Pickups = new List<Pickup>();
+
+	private readonly List<PickupHandler> m_Active = new List<PickupHandler>();
+
+	public bool Skateboard { get; private set; }
+
+	public bool DoubleJump { get; private set; }
+
+	public bool Invincibility { get; private set; }
+
+	public Pickup FindPickupFromTag(string pTag)
+	{
+		return m_Pickups.Find(p => p.m_Tag == pTag);
+	}
+
+	public float GetUpgradedDuration(Pickup pPickup)
+	{
+		return pPickup.m_Duration * OutfitPowerManager.Instance.PickupPower(pPickup.m_Type);
+	}
+
+	public PickupHandler GetActivePickupHandler(ePickups pType)
+	{
+		return m_Active.Find(h => h.Type == pType);
+	}
+
+	/// <summary>
+	/// Picks up what the tag names, started by pObject (null when the game gives it). A timed pickup already
+	/// running starts its time again.
+	/// </summary>
+	public PickupHandler OnPickup(PickupBase pObject, string pTag, bool pFromTrack = true)
+	{
+		Pickup lPickup = FindPickupFromTag(pTag);
+		if (lPickup == null)
+		{
+			Debug.LogError("[PickupManager] No pickup tagged " + pTag);
+			return null;
+		}
+		if (lPickup.m_Duration <= 0f)
+		{
+			Runner("PickupCollect_" + lPickup.m_Type, null);
+			return null;
+		}
+		PickupHandler lHandler = GetActivePickupHandler(lPickup.m_Type);
+		bool lNew = lHandler == null;
+		if (lNew)
+		{
+			lHandler = new PickupHandler() { m_Pickup = lPickup };
+			m_Active.Add(lHandler);
+		}
+		lHandler.ParentObject = pObject;
+		lHandler.Duration = lHandler.TimeLeft = GetUpgradedDuration(lPickup);
+		if (lNew)
+		{
+			SetFlag(lPickup.m_Type, true);
+			Runner("PickupCallback_" + lPickup.m_Type, true);
+		}
+		return lHandler;
+	}
+
+	public void PausePickups(bool pPause)
+	{
+		foreach (PickupHandler lHandler in m_Active)
+		{
+			lHandler.m_Paused = pPause;
+		}
+	}
+
+	public void PausePickup(ePickups pType, bool pPause)
+	{
+		PickupHandler lHandler = GetActivePickupHandler(pType);
+		if (lHandler != null)
+		{
+			lHandler.m_Paused = pPause;
+		}
+	}
+
+	/// <summary>
+	/// Ends the pickup of that type now; pCallback says whether the runner is told.
+	/// </summary>
+	public void EndPickup(ePickups pType, bool pCallback)
+	{
+		PickupHandler lHandler = GetActivePickupHandler(pType);
+		if (lHandler != null)
+		{
+			End(lHandler, pCallback);
+		}
+	}
+
+	public void ClearPickups()
+	{
+		foreach (PickupHandler lHandler in m_Active.ToArray())
+		{
+			End(lHandler, true);
+		}
+	}
+
+	void Update()
+	{
+		foreach (PickupHandler lHandler in m_Active.ToArray())
+		{
+			if (lHandler.m_Paused)
+			{
+				continue;
+			}
+			lHandler.TimeLeft -= Time.deltaTime;
+			if (lHandler.TimeLeft <= 0f)
+			{
+				End(lHandler, true);
+			}
+		}
+	}
+
+	private void End(PickupHandler pHandler, bool pCallback)
+	{
+		if (!m_Active.Remove(pHandler))
+		{
+			return;
+		}
+		SetFlag(pHandler.Type, false);
+		if (pCallback)
+		{
+			Runner("PickupCallback_" + pHandler.Type, false);
+		}
+	}
+
+	/// <summary>
+	/// The flags change before the runner is called: its callbacks read them.
+	/// </summary>
+	private void SetFlag(ePickups pType, bool pState)
+	{
+		switch (pType)
+		{
+		case ePickups.Skateboard:
+			Skateboard = pState;
+			break;
+		case ePickups.DoubleJump:
+			DoubleJump = pState;
+			break;
+		}
+	}
+
+	private void Runner(string pMessage, object pValue)
+	{
+		HugoController lRunner = HugoController.Instance;
+		if (lRunner != null)
+		{
+			lRunner.SendMessage(pMessage, pValue, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}

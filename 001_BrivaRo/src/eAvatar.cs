@@ -1,0 +1,9 @@
+/// <summary>
+/// The characters, in the order of CharacterManager.CharacterNames (their store items are "Character%02d").
+/// </summary>
+public enum eAvatar
+{
+	Troll,
+	Ronaldo,
+	Hugo
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Everyplay SDK, which records gameplay video on the device: no recorder stands behind it, so
+// each call is logged and nothing is recorded.
+using UnityEngine;
+
+public static class Everyplay
+{
+	public static void StopRecording() { Debug.Log("[Everyplay] StopRecording"); }
+}
