@@ -63,6 +63,9 @@ static class Program
 				Vector2 lDirection = rest == "left" ? new Vector2(-1, 0) : rest == "right" ? new Vector2(1, 0) : rest == "up" ? new Vector2(0, 1) : new Vector2(0, -1);
 				EngineHost.Swipe(lCentre, lCentre + lDirection * (Screen.height * 0.2f), 4);
 				return true;
+			case "tilt":
+				EngineHost.Tilt(Float(rest));
+				return true;
 			case "press":
 			case "release":
 				foreach (string k in lWords)

@@ -64,6 +64,14 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		set { User.Instance.SetSetting("TutorialComplete", value); }
 	}
 
+	/// <summary>
+	/// The run's camera views go to CameraController: the behaviour of that name, blended in when pTransition is set.
+	/// </summary>
+	public void SetCameraBehaviour(string pName, bool pTransition)
+	{
+		CameraController.Instance.BeginUse(pName, pTransition);
+	}
+
 	void Start()
 	{
 		StartCoroutine(StartUp());

@@ -523,6 +523,7 @@ namespace UnityEngine
 			TickCoroutines();
 			TickInvokes();
 			Each("LateUpdate");
+			Camera.RenderAll();
 			GuiPass(EventType.Repaint);
 			s_EndOfFrame = true;
 			TickCoroutines();

@@ -33,6 +33,7 @@ namespace UnityEngine
 			Input.Reset();
 			Application.Reset();
 			GUI.Reset();
+			Shader.Reset();
 			Application.persistentDataPath = dataPath;
 			PlayerPrefs.Reset();
 			Screen.width = 1080;
@@ -111,6 +112,9 @@ namespace UnityEngine
 			Input.QueueTouches(new Vector2[0]);
 		}
 
+		/// <summary>Tilts the device sideways: Input.acceleration.x.</summary>
+		public static void Tilt(float x) { Input.acceleration = new Vector3(x, Input.acceleration.y, Input.acceleration.z); }
+
 		/// <summary>Sends NGUI's click to the active object of that name (or path); false if there is none.</summary>
 		public static bool Click(string objectName) { return Send(objectName, "OnClick", null); }
 
@@ -163,13 +167,14 @@ namespace UnityEngine
 
 		public static bool HasQuit { get { return Application.s_Quitting; } }
 
-		/// <summary>What a repaint shows now: the NGUI panels, then the IMGUI controls.</summary>
+		/// <summary>What a repaint shows now: the NGUI panels, the IMGUI controls, then the cameras and shader globals.</summary>
 		public static string ScreenText()
 		{
 			StringBuilder lText = new StringBuilder();
 			NGUIScreen.Describe(lText);
 			Engine.GuiPass(EventType.Repaint);
 			foreach (string lLine in GUI.s_LastFrame) lText.AppendLine(lLine);
+			Camera.Describe(lText);
 			return lText.ToString();
 		}
 	}
