@@ -96,7 +96,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		lLoadingBar.value = 0f;
 		float lStartTime = Time.unscaledTime;
 
-		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay() };
+		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay(), MissionManager.Instance.LoadMissions() };
 		for (int i = 0; i < lSteps.Count; i++)
 		{
 			yield return StartCoroutine(lSteps[i]);

@@ -1,0 +1,22 @@
+/// <summary>
+/// One toast for ToastManager: its text, and the progress it reports, current of target.
+/// </summary>
+public class ToastMessageData
+{
+	public string m_Text;
+	public int m_Target;
+	public int m_Current;
+
+	/// <summary>
+	/// A mission's toast. The icon sprite is not shown (there is no art), and the three references between are
+	/// passed as null by the callers.
+	/// </summary>
+	public static ToastMessageData CreateMessage(string pText, string pSpriteName, object pUnused1, object pUnused2, object pUnused3, int pTarget, int pCurrent)
+	{
+		ToastMessageData lMessage = new ToastMessageData();
+		lMessage.m_Text = pText;
+		lMessage.m_Target = pTarget;
+		lMessage.m_Current = pCurrent;
+		return lMessage;
+	}
+}
