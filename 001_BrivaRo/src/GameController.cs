@@ -70,6 +70,14 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		set { User.Instance.SetSetting("TutorialComplete", value); }
 	}
 
+	/// <summary>
+	/// The run's camera views go to CameraController: the behaviour of that name, blended in when pTransition is set.
+	/// </summary>
+	public void SetCameraBehaviour(string pName, bool pTransition)
+	{
+		CameraController.Instance.BeginUse(pName, pTransition);
+	}
+
 	void Start()
 	{
 		StartCoroutine(StartUp());
@@ -102,7 +110,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		lLoadingBar.value = 0f;
 		float lStartTime = Time.unscaledTime;
 
-		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay() };
+		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay(), MissionManager.Instance.LoadMissions() };
 		for (int i = 0; i < lSteps.Count; i++)
 		{
 			yield return StartCoroutine(lSteps[i]);

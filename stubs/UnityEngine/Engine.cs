@@ -530,6 +530,7 @@ namespace UnityEngine
 			TickInvokes();
 			TickAnimations();
 			Each("LateUpdate");
+			Camera.RenderAll();
 			GuiPass(EventType.Repaint);
 			s_EndOfFrame = true;
 			TickCoroutines();
