@@ -154,6 +154,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		UI.Instance.ResetValues();
 		PickupManager.Instance.ClearPickups();
 		endlessController.BeginTrack();
+		CameraController.Instance.mainCamera.gameObject.SetActive(true);
 		HugoController lRunner = HugoController.Instance;
 		lRunner.NewGame();
 		lRunner.SetPositionAndOrientation(Vector3.zero);

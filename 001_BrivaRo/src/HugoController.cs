@@ -3130,7 +3130,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private string GetCutsceneTheme(ResourceMan.Context pThemeContext)
+	private string GetCutsceneTheme(ResMan.Context pThemeContext)
 	{
 		if (pThemeContext.count >= 2)
 		{
@@ -3837,7 +3837,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			dictionary.Add("Distance", Distance.ToString("f0"));
 			dictionary.Add("DistanceUnscaled", DistanceUnscaled.ToString("f0"));
 			dictionary.Add("DrivingVelocity", DrivingVelocity.ToString("f1"));
-			MetricsManager.LogEvent("GamePlay", "Death", dictionary);
+			BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", dictionary);
 			SetState(eState.Damaged);
 		}
 	}

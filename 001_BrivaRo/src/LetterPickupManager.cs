@@ -9,7 +9,7 @@ using BrivaRo;
 using BrivaRo.Metrics;
 
 
-using FuzzNetClient.Store.Core;
+using SelnoRelClient.Store.Core;
 
 
 /// <summary>
@@ -258,7 +258,7 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
                     if (lCurrentDay != lPlayerDay)
                     {
                         SingletonMonoBehaviour<User>.Instance.SetSetting(REWARDED_KEY, false);
-                        MetricsManager.LogEvent("Misc", "DailyWord_Start");
+                        BrivaRo.Metrics.MetricsManager.LogEvent("Misc", "DailyWord_Start");
                        
                         bool completedLastChallenge;
                         long lastCompleteTimestamp;
@@ -282,7 +282,7 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
                         else
                         {
                             //if we didnt complete the last challenge, restart streak
-                            MetricsManager.LogEvent("DailyChallengeStreak", "LastStreakDays", new Dictionary<string, object>() { { "LastStreakDays", DailyChallengeIndex } });
+                            BrivaRo.Metrics.MetricsManager.LogEvent("DailyChallengeStreak", "LastStreakDays", new Dictionary<string, object>() { { "LastStreakDays", DailyChallengeIndex } });
                             DailyChallengeIndex = 0;
                             SingletonMonoBehaviour<User>.Instance.SetSetting("DailyChallenge_CurrentIndex", DailyChallengeIndex);
                         }
@@ -435,7 +435,7 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
                     type = "Icon_Graphic_MysteryBox_gold";
                 }
 
-				MetricsManager.LogEvent("Misc", "DailyWord_Complete");
+				BrivaRo.Metrics.MetricsManager.LogEvent("Misc", "DailyWord_Complete");
 
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_completeDailyChallenge, 1);
                 SingletonMonoBehaviour<User>.Instance.SetSetting("DailyChallengeComplete", true);

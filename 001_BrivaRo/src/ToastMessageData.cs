@@ -19,4 +19,14 @@ public class ToastMessageData
 		lMessage.m_Current = pCurrent;
 		return lMessage;
 	}
+
+	/// <summary>
+	/// A letter of the daily word: pDisplay is the letters collected, the colour marker, then those to come, so
+	/// the progress is where the marker stands. No icon or sound is played.
+	/// </summary>
+	public static ToastMessageData CreateDailyWord(string pDisplay, string pWord, object pIcon, UnityEngine.AudioClip pSound)
+	{
+		int lCollected = pDisplay.IndexOf('[');
+		return CreateMessage(pDisplay, null, null, null, null, pWord.Length, lCollected < 0 ? pWord.Length : lCollected);
+	}
 }

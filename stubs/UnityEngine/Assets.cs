@@ -34,6 +34,25 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
+	/// <summary>Unity calls these around serialising the object, and after the view loader has set its fields.</summary>
+	public interface ISerializationCallbackReceiver
+	{
+		void OnBeforeSerialize();
+		void OnAfterDeserialize();
+	}
+
+	/// <summary>Assets packed apart from the player, looked up by name (Unity 4's Load).</summary>
+	public class AssetBundle : Object
+	{
+		internal readonly System.Collections.Generic.Dictionary<string, Object> m_Assets = new System.Collections.Generic.Dictionary<string, Object>();
+
+		public Object Load(string name, Type type)
+		{
+			Object lAsset;
+			return m_Assets.TryGetValue(name, out lAsset) && type.IsInstanceOfType(lAsset) ? lAsset : null;
+		}
+	}
+
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }

@@ -187,6 +187,7 @@ namespace UnityEngine
 				}
 				lField.SetValue(target, Convert(p.Value, lField.FieldType, context));
 			}
+			if (target is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)target).OnAfterDeserialize();
 		}
 
 		/// <summary>Sets one serialised field from JSON text, as the inspector would.</summary>
