@@ -119,6 +119,8 @@ public class UI : SingletonMonoBehaviour<UI>
 		SingletonMonoBehaviour<PickupManager>.Instance.ClearPickups();
 		GameController.Instance.endlessController.ClearTrack();
 		GameController.Instance.state = GameController.State.MainMenu;
+		CameraController.Instance.mainCamera.gameObject.SetActive(true);
+		CameraController.Instance.BeginUse(CameraController.Instance.defaultBehaviour, false);
 		DisplayPanel("MainMenu", true);
 	}
 
