@@ -33,9 +33,13 @@ public class HUDEndlessPage : UISingletonScreen<HUDEndlessPage>
 		}
 	}
 
+	/// <summary>
+	/// The tutorial's last text stays up for a while.
+	/// </summary>
 	public void TutorialComplete()
 	{
-		GetLabel("ManagedLabel Tutorial").text = string.Empty;
+		UILabel lLabel = GetLabel("ManagedLabel Tutorial");
+		Show("ManagedLabel Tutorial", lLabel.text);
 	}
 
 	/// <summary>
