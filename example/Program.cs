@@ -32,7 +32,7 @@ static class Program
 			Console.WriteLine("> " + lLine);
 			string[] lArgs = lLine.Split(new[] { ' ' }, 2);
 			string lRest = lArgs.Length > 1 ? lArgs[1] : "";
-			if (!lLoaded && lArgs[0] != "platform" && lArgs[0] != "server")
+			if (!lLoaded && lArgs[0] != "platform" && lArgs[0] != "server" && lArgs[0] != "ad")
 			{
 				EngineHost.LoadView("Main");
 				lLoaded = true;
@@ -100,6 +100,11 @@ static class Program
 			case "server":
 				string[] lServer = rest.Split(new[] { ' ' }, 2);
 				EngineHost.SetServerData(lServer[0], lServer.Length > 1 ? lServer[1] : null);
+				return true;
+			case "ad":
+				if (lWords.Length < 2 || (lWords[1] != "interstitial" && lWords[1] != "video")) return false;
+				if (lWords.Length > 2 && lWords[2] != "none" && lWords[2] != "skip") return false;
+				EngineHost.SetAd(lWords[0], lWords[1], lWords.Length > 2 ? lWords[2] : "ready");
 				return true;
 			case "log":
 				Debug.Log(rest);

@@ -285,6 +285,7 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 		// The whitelist applies only to the update just handled; the next update starts with no
 		// filter.
 		this._providerWhitelist = null;
+		MoonBugUpdate();
 	}
 	
 	/// <summary>

@@ -9,6 +9,8 @@ public class UI : SingletonMonoBehaviour<UI>
 {
 	public UIProgressBar m_LoadingBar;
 
+	private IAdManager m_AdManager;
+
 	/// <summary>
 	/// The top-level panels: those with no other panel between them and the UI.
 	/// </summary>
@@ -84,6 +86,20 @@ public class UI : SingletonMonoBehaviour<UI>
 	public UITexture GetTexture(string pName)
 	{
 		return Find<UITexture>(pName);
+	}
+
+	void Start()
+	{
+		m_AdManager = new SelnoRelAdManager();
+		GameController.Instance.PauseCallback += m_AdManager.handleActiveStateChange;
+	}
+
+	/// <summary>
+	/// Shows the interstitial placement's ad, if one is ready and its cooldown has passed.
+	/// </summary>
+	public void ShowInterstitial()
+	{
+		m_AdManager.showAd(HugoAdverts.AdSector.INTERSTITIAL, null);
 	}
 
 	public void ExitApplicationCallback()

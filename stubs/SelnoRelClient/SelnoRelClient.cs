@@ -58,6 +58,7 @@ namespace SelnoRelClient
 			}
 			else
 			{
+				Debug.Log("[SelnoRel] " + lName + " answered");
 				SelnoRelObject lResponse = request.CreateResponse();
 				lResponse.Deserialise(JsonTree.Parse(lJson) as Dictionary<string, object>);
 				request.selnorelResponse = lResponse;

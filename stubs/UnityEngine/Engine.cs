@@ -23,6 +23,8 @@ namespace UnityEngine
 		/// <summary>Set while a view is built as a prefab: its objects stay out of the scene.</summary>
 		internal static bool s_BuildingAsset;
 		static bool s_EndOfFrame;
+		/// <summary>What a stand-in leaves for the start of the next frame, such as an ad closing.</summary>
+		internal static Action s_NextFrame;
 
 		internal static void Reset()
 		{
@@ -35,6 +37,7 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			s_Suspend = 0;
 			s_BuildingAsset = false;
+			s_NextFrame = null;
 		}
 
 		internal static void Register(GameObject go)
@@ -515,6 +518,9 @@ namespace UnityEngine
 
 		internal static void RunFrame(float dt)
 		{
+			Action lNext = s_NextFrame;
+			s_NextFrame = null;
+			if (lNext != null) lNext();
 			Time.BeginFrame(dt);
 			Input.BeginFrame();
 			RunStarts();

@@ -40,6 +40,7 @@ namespace UnityEngine
 			Log.Clear();
 			OverlayPath = null;
 			s_ServerData.Clear();
+			AdNetwork.Reset();
 		}
 
 		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
@@ -63,6 +64,12 @@ namespace UnityEngine
 			string lJson;
 			return s_ServerData.TryGetValue(requestType, out lJson) ? lJson : null;
 		}
+
+		/// <summary>
+		/// Whether an ad network (AdMob, Chartboost, Flurry, UnityAds) has an ad of a kind ("interstitial" or
+		/// "video") for the game to load: "ready", "skip" (the player closes the next one early) or "none".
+		/// </summary>
+		public static void SetAd(string network, string kind, string state) { AdNetwork.Set(network, kind, state); }
 
 		public static void Seed(int seed) { Random.Seed(seed); }
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }

@@ -6,7 +6,8 @@
 //   { "name": "UI", "active": true, "layer": 5, "tag": "T", "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],
 //     "components": [ { "type": "UILabel", "enabled": true, "mText": "Hi" } ], "children": [ ... ] }
 // An object { "view": "Other" } (with an optional "name" and "active") builds the view Other in its place.
-// A reference is "path/in/view" or "view:Other", with "#Type" to pick a component; an object is an inline asset.
+// A reference is "path/in/view" or "view:Other", with "#Type" to pick a component; an object is an inline asset;
+// "resource:Path" is what Resources.Load gives for Path (a text file for a TextAsset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -228,6 +229,7 @@ namespace UnityEngine
 				return lAsset;
 			}
 			string lRef = v.GetString(), lComponentType = null;
+			if (lRef.StartsWith("resource:")) return Resources.Load(lRef.Substring(9), t);
 			int lHash = lRef.IndexOf('#');
 			if (lHash >= 0)
 			{
