@@ -24,6 +24,8 @@ namespace UnityEngine
 		/// <summary>Set while a view is built as a prefab: its objects stay out of the scene.</summary>
 		internal static bool s_BuildingAsset;
 		static bool s_EndOfFrame;
+		/// <summary>What a stand-in leaves for the start of the next frame, such as an ad closing.</summary>
+		internal static Action s_NextFrame;
 
 		internal static void Reset()
 		{
@@ -38,6 +40,7 @@ namespace UnityEngine
 			s_BuildingAsset = false;
 			s_Animations.Clear();
 			Physics.Reset();
+			s_NextFrame = null;
 		}
 
 		internal static void Register(GameObject go)
@@ -521,6 +524,9 @@ namespace UnityEngine
 
 		internal static void RunFrame(float dt)
 		{
+			Action lNext = s_NextFrame;
+			s_NextFrame = null;
+			if (lNext != null) lNext();
 			Time.BeginFrame(dt);
 			Input.BeginFrame();
 			RunStarts();

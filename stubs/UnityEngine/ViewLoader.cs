@@ -7,8 +7,8 @@
 //     "components": [ { "type": "UILabel", "enabled": true, "mText": "Hi" } ], "children": [ ... ] }
 // An object { "view": "Other" } (with an optional "name" and "active") builds the view Other in its place.
 // A reference is "path/in/view" (a view built inside another also finds the paths of the one around it) or
-// "view:Other", with "#Type" to pick a component; an object is an inline asset
-// (its "name" names it).
+// "view:Other", with "#Type" to pick a component; an object is an inline asset (its "name" names it);
+// "resource:Path" is what Resources.Load gives for Path (a text file for a TextAsset).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -250,6 +250,7 @@ namespace UnityEngine
 				return lAsset;
 			}
 			string lRef = v.GetString(), lComponentType = null;
+			if (lRef.StartsWith("resource:")) return Resources.Load(lRef.Substring(9), t);
 			int lHash = lRef.IndexOf('#');
 			if (lHash >= 0)
 			{
