@@ -1,5 +1,7 @@
+using UnityEngine;
+
 /// <summary>
-/// The mystery boxes a player can win.
+/// The mystery boxes a player can win: the prize table of each type of box.
 /// </summary>
 public class MysteryBoxManager : SingletonMonoBehaviour<MysteryBoxManager>
 {
@@ -7,5 +9,13 @@ public class MysteryBoxManager : SingletonMonoBehaviour<MysteryBoxManager>
 	{
 		Normal,
 		Super
+	}
+
+	[Tooltip("The prize table of each type of box, in the order of EMysteryBoxType")]
+	public MysteryBoxPrizeDistribution[] m_PrizeDistributions = new MysteryBoxPrizeDistribution[0];
+
+	public MysteryBoxPrizeDistribution GetPrizeDistribution(EMysteryBoxType pType)
+	{
+		return m_PrizeDistributions[(int)pType];
 	}
 }

@@ -173,12 +173,16 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Fades the screen to the colour (pIn) or back from it.
+	/// Fades the screen to the colour (pIn) or back from it, then calls pOnDone.
 	/// </summary>
-	public void FadeScreen(bool pIn, Color pColour)
+	public void FadeScreen(bool pIn, Color pColour, System.Action pOnDone = null)
 	{
 		GetSprite("ManagedSprite Fade").color = pColour;
 		DisplayPanel("Fade", pIn);
+		if (pOnDone != null)
+		{
+			pOnDone();
+		}
 	}
 
 	/// <summary>

@@ -12,5 +12,6 @@ public enum ePickups
 	DoubleJump,
 	Skateboard,
 	Coin,
-	LetterPickup
+	LetterPickup,
+	Token
 }

@@ -69,7 +69,8 @@ namespace FuzzNetClient
 
 		public static long DateTimeToEpoch(DateTime time) { return (long)(time.ToUniversalTime() - kEpoch).TotalMilliseconds; }
 
-		public static DateTime EpochToDateTime(long epoch) { return kEpoch.AddMilliseconds(epoch); }
+		/// <summary>The UTC time of an epoch value: milliseconds, or seconds when inSeconds is set.</summary>
+		public static DateTime EpochToDateTime(long epoch, bool inSeconds = false) { return inSeconds ? kEpoch.AddSeconds(epoch) : kEpoch.AddMilliseconds(epoch); }
 
 		/// <summary>The last millisecond of the day the time falls in.</summary>
 		public static long GetEndOfDay(DateTime time) { return DateTimeToEpoch(time.Date.AddDays(1)) - 1; }

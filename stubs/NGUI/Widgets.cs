@@ -73,6 +73,9 @@ public class UIProgressBar : UIWidget
 
 public class UISlider : UIProgressBar { }
 
+/// <summary>A sprite sheet; nothing is drawn here, so it holds nothing.</summary>
+public class UIAtlas : MonoBehaviour { }
+
 /// <summary>Runs its onClick delegates when clicked while enabled; UIButton.current is the button meanwhile.</summary>
 public class UIButton : UIWidget
 {

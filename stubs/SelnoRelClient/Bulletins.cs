@@ -61,3 +61,32 @@ namespace SelnoRelClient.HugoTrollRace2.GameBulletins
 	/// <summary>A sale pushed from the server.</summary>
 	public class PushSalesBulletin : SelnoRelClient.Bulletin.Core.Bulletin { }
 }
+
+namespace SelnoRelClient.HugoTrollRace2.DailyEventBulletins
+{
+	/// <summary>A day's event pushed from the server; "EventType" names its kind.</summary>
+	public class DailyEventBulletin : SelnoRelClient.Bulletin.Core.Bulletin
+	{
+		public enum eType
+		{
+			character,
+			MysteryBoxBonus
+		}
+
+		public eType type { get; set; }
+
+		public override void Deserialise(Dictionary<string, object> data)
+		{
+			base.Deserialise(data);
+			object lType;
+			type = data.TryGetValue("EventType", out lType) && lType != null ? (eType)System.Enum.Parse(typeof(eType), lType.ToString()) : eType.character;
+		}
+
+		public override Dictionary<string, object> ToDictionary()
+		{
+			Dictionary<string, object> lData = base.ToDictionary();
+			lData["EventType"] = type.ToString();
+			return lData;
+		}
+	}
+}

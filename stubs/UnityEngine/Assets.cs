@@ -80,3 +80,10 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine.Serialization
+{
+	/// <summary>The name a field was saved under before it was renamed; no saved view here uses an old name.</summary>
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Where the game's own MoonBug toggles go: the slot of MoonBug.AddToggle, -1 taking the first free one.
+/// </summary>
+public static class MoonBugMenus
+{
+	public const int Techincal = -1;
+}
