@@ -35,6 +35,11 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	private State m_State = State.Intro;
 
+	/// <summary>
+	/// How much track decoration the settings ask for; the optimisation page sets it.
+	/// </summary>
+	public DecorationLevel decorationLevel = DecorationLevel.Fantastic;
+
 	public State state
 	{
 		get { return m_State; }

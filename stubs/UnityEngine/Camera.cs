@@ -14,6 +14,17 @@ namespace UnityEngine
 		internal float m_CullingFieldOfView;
 		internal float m_RenderingFieldOfView;
 
+		/// <summary>The first enabled camera on an active object tagged "MainCamera"; null if there is none.</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in Object.FindObjectsOfType<Camera>())
+					if (c.enabled && c.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+
 		/// <summary>No custom matrix is kept, so there is nothing to reset.</summary>
 		public void ResetWorldToCameraMatrix() { }
 		public void ResetProjectionMatrix() { }
