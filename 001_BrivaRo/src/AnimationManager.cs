@@ -66,6 +66,14 @@ public class AnimationManager : MonoBehaviour
 		return m_Animation[pName];
 	}
 
+	/// <summary>
+	/// The clip of that name; null if the character has none.
+	/// </summary>
+	public AnimationClip FindAnimationClip(string pName)
+	{
+		return m_Animation.GetClip(pName);
+	}
+
 	public void PlayAnimationInstant(string pName)
 	{
 		PlayAnimation(ePLayType.Instant, pName);

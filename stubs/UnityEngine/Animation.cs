@@ -25,6 +25,9 @@ namespace UnityEngine
 		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+
+		/// <summary>As Unity's tracked references: true while the state exists.</summary>
+		public static implicit operator bool(AnimationState state) { return !ReferenceEquals(state, null); }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
