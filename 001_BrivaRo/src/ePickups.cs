@@ -12,6 +12,5 @@ public enum ePickups
 	DoubleJump,
 	Skateboard,
 	Coin,
-	LetterPickup,
-	Token
+	LetterPickup
 }
