@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows the queued toasts one at a time on the Toast panel, its text and progress labels filled from the
-/// message, each for m_DisplayTime seconds; then hides the panel.
+/// message (no progress for a target of 0), each for m_DisplayTime seconds; then hides the panel.
 /// </summary>
 public class ToastManager : SingletonMonoBehaviour<ToastManager>
 {
@@ -34,7 +34,7 @@ public class ToastManager : SingletonMonoBehaviour<ToastManager>
 			ToastMessageData lMessage = m_Queue.Dequeue();
 			UI.Instance.DisplayPanel("Toast", true);
 			UI.Instance.GetLabel("ManagedLabel ToastText").text = lMessage.m_Text;
-			UI.Instance.GetLabel("ManagedLabel ToastProgress").text = lMessage.m_Current + "/" + lMessage.m_Target;
+			UI.Instance.GetLabel("ManagedLabel ToastProgress").text = lMessage.m_Target > 0 ? lMessage.m_Current + "/" + lMessage.m_Target : "";
 			m_TimeLeft = m_DisplayTime;
 		}
 	}

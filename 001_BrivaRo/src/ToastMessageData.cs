@@ -19,4 +19,12 @@ public class ToastMessageData
 		lMessage.m_Current = pCurrent;
 		return lMessage;
 	}
+
+	/// <summary>
+	/// An award's tier reached: the award's title, with no progress.
+	/// </summary>
+	public static ToastMessageData CreateAward(string pTitle)
+	{
+		return CreateMessage(pTitle, null, null, null, null, 0, 0);
+	}
 }

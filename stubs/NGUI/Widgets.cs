@@ -9,9 +9,27 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
+	/// <summary>Where an edge sits: at relative (0 the target's left or bottom, 1 its right or top) plus absolute pixels.</summary>
+	[Serializable]
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+
+		public AnchorPoint() { }
+		public AnchorPoint(float relative) { this.relative = relative; }
+	}
+
 	[SerializeField] protected float mAlpha = 1f;
 
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+
 	public virtual float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+
+	/// <summary>Places the edges by their anchors; nothing has a size or is drawn here, so nothing moves.</summary>
+	public void UpdateAnchors() { }
 }
 
 public class UIWidget : UIRect

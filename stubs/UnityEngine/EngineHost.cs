@@ -42,6 +42,7 @@ namespace UnityEngine
 			OverlayPath = null;
 			s_ServerData.Clear();
 			AdNetwork.Reset();
+			global::FB.Reset();
 		}
 
 		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
