@@ -17,7 +17,7 @@ public class MissionTests
 
 	/// <summary>
 	/// The game started on this data (a new folder for null) with this pool set in the inspector, if any, up to the
-	/// frame after the start-up steps load the missions.
+	/// frame after the start-up steps load the missions and the awards that count them.
 	/// </summary>
 	static string Start(string pData, params string[] pPool)
 	{
@@ -27,7 +27,7 @@ public class MissionTests
 		{
 			EngineHost.SetField("MissionManager", "MissionManager", "m_MissionPool", "[" + string.Join(",", pPool) + "]");
 		}
-		EngineHost.RunFrames(2);
+		EngineHost.RunFrames(3);
 		return lData;
 	}
 
@@ -80,6 +80,9 @@ public class MissionTests
 		Assert.Contains("== panel Toast ==\n  | Use 3 skateboards\n  | 3/3", lScreen.Replace("\r", ""));
 		Assert.Equal(1, Missions.GetTotalCompleteMissions());
 
+		// Then the toast of the award for a first mission complete.
+		EngineHost.RunFrames(4, 1f);
+		Assert.Contains("== panel Toast ==\n  | Mission Master", EngineHost.ScreenText().Replace("\r", ""));
 		EngineHost.RunFrames(4, 1f);
 		Assert.False(ToastShown());
 		Missions.IncrementMissionScore(Mission.EObjectiveType.k_useSkateboards, 1);

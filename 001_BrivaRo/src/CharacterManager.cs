@@ -29,6 +29,22 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 
 	public ParticleSystem m_SkateboardTrail;
 
+	/// <summary>
+	/// An outfit of a character: the store items it is made of.
+	/// </summary>
+	[System.Serializable]
+	public class Outfit
+	{
+		public eAvatar m_Character;
+		public string[] m_Items;
+	}
+
+	[Tooltip("The store's skateboards by item name; the first AwardModel.kStartingBoardCount are owned from the start")]
+	public string[] m_SkateboardItems = new string[0];
+
+	[Tooltip("The characters' outfits")]
+	public Outfit[] m_Outfits = new Outfit[0];
+
 	public int CharacterIndex
 	{
 		get { return m_CharacterIndex; }
@@ -90,5 +106,29 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	public void SetBonusCharacterUnlocked()
 	{
 		User.Instance.SetSetting("UnlockedHugo", true);
+	}
+
+	/// <summary>
+	/// The skateboards the player owns: the starting ones, and those bought.
+	/// </summary>
+	public int FindOwnedSkateboardCount()
+	{
+		int lCount = 0;
+		for (int i = 0; i < m_SkateboardItems.Length; i++)
+		{
+			if (i < AwardModel.kStartingBoardCount || User.Instance.CheckPurchase(m_SkateboardItems[i]))
+			{
+				lCount++;
+			}
+		}
+		return lCount;
+	}
+
+	/// <summary>
+	/// The character's outfits whose items are all bought.
+	/// </summary>
+	public Outfit[] FindFullOwnedOutfits(eAvatar pCharacter)
+	{
+		return System.Array.FindAll(m_Outfits, o => o.m_Character == pCharacter && System.Array.TrueForAll(o.m_Items, User.Instance.CheckPurchase));
 	}
 }

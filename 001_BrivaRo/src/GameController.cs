@@ -115,7 +115,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		lLoadingBar.value = 0f;
 		float lStartTime = Time.unscaledTime;
 
-		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay(), MissionManager.Instance.LoadMissions() };
+		List<IEnumerator> lSteps = new List<IEnumerator>() { RecordFirstPlay(), MissionManager.Instance.LoadMissions(), LoadAwards() };
 		for (int i = 0; i < lSteps.Count; i++)
 		{
 			yield return StartCoroutine(lSteps[i]);
@@ -131,6 +131,15 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		state = State.MainMenu;
 		UI.Instance.DisplayPanel("MainMenu", true);
 		BackButtonFN = UI.Instance.ExitApplicationCallback;
+	}
+
+	/// <summary>
+	/// The awards come back with their saved progress, after the missions that they count.
+	/// </summary>
+	private IEnumerator LoadAwards()
+	{
+		AwardManager.Instance.Load();
+		yield break;
 	}
 
 	/// <summary>

@@ -139,7 +139,7 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
 
 	/// <summary>
 	/// Makes the call on each active mission that it is for. A mission it completes is counted and saved again,
-	/// now that it has latched its completion.
+	/// now that it has latched its completion, and the awards see the new count.
 	/// </summary>
 	private void Call(Predicate<Mission> pFor, Action<Mission> pCall)
 	{
@@ -155,6 +155,7 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
 			{
 				User.Instance.IncrementSetting(kCompleteMissionsSetting, 1);
 				SaveActiveMissionGroups();
+				AwardManager.Instance.OnMissionComplete();
 			}
 		}
 	}

@@ -17,6 +17,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_Score;
 	public int m_Distance;
 	public int m_Tokens;
+	public int m_Coins;
 
 	public HUDEndlessPage GetHUDEndlessPage
 	{
@@ -155,6 +156,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		m_Score = 0;
 		m_Distance = 0;
 		m_Tokens = 0;
+		m_Coins = 0;
 		UpdateValues();
 	}
 

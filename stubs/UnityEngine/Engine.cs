@@ -171,7 +171,7 @@ namespace UnityEngine
 				string[] lParts = name.TrimStart('/').Split(new[] { '/' }, 2);
 				foreach (GameObject go in LiveObjects())
 				{
-					if (go.transform.parent != null || go.name != lParts[0]) continue;
+					if ((name.StartsWith("/") && go.transform.parent != null) || go.name != lParts[0]) continue;
 					Transform t = lParts.Length > 1 ? go.transform.Find(lParts[1]) : go.transform;
 					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 				}
