@@ -43,6 +43,7 @@ namespace UnityEngine
 			s_ServerData.Clear();
 			AdNetwork.Reset();
 			global::LocalNotificationsAndroid.Reset();
+			global::FB.Reset();
 		}
 
 		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
