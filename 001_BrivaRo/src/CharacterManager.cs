@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 {
-	public string[] CharacterNames = new string[] { "Troll", "Ronaldo", "Hugo" };
+	public string[] CharacterNames = new string[] { "Hugo", "Ronaldo" };
 
 	/// <summary>
 	/// 0 speaks with the default voice, 1 with Ronaldo's.

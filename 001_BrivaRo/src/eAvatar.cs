@@ -3,7 +3,6 @@
 /// </summary>
 public enum eAvatar
 {
-	Troll,
-	Ronaldo,
-	Hugo
+	Hugo = 0,
+	Ronaldo = 1
 }
