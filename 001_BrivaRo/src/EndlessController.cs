@@ -46,6 +46,7 @@ public class EndlessController : MonoBehaviour
 		m_TutorialPending = !GameController.Instance.tutorialComplete;
 		m_NextPiece = 0;
 		m_NextPieceZ = 0f;
+		PlaceholderPickupMgr.Instance.NewRun();
 		LayPieces(0f);
 	}
 
@@ -116,6 +117,7 @@ public class EndlessController : MonoBehaviour
 			}
 			TrackNodeLayerMgr lPiece = Instantiate(lPrefab);
 			lPiece.transform.position = new Vector3(0f, 0f, m_NextPieceZ);
+			PlaceholderPickupMgr.Instance.FillPlaceholders(lPiece.transform);
 			m_ActivePieces.Add(lPiece);
 			m_NextPieceZ += lPiece.m_Length;
 		}
@@ -159,6 +161,15 @@ public class EndlessController : MonoBehaviour
 			}
 		}
 		Debug.Log("[EndlessController] " + pType + ": lane items hidden from " + lStart.ToString("f1") + " to " + lEnd.ToString("f1"));
+	}
+
+	/// <summary>
+	/// Hides a lane item (a collected pickup) until the lane items are reset.
+	/// </summary>
+	public void HideLaneItem(GameObject pItem)
+	{
+		pItem.SetActive(false);
+		m_HiddenItems.Add(pItem);
 	}
 
 	public void ResetLaneItemsNextFixedUpdate()

@@ -2751,11 +2751,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_grindDistance, num);
 			}
 			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_noCoinsDistance, num);
-			// Shown only when the integer distance lands exactly on a multiple of 500 in a scoring
-			// frame.
-			if ((int)m_Distance % 500 == 0)
+			// Shown when a scoring frame crosses a multiple of 500, which a boost's several units a
+			// frame may pass over.
+			if ((int)m_Distance / 500 > (int)m_OldDistance / 500)
 			{
-				UISingletonScreen<HUDEndlessPage>.Instance.ShowDistance(m_Distance);
+				UISingletonScreen<HUDEndlessPage>.Instance.ShowDistance((int)m_Distance / 500 * 500);
 			}
 			m_OldDistance = (int)m_Distance;
 		}

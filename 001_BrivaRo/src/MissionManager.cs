@@ -99,6 +99,14 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
 		Call(m => m.m_ObjectiveType == pType, m => m.IncrementMissionScore(pInc));
 	}
 
+	/// <summary>
+	/// A pickup of that kind: it counts only for the missions for one kind of pickup, which hold the kind.
+	/// </summary>
+	public void UsedPickup(ePickups pType, int pInc)
+	{
+		Call(m => m.m_ObjectiveType == Mission.EObjectiveType.k_collectSpeficicPickup, m => m.UsedPickup(pType, pInc));
+	}
+
 	public void SetGrindCombo(int pCombo)
 	{
 		Call(m => m.m_ObjectiveType == Mission.EObjectiveType.k_grindCombo, m => m.SetGrindComboMax(pCombo));

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Runs the pickups. OnPickup starts the handler of a timed pickup, calling PickupCallback_&lt;type&gt;(true) on the
 /// runner, and PickupCallback_&lt;type&gt;(false) when its time is spent or it is ended; a pickup of no duration
-/// calls PickupCollect_&lt;type&gt;() at once. The runner needs no receiver for a type it does not handle.
+/// calls PickupCollect_&lt;type&gt;() at once. The runner needs no receiver for a type it does not handle. Coins are
+/// counted here, on UI; the other pickups that an object on the track gives count for the pickup missions.
 /// </summary>
 public class PickupManager : SingletonMonoBehaviour<PickupManager>
 {
@@ -17,6 +18,8 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 		internal Pickup m_Pickup;
 
 		internal bool m_Paused;
+
+		internal float m_StartTime;
 
 		public PickupBase ParentObject { get; internal set; }
 
@@ -53,6 +56,9 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 
 	public List<Pickup> m_Pickups = new List<Pickup>();
 
+	[Tooltip("While a magnet runs, the coins this near the runner are collected")]
+	public float m_MagnetRange = 7f;
+
 	private readonly List<PickupHandler> m_Active = new List<PickupHandler>();
 
 	public bool Skateboard { get; private set; }
@@ -88,8 +94,20 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 			Debug.LogError("[PickupManager] No pickup tagged " + pTag);
 			return null;
 		}
+		if (lPickup.m_Type == ePickups.Coin)
+		{
+			CollectCoin();
+			return null;
+		}
+		if (pObject != null)
+		{
+			UI.Instance.PickupCounter++;
+			MissionManager.Instance.IncrementMissionScore(Mission.EObjectiveType.k_collectPickups, 1);
+			MissionManager.Instance.UsedPickup(lPickup.m_Type, 1);
+		}
 		if (lPickup.m_Duration <= 0f)
 		{
+			Debug.Log("[PickupManager] " + lPickup.m_Type + " collected");
 			Runner("PickupCollect_" + lPickup.m_Type, null);
 			return null;
 		}
@@ -97,11 +115,12 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 		bool lNew = lHandler == null;
 		if (lNew)
 		{
-			lHandler = new PickupHandler() { m_Pickup = lPickup };
+			lHandler = new PickupHandler() { m_Pickup = lPickup, m_StartTime = Time.time };
 			m_Active.Add(lHandler);
 		}
 		lHandler.ParentObject = pObject;
 		lHandler.Duration = lHandler.TimeLeft = GetUpgradedDuration(lPickup);
+		Debug.Log("[PickupManager] " + lPickup.m_Type + " for " + lHandler.Duration.ToString("0.0") + "s");
 		if (lNew)
 		{
 			SetFlag(lPickup.m_Type, true);
@@ -161,6 +180,41 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 				End(lHandler, true);
 			}
 		}
+		if (Magnet && HugoController.Instance.GameRunning)
+		{
+			// The coins are on layer 16.
+			foreach (RaycastHit lHit in Physics.SphereCastAll(HugoController.Instance.m_HugoTransform.position, m_MagnetRange, Vector3.forward, 0f, 65536))
+			{
+				lHit.collider.SendMessage("OnTriggerEnter", null, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+
+	private bool Magnet
+	{
+		get { return GetActivePickupHandler(ePickups.Magnet) != null; }
+	}
+
+	/// <summary>
+	/// A coin counts 1, or 2 while a coin multiplier runs; it also counts as a boost coin during a boost and as a
+	/// magnet coin while a magnet runs.
+	/// </summary>
+	private void CollectCoin()
+	{
+		UI lUI = UI.Instance;
+		int lCoins = GetActivePickupHandler(ePickups.CoinMultiplier) != null ? 2 : 1;
+		lUI.m_Coins += lCoins;
+		if (HugoController.Instance.BoostState != HugoController.eBoostState.None)
+		{
+			lUI.BoostCoins += lCoins;
+		}
+		MissionManager.Instance.IncrementMissionScore(Mission.EObjectiveType.k_collectCoins, lCoins);
+		if (Magnet)
+		{
+			lUI.MagnetCoins += lCoins;
+			MissionManager.Instance.IncrementMissionScore(Mission.EObjectiveType.k_coinMagnet, lCoins);
+		}
+		lUI.UpdateValues();
 	}
 
 	private void End(PickupHandler pHandler, bool pCallback)
@@ -170,6 +224,7 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 			return;
 		}
 		SetFlag(pHandler.Type, false);
+		Debug.Log("[PickupManager] " + pHandler.Type + " ended after " + (Time.time - pHandler.m_StartTime).ToString("0.0") + "s");
 		if (pCallback)
 		{
 			Runner("PickupCallback_" + pHandler.Type, false);
@@ -188,6 +243,9 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 			break;
 		case ePickups.DoubleJump:
 			DoubleJump = pState;
+			break;
+		case ePickups.Invincibility:
+			Invincibility = pState;
 			break;
 		}
 	}

@@ -17,6 +17,16 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_Score;
 	public int m_Distance;
 	public int m_Tokens;
+	public int m_Coins;
+
+	/// <summary>
+	/// Of the run's coins, those collected during a boost and while a magnet ran; the pickups collected and the
+	/// boards of the inventory used.
+	/// </summary>
+	public int BoostCoins { get; set; }
+	public int MagnetCoins { get; set; }
+	public int PickupCounter { get; set; }
+	public int UsedSkateboards { get; set; }
 
 	public HUDEndlessPage GetHUDEndlessPage
 	{
@@ -155,6 +165,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		m_Score = 0;
 		m_Distance = 0;
 		m_Tokens = 0;
+		m_Coins = BoostCoins = MagnetCoins = PickupCounter = UsedSkateboards = 0;
 		UpdateValues();
 	}
 
@@ -162,6 +173,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	{
 		GetLabel("ManagedLabel Score").text = m_Score.ToString();
 		GetLabel("ManagedLabel Distance").text = m_Distance + "m";
+		GetLabel("ManagedLabel Coins").text = m_Coins.ToString();
 	}
 
 	/// <summary>
@@ -182,7 +194,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting); false when there is none.
+	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting) and counts it; false when there is none.
 	/// </summary>
 	public bool UseSkateboard()
 	{
@@ -192,6 +204,7 @@ public class UI : SingletonMonoBehaviour<UI>
 			return false;
 		}
 		User.Instance.IncrementSetting("Boost_Skateboard", -1);
+		UsedSkateboards++;
 		return true;
 	}
 

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The weekly token hunt: the tokens collected this week are kept in the "WeeklyHuntTokens" setting.
 /// </summary>
@@ -5,6 +7,6 @@ public class WeeklyHuntManager : SingletonMonoBehaviour<WeeklyHuntManager>
 {
 	public void TokenCollected()
 	{
-		User.Instance.IncrementSetting("WeeklyHuntTokens", 1);
+		Debug.Log("[WeeklyHuntManager] Tokens this week: " + User.Instance.IncrementSetting("WeeklyHuntTokens", 1));
 	}
 }

@@ -1,6 +1,7 @@
 /// <summary>
 /// The pickups. Each name is also the localisation key of the pickup's name, and a mission for one pickup holds
-/// its value in m_Param2.
+/// its value in m_Param2, so new kinds go at the end. PickupManager calls the runner's PickupCallback_&lt;name&gt; or
+/// PickupCollect_&lt;name&gt;.
 /// </summary>
 public enum ePickups
 {
@@ -12,5 +13,11 @@ public enum ePickups
 	DoubleJump,
 	Skateboard,
 	Coin,
-	LetterPickup
+	LetterPickup,
+	Invincibility,
+	BoostStart,
+	Token,
+	Gem,
+	MysteryBox,
+	GiftDice
 }

@@ -5,7 +5,7 @@
 // A view file is one object or an array of them:
 //   { "name": "UI", "active": true, "layer": 5, "tag": "T", "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],
 //     "components": [ { "type": "UILabel", "enabled": true, "mText": "Hi" } ], "children": [ ... ] }
-// An object { "view": "Other" } (with an optional "name" and "active") builds the view Other in its place.
+// An object { "view": "Other" } (with an optional "name", "active" and "position") builds the view Other in its place.
 // A reference is "path/in/view" (a view built inside another also finds the paths of the one around it) or
 // "view:Other", with "#Type" to pick a component; an object is an inline asset (its "name" names it);
 // "resource:Path" is what Resources.Load gives for Path (a text file for a TextAsset).
@@ -109,6 +109,7 @@ namespace UnityEngine
 				go = BuildFile(e.GetString(), parent, pending, roots)[0];
 				if (spec.TryGetProperty("name", out e)) go.name = e.GetString();
 				if (spec.TryGetProperty("active", out e)) go.m_ActiveSelf = e.GetBoolean();
+				if (spec.TryGetProperty("position", out e)) go.transform.m_LocalPosition = (Vector3)Convert(e, typeof(Vector3), null);
 				return go;
 			}
 			go = new GameObject(spec.TryGetProperty("name", out e) ? e.GetString() : "GameObject");
