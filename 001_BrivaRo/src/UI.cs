@@ -19,6 +19,15 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_Tokens;
 	public int m_Coins;
 
+	/// <summary>
+	/// Of the run's coins, those collected during a boost and while a magnet ran; the pickups collected and the
+	/// boards of the inventory used.
+	/// </summary>
+	public int BoostCoins { get; set; }
+	public int MagnetCoins { get; set; }
+	public int PickupCounter { get; set; }
+	public int UsedSkateboards { get; set; }
+
 	public HUDEndlessPage GetHUDEndlessPage
 	{
 		get { return UISingletonScreen<HUDEndlessPage>.Instance; }
@@ -156,7 +165,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		m_Score = 0;
 		m_Distance = 0;
 		m_Tokens = 0;
-		m_Coins = 0;
+		m_Coins = BoostCoins = MagnetCoins = PickupCounter = UsedSkateboards = 0;
 		UpdateValues();
 	}
 
@@ -164,6 +173,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	{
 		GetLabel("ManagedLabel Score").text = m_Score.ToString();
 		GetLabel("ManagedLabel Distance").text = m_Distance + "m";
+		GetLabel("ManagedLabel Coins").text = m_Coins.ToString();
 	}
 
 	/// <summary>
@@ -188,7 +198,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting); false when there is none.
+	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting) and counts it; false when there is none.
 	/// </summary>
 	public bool UseSkateboard()
 	{
@@ -198,6 +208,7 @@ public class UI : SingletonMonoBehaviour<UI>
 			return false;
 		}
 		User.Instance.IncrementSetting("Boost_Skateboard", -1);
+		UsedSkateboards++;
 		return true;
 	}
 
