@@ -23,8 +23,8 @@ public class MysteryBoxRewardsPage : UISingletonScreen<MysteryBoxRewardsPage>
 		MysteryBoxPrizeDistribution.Rarities lRarity = Draw(lDistribution.m_rarities.FindAll(r => !r.ShouldBeIgnored()), r => r.probability);
 		MysteryBoxPrizeDistribution.MysteryBoxPrize lPrize = Draw(lRarity.prizes, p => p.probability);
 		lPrize.quantityAwarded = Random.Range(lPrize.quantityMin, lPrize.quantityMax + 1);
-		User.Instance.IncrementSetting(lPrize.m_Id, lPrize.quantityAwarded);
-		Debug.Log("[MysteryBox] " + s_Type + " box: " + lRarity.m_Id + ", " + lPrize.quantityAwarded + " " + lPrize.m_Id);
+		int lTotal = User.Instance.IncrementSetting(lPrize.m_Id, lPrize.quantityAwarded);
+		Debug.Log("[MysteryBox] " + s_Type + " box: " + lRarity.m_Id + ", " + lPrize.quantityAwarded + " " + lPrize.m_Id + " (now " + lTotal + ")");
 
 		LocalisationManager lText = LocalisationManager.Instance;
 		GetLabel("ManagedLabel MysteryBox_Prize").text = string.Format(lText.GetLocalisation("MysteryBox_Prize"), lPrize.quantityAwarded,

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Fills the pickup placeholders of the track: each object tagged Placeholder_Pickup in a new piece takes the next
 /// item of m_Pickups, in turn. A kind can be held to a number per run; a kind at its number is passed over, and a
-/// placeholder stays empty when every kind is.
+/// placeholder stays empty when every kind is. A letter of the daily word is placed only while the word is being
+/// spelled and no letter placed before still waits on the track, so that each shows the next letter.
 /// </summary>
 public class PlaceholderPickupMgr : SingletonMonoBehaviour<PlaceholderPickupMgr>
 {
@@ -20,6 +21,8 @@ public class PlaceholderPickupMgr : SingletonMonoBehaviour<PlaceholderPickupMgr>
 
 	private int m_Next;
 
+	private PickupBase m_Letter;
+
 	public void OverrideMaxPickups(ePickups pType, int pMax)
 	{
 		m_MaxPickups[pType] = pMax;
@@ -32,6 +35,7 @@ public class PlaceholderPickupMgr : SingletonMonoBehaviour<PlaceholderPickupMgr>
 	{
 		m_Placed.Clear();
 		m_Next = 0;
+		m_Letter = null;
 	}
 
 	public void FillPlaceholders(Transform pPiece)
@@ -50,6 +54,10 @@ public class PlaceholderPickupMgr : SingletonMonoBehaviour<PlaceholderPickupMgr>
 			PickupBase lItem = Instantiate(lPrefab);
 			lItem.transform.SetParent(lPlaceholder, false);
 			lItem.transform.localPosition = Vector3.zero;
+			if (lItem is LetterPickup)
+			{
+				m_Letter = lItem;
+			}
 		}
 	}
 
@@ -63,6 +71,10 @@ public class PlaceholderPickupMgr : SingletonMonoBehaviour<PlaceholderPickupMgr>
 			int lIndex = (m_Next + i) % m_Pickups.Count;
 			PickupBase lPrefab = m_Pickups[lIndex];
 			ePickups lType = PickupManager.Instance.FindPickupFromTag(lPrefab.tag).m_Type;
+			if (lType == ePickups.LetterPickup && (!LetterPickupManager.Instance.WordActive || (m_Letter != null && m_Letter.gameObject.activeSelf)))
+			{
+				continue;
+			}
 			int lPlaced, lMax;
 			m_Placed.TryGetValue(lType, out lPlaced);
 			if (!m_MaxPickups.TryGetValue(lType, out lMax) || lPlaced < lMax)
