@@ -62,14 +62,17 @@ public class DailyWordTests
 	}
 
 	/// <summary>
-	/// Play on Rail pieces whose placeholders (in the runner's lane) take only letters.
+	/// Play on Powerups pieces whose placeholders take only letters; a letter takes the first free one, in the left
+	/// lane, where the runner goes.
 	/// </summary>
 	static void Play()
 	{
-		EngineHost.SetField("GameController", "EndlessController", "m_Pieces", "[\"Track/Rail\"]");
+		EngineHost.SetField("GameController", "EndlessController", "m_Pieces", "[\"Track/Powerups\"]");
 		EngineHost.SetField("PlaceholderPickupMgr", "PlaceholderPickupMgr", "m_Pickups", "[\"view:Track/Items/LetterPickup\"]");
 		GameController.Instance.tutorialComplete = true;
 		Assert.True(EngineHost.Click("ManagedButton Play"));
+		Vector2 lCentre = new Vector2(Screen.width / 2, Screen.height / 2);
+		EngineHost.Swipe(lCentre, lCentre + new Vector2(-0.2f * Screen.height, 0f), 4);
 	}
 
 	/// <summary>
