@@ -113,6 +113,36 @@ public class EventDelegate
 	public MonoBehaviour target { get { return mTarget; } }
 	public string methodName { get { return mCallback != null ? mCallback.Method.Name : mMethodName; } }
 
+	/// <summary>An argument of the target method, given before the call.</summary>
+	public class Parameter
+	{
+		public object value;
+	}
+
+	Parameter[] mParameters;
+
+	/// <summary>One for each parameter of the target method.</summary>
+	public Parameter[] parameters
+	{
+		get
+		{
+			if (mParameters == null)
+			{
+				MethodInfo lMethod = Method();
+				mParameters = Array.ConvertAll(lMethod == null ? new ParameterInfo[0] : lMethod.GetParameters(), p => new Parameter());
+			}
+			return mParameters;
+		}
+	}
+
+	MethodInfo Method()
+	{
+		MethodInfo lMethod = null;
+		for (Type t = mTarget.GetType(); lMethod == null && t != null; t = t.BaseType)
+			lMethod = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), m => m.Name == mMethodName);
+		return lMethod;
+	}
+
 	public bool Execute()
 	{
 		if (mCallback != null)
@@ -121,15 +151,13 @@ public class EventDelegate
 			return true;
 		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
-		MethodInfo lMethod = null;
-		for (Type t = mTarget.GetType(); lMethod == null && t != null; t = t.BaseType)
-			lMethod = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-		if (lMethod == null)
+		MethodInfo lMethod = Method();
+		if (lMethod == null || lMethod.GetParameters().Length != parameters.Length)
 		{
 			Debug.LogError("[EventDelegate] " + mTarget.GetType().Name + " has no method " + mMethodName + "()");
 			return false;
 		}
-		lMethod.Invoke(mTarget, null);
+		lMethod.Invoke(mTarget, Array.ConvertAll(parameters, p => p.value));
 		return true;
 	}
 
@@ -138,6 +166,36 @@ public class EventDelegate
 		if (list == null) return;
 		foreach (EventDelegate d in list.ToArray())
 			if (d != null) d.Execute();
+	}
+}
+
+/// <summary>Moves its object from one local position to another over duration seconds, after delay.</summary>
+public class TweenPosition : MonoBehaviour
+{
+	public Vector3 from;
+	public Vector3 to;
+	public float delay;
+	public float duration = 1f;
+	float mTime;
+	bool mPlaying;
+
+	public void SetStartToCurrentValue() { from = transform.localPosition; }
+
+	public void ResetToBeginning()
+	{
+		mTime = 0f;
+		transform.localPosition = from;
+	}
+
+	public void PlayForward() { mPlaying = true; }
+
+	void Update()
+	{
+		if (!mPlaying) return;
+		mTime += Time.deltaTime;
+		float lT = duration > 0f ? Mathf.Clamp01((mTime - delay) / duration) : 1f;
+		transform.localPosition = Vector3.Lerp(from, to, lT);
+		if (lT >= 1f) mPlaying = false;
 	}
 }
 

@@ -1,5 +1,6 @@
 // JSON text to and from the plain object trees that the game's JSON plugins use (Dictionary<string, object>,
 // List<object>, long, double, bool, string, null), handed on to System.Text.Json.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +38,39 @@ internal static class JsonTree
 			case JsonValueKind.False: return false;
 			default: return null;
 		}
+	}
+
+	/// <summary>Sets the public fields and settable properties of target that the tree names, nested objects and arrays too.</summary>
+	internal static object Fill(object target, Dictionary<string, object> data)
+	{
+		if (data == null) return target;
+		foreach (System.Reflection.MemberInfo m in target.GetType().GetMembers())
+		{
+			System.Reflection.FieldInfo f = m as System.Reflection.FieldInfo;
+			System.Reflection.PropertyInfo p = m as System.Reflection.PropertyInfo;
+			object lValue;
+			if ((f == null || f.IsInitOnly) && (p == null || !p.CanWrite || p.GetIndexParameters().Length > 0)) continue;
+			if (!data.TryGetValue(m.Name, out lValue)) continue;
+			lValue = To(f != null ? f.FieldType : p.PropertyType, lValue);
+			if (f != null) f.SetValue(target, lValue);
+			else p.SetValue(target, lValue);
+		}
+		return target;
+	}
+
+	static object To(Type type, object value)
+	{
+		if (value == null) return null;
+		if (type.IsEnum) return value is string ? Enum.Parse(type, (string)value) : Enum.ToObject(type, value);
+		if (type.IsArray)
+		{
+			IList lItems = value as IList ?? new object[0];
+			Array lArray = Array.CreateInstance(type.GetElementType(), lItems.Count);
+			for (int i = 0; i < lItems.Count; i++) lArray.SetValue(To(type.GetElementType(), lItems[i]), i);
+			return lArray;
+		}
+		if (value is Dictionary<string, object>) return Fill(Activator.CreateInstance(type), (Dictionary<string, object>)value);
+		return type == typeof(object) ? value : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	internal static string Write(object value)

@@ -1,6 +1,7 @@
 // Stand-in for the game maker's SelnoRel server client: requests, responses, bulletins, the time helper and the
 // object converter the game calls. There is no server behind it: Send completes a request from the data the host
-// gave for that request type (EngineHost.SetServerData), and with no data fails it as a network error does.
+// gave for that request type (EngineHost.SetServerData), and with no data fails it as a network error does. What a
+// request posts (a collect, a poke) is kept in EngineHost.ServerPosts and logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace SelnoRelClient
 	/// <summary>An object the server sends: a JSON object, with "Type" naming its class.</summary>
 	public abstract class SelnoRelObject
 	{
-		public virtual void Deserialise(Dictionary<string, object> data) { }
+		public virtual void Deserialise(Dictionary<string, object> data) { JsonTree.Fill(this, data); }
 		public virtual Dictionary<string, object> ToDictionary() { return new Dictionary<string, object> { { "Type", GetType().Name } }; }
 		public string Serialise() { return JsonTree.Write(ToDictionary()); }
 
@@ -28,6 +29,16 @@ namespace SelnoRelClient
 
 	public class SelnoRelNetworkAccessError : SelnoRelError { }
 
+	/// <summary>A reply with nothing in it.</summary>
+	public class SelnoRelEmptyResponse : SelnoRelObject { }
+
+	/// <summary>A player as the server knows them.</summary>
+	public class SelnoRelUser
+	{
+		public string Identifier;
+		public string DisplayName;
+	}
+
 	public abstract class SelnoRelRequest
 	{
 		public delegate void RequestCompleteCallback(SelnoRelRequest request);
@@ -37,6 +48,9 @@ namespace SelnoRelClient
 		public SelnoRelError selnorelError;
 
 		internal abstract SelnoRelObject CreateResponse();
+
+		/// <summary>What the request posts for the server to keep, or null.</summary>
+		internal virtual string Posted() { return null; }
 	}
 
 	public class BasicSelnoRelter
@@ -62,6 +76,12 @@ namespace SelnoRelClient
 				SelnoRelObject lResponse = request.CreateResponse();
 				lResponse.Deserialise(JsonTree.Parse(lJson) as Dictionary<string, object>);
 				request.selnorelResponse = lResponse;
+				string lPosted = request.Posted();
+				if (lPosted != null)
+				{
+					EngineHost.ServerPosts.Add(lPosted);
+					Debug.Log("[SelnoRel] kept " + lPosted);
+				}
 			}
 			if (request.selnorelRequestCompleteCallback != null) request.selnorelRequestCompleteCallback(request);
 		}

@@ -19,7 +19,29 @@ namespace UnityEngine
 	public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
+
+	public class Texture2D : Texture
+	{
+		/// <summary>A blank texture encodes to no bytes.</summary>
+		public byte[] EncodeToPNG() { return new byte[0]; }
+	}
+
+	/// <summary>A texture a camera renders into; nothing is rendered, Create and Release only mark it.</summary>
+	public class RenderTexture : Texture
+	{
+		public int width, height, depth;
+		public bool created { get; private set; }
+
+		public RenderTexture(int width, int height, int depth)
+		{
+			this.width = width;
+			this.height = height;
+			this.depth = depth;
+		}
+
+		public bool Create() { return created = true; }
+		public void Release() { created = false; }
+	}
 
 	public class Material : Object
 	{
@@ -78,5 +100,8 @@ namespace UnityEngine
 			if (lView == null || systemTypeInstance.IsAssignableFrom(typeof(GameObject))) return lView;
 			return lView.GetComponent(systemTypeInstance);
 		}
+
+		/// <summary>Nothing is held apart from the objects, so there is nothing to unload.</summary>
+		public static void UnloadUnusedAssets() { }
 	}
 }

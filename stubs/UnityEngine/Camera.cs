@@ -6,10 +6,15 @@ using System.Text;
 
 namespace UnityEngine
 {
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
 		public int cullingMask = -1;
+		public float depth;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public RenderTexture targetTexture;
 
 		internal float m_CullingFieldOfView;
 		internal float m_RenderingFieldOfView;

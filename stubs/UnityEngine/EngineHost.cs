@@ -41,7 +41,9 @@ namespace UnityEngine
 			Log.Clear();
 			OverlayPath = null;
 			s_ServerData.Clear();
+			ServerPosts.Clear();
 			AdNetwork.Reset();
+			global::AppStore.Reset();
 		}
 
 		/// <summary>Where a Resources file is: in OverlayPath if it is there, else in ResourcesPath.</summary>
@@ -59,6 +61,9 @@ namespace UnityEngine
 			if (json == null) s_ServerData.Remove(requestType);
 			else s_ServerData[requestType] = json;
 		}
+
+		/// <summary>What the game posted to the stand-in servers for them to keep, such as "SubmitScore BestScore 1200".</summary>
+		public static readonly List<string> ServerPosts = new List<string>();
 
 		public static string GetServerData(string requestType)
 		{
