@@ -29,4 +29,12 @@ public class ToastMessageData
 		int lCollected = pDisplay.IndexOf('[');
 		return CreateMessage(pDisplay, null, null, null, null, pWord.Length, lCollected < 0 ? pWord.Length : lCollected);
 	}
+
+	/// <summary>
+	/// An award's tier reached: the award's title, with no progress.
+	/// </summary>
+	public static ToastMessageData CreateAward(string pTitle)
+	{
+		return CreateMessage(pTitle, null, null, null, null, 0, 0);
+	}
 }

@@ -43,6 +43,7 @@ namespace UnityEngine
 			s_ServerData.Clear();
 			ServerPosts.Clear();
 			AdNetwork.Reset();
+			global::FB.Reset();
 			global::AppStore.Reset();
 		}
 
