@@ -15,6 +15,9 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 
 	public int MaxTokens = 100;
 
+	[Tooltip("Seconds between the idle twitches of the character on show")]
+	public float m_TwitchTime = 5f;
+
 	public Renderer m_CharacterRenderer;
 
 	public Renderer m_FaceRenderer;
@@ -130,5 +133,24 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	public Outfit[] FindFullOwnedOutfits(eAvatar pCharacter)
 	{
 		return System.Array.FindAll(m_Outfits, o => o.m_Character == pCharacter && System.Array.TrueForAll(o.m_Items, User.Instance.CheckPurchase));
+	}
+
+	/// <summary>
+	/// The character on show twitches (its "Twitch" animation) every m_TwitchTime seconds until End_Twitch.
+	/// </summary>
+	public void Begin_Twitch()
+	{
+		Invoke("Twitch", m_TwitchTime);
+	}
+
+	public void End_Twitch()
+	{
+		CancelInvoke("Twitch");
+	}
+
+	private void Twitch()
+	{
+		HugoController.Instance.PlayAnimationInstant("Twitch");
+		Invoke("Twitch", m_TwitchTime);
 	}
 }

@@ -12,4 +12,9 @@ public class ConnectivityMonitor : MonoBehaviour
 	{
 		Primary = this;
 	}
+
+	public bool CurrentlyOnline
+	{
+		get { return Application.internetReachability != NetworkReachability.NotReachable; }
+	}
 }

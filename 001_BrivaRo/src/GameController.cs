@@ -18,6 +18,17 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		Result
 	}
 
+	/// <summary>
+	/// The characters, in CharacterManager's order; Any stands for each of them.
+	/// </summary>
+	public enum Character
+	{
+		Troll,
+		Ronaldo,
+		Hugo,
+		Any
+	}
+
 	[Tooltip("Seconds the loading page stays up at least, so that its hints can be read")]
 	public float m_MinimumLoadingTime = 2f;
 
@@ -37,6 +48,11 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	public Action BackButtonFN;
 	public bool BackButtonEnabled = true;
+
+	/// <summary>
+	/// The runs finished since the game started.
+	/// </summary>
+	public int RunCount;
 	public Action<bool> PauseCallback;
 
 	private State m_State = State.Intro;
@@ -63,6 +79,17 @@ public class GameController : SingletonMonoBehaviour<GameController>
 				OnDidBeginState(lOldState, value);
 			}
 		}
+	}
+
+	public bool HasInternet
+	{
+		get { return Application.internetReachability != NetworkReachability.NotReachable; }
+	}
+
+	public Character CurrentCharacter
+	{
+		get { return (Character)CharacterManager.Instance.CharacterIndex; }
+		set { CharacterManager.Instance.CharacterIndex = (int)value; }
 	}
 
 	public bool tutorialComplete
@@ -179,11 +206,15 @@ public class GameController : SingletonMonoBehaviour<GameController>
 	}
 
 	/// <summary>
-	/// The runner has died; the save-me offer follows.
+	/// The runner has died: the cover shows the score when it beats the best ("BestScore"), else the death; the
+	/// save-me offer follows.
 	/// </summary>
 	public void Death()
 	{
 		Debug.Log("[GameController] Death: score " + UI.Instance.m_Score + ", distance " + UI.Instance.m_Distance);
+		int lBest;
+		User.Instance.GetSetting("BestScore", out lBest);
+		UI.Instance.DisplayMagazine(UI.Instance.m_Score > lBest ? UI.eMagazineState.Score : UI.eMagazineState.Death_Generic);
 	}
 
 	public void ResetLaneItemsNextFixedUpdate()

@@ -44,4 +44,9 @@ public static class Generic
 			ForceLayer(lChild.gameObject, pLayer);
 		}
 	}
+
+	public static void ForceLayer(GameObject pObject, eGameLayer pLayer)
+	{
+		ForceLayer(pObject, (int)pLayer);
+	}
 }

@@ -7,4 +7,14 @@ public class HugoVideoRecorder : SingletonMonoBehaviour<HugoVideoRecorder>
 	{
 		Everyplay.StopRecording();
 	}
+
+	public bool IsEveryplaySupported
+	{
+		get { return Everyplay.IsRecordingSupported(); }
+	}
+
+	public void ShowLastReplay()
+	{
+		Everyplay.PlayLastRecording();
+	}
 }

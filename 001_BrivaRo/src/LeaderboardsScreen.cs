@@ -278,12 +278,11 @@ public class LeaderboardsScreen : LeaderboardBase<LeaderboardsScreen>
         // On a successful connect, SetupUI rebuilds the signed-in views and fetches the data.
         UiInstance.MainMenuFacebookCallback(lConnectFacebookRequest =>
         {
-            if (lConnectFacebookRequest.selnorelError == null)
+            if (lConnectFacebookRequest.fuzznetError == null)
             {
                 SetupUI();
             }
-        },
-            null);
+        });
     }
 
     public void SettingsBackCallback()

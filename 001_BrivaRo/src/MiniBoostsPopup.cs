@@ -46,5 +46,5 @@ public class MiniBoostsPopup : ShopBase {
 		restorePanels.Clear();
     }
 
-	private System.Collections.Generic.List<UIPanel> restorePanels;
+	private System.Collections.Generic.List<UIPanel> restorePanels = new System.Collections.Generic.List<UIPanel>();
 }

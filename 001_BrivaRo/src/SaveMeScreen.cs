@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Offered when the runner dies: save me to run on from where it fell, before the countdown runs out; skipping it
-/// or letting it run out ends the run.
+/// Offered when the runner dies, over the end-of-run cover: save me to run on from where it fell, before the
+/// countdown runs out; skipping it or letting it run out ends the run.
 /// </summary>
 public class SaveMeScreen : UISingletonScreen<SaveMeScreen>
 {
@@ -43,14 +43,26 @@ public class SaveMeScreen : UISingletonScreen<SaveMeScreen>
 	public void SaveMeCallback()
 	{
 		gameObject.SetActive(false);
+		DisplayPanel("Magazine", false);
 		SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_triggerRevivals, 1);
 		HugoController.Instance.SaveMeResumeGame();
 	}
 
+	/// <summary>
+	/// The run ends: the results follow, or first the weekly hunt's prize while one is ready.
+	/// </summary>
 	public void SaveMeSkipCallback()
 	{
 		gameObject.SetActive(false);
+		DisplayPanel("Magazine", false);
 		GameController.Instance.state = GameController.State.Result;
-		UiInstance.PauseMenuExitYesCallback();
+		if (WeeklyHuntManager.Instance.PrizeReady)
+		{
+			WeeklyHuntPrizePage.OpenMenu();
+		}
+		else
+		{
+			ResultsPage.OpenMenu();
+		}
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// An obstacle of the track: the name a death on it is logged under and the cutscene it calls for. Each one is its
 /// own grind group, so the rails of a combo are told apart.
 /// </summary>
-public class TrackObjectCollision : MonoBehaviour
+public class TrackObjectCollision : MonoBehaviour, ITrackObjectTrackView
 {
 	public string metricDeathName;
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using FuzzNetClient.Facebook.SignIn;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +20,43 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_Distance;
 	public int m_Tokens;
 	public int m_Coins;
+	public int m_GrindDistance;
+	// Counted by the pickups (their issue); here until it lands.
+	public int UsedSkateboards;
+	public int BoostCoins;
+	public int MagnetCoins;
+	public int PickupCounter;
+
+	/// <summary>
+	/// The end-of-run cover's sequences.
+	/// </summary>
+	public enum eMagazineState
+	{
+		Score,
+		Death_Generic,
+		Death_Trample,
+		Death_Obsticle,
+		TopRun
+	}
+
+	/// <summary>
+	/// Set once the double coins are bought: the offer is not shown again.
+	/// </summary>
+	public bool m_DoubleCoinIAP;
+
+	public GameObject m_SharePanel;
+
+	private Texture2D m_BlurredBackground;
+
+	/// <summary>
+	/// The sequence the cover shows, chosen by DisplayMagazine.
+	/// </summary>
+	public eMagazineState MagazineState { get; private set; }
+
+	public bool MainCameraGO
+	{
+		set { m_MainCameraGO.SetActive(value); }
+	}
 
 	public HUDEndlessPage GetHUDEndlessPage
 	{
@@ -128,6 +167,68 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
+	/// Logs in to Facebook and connects the player's account; pCallback gets the connect request, failed or not.
+	/// </summary>
+	public void MainMenuFacebookCallback(Action<ConnectFacebook> pCallback = null)
+	{
+		FacebookLoginManager.Singleton.Login(GameController.Instance.fuzzNetter, pCallback);
+	}
+
+	/// <summary>
+	/// Shows the end-of-run cover with that sequence; pOnShown runs once it is up.
+	/// </summary>
+	public void DisplayMagazine(eMagazineState pState, Action pOnShown = null)
+	{
+		MagazineState = pState;
+		DisplayPanel("Magazine", true);
+		if (pOnShown != null)
+		{
+			pOnShown();
+		}
+	}
+
+	/// <summary>
+	/// A blurred capture of the game view, kept for the screens drawn over it.
+	/// </summary>
+	public Texture2D GetBlurredBackground()
+	{
+		m_BlurredBackground = ScreenCapture.Instance.CaptureScreenshot(m_MainCameraGO.GetComponent<Camera>(), 256, m_BlurredBackground, true);
+		return m_BlurredBackground;
+	}
+
+	/// <summary>
+	/// Takes an item out of its NGUI table or grid at once and destroys it.
+	/// </summary>
+	public void DestroyItemNGUI(Transform pItem)
+	{
+		pItem.SetParent(null);
+		Destroy(pItem.gameObject);
+	}
+
+	/// <summary>
+	/// The menu's character is shown again at the origin, in its outfit's idle.
+	/// </summary>
+	public void FrontendCharacterUpdate()
+	{
+		HugoController lRunner = HugoController.Instance;
+		lRunner.m_HugoAnimationTransform.gameObject.SetActive(true);
+		lRunner.m_HugoTransform.position = Vector3.zero;
+		lRunner.m_HugoTransform.rotation = Quaternion.identity;
+		lRunner.AnimationPrefix = HugoController.eAnimationPrefix.Outfits;
+		lRunner.PlayAnimationInstant("Idle");
+	}
+
+	/// <summary>
+	/// Leaves the finished run for a new one.
+	/// </summary>
+	public void PauseMenuRestartYesCallback()
+	{
+		DisableAllPanels();
+		FrontendCharacterUpdate();
+		GameController.Instance.NewGame();
+	}
+
+	/// <summary>
 	/// Leaves the run for the main menu; the run's totals stay until the next run begins.
 	/// </summary>
 	public void PauseMenuExitYesCallback()
@@ -138,6 +239,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		GameController.Instance.state = GameController.State.MainMenu;
 		CameraController.Instance.mainCamera.gameObject.SetActive(true);
 		CameraController.Instance.BeginUse(CameraController.Instance.defaultBehaviour, false);
+		FrontendCharacterUpdate();
 		DisplayPanel("MainMenu", true);
 	}
 
@@ -157,6 +259,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		m_Distance = 0;
 		m_Tokens = 0;
 		m_Coins = 0;
+		m_GrindDistance = 0;
 		UpdateValues();
 	}
 
@@ -175,12 +278,16 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Fades the screen to the colour (pIn) or back from it.
+	/// Fades the screen to the colour (pIn) or back from it, then runs pOnDone.
 	/// </summary>
-	public void FadeScreen(bool pIn, Color pColour)
+	public void FadeScreen(bool pIn, Color pColour, Action pOnDone = null)
 	{
 		GetSprite("ManagedSprite Fade").color = pColour;
 		DisplayPanel("Fade", pIn);
+		if (pOnDone != null)
+		{
+			pOnDone();
+		}
 	}
 
 	/// <summary>

@@ -21,7 +21,7 @@ public class WeeklyHuntPrizePage : UIScreen {
         GameController.Instance.BackButtonEnabled = false;
     }
 
-void OnDiable() {
+void OnDisable() {
 	GameController.Instance.BackButtonEnabled = true;
 }
 

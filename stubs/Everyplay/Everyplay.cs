@@ -5,4 +5,9 @@ using UnityEngine;
 public static class Everyplay
 {
 	public static void StopRecording() { Debug.Log("[Everyplay] StopRecording"); }
+
+	/// <summary>No device records here.</summary>
+	public static bool IsRecordingSupported() { return false; }
+
+	public static void PlayLastRecording() { Debug.Log("[Everyplay] PlayLastRecording"); }
 }

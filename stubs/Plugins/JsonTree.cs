@@ -60,7 +60,7 @@ internal static class JsonTree
 
 	static object To(Type type, object value)
 	{
-		if (value == null) return null;
+		if (value == null || type == typeof(object)) return value;
 		if (type.IsEnum) return value is string ? Enum.Parse(type, (string)value) : Enum.ToObject(type, value);
 		if (type.IsArray)
 		{
@@ -70,7 +70,7 @@ internal static class JsonTree
 			return lArray;
 		}
 		if (value is Dictionary<string, object>) return Fill(Activator.CreateInstance(type), (Dictionary<string, object>)value);
-		return type == typeof(object) ? value : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+		return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	internal static string Write(object value)

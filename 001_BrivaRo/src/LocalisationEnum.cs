@@ -1,0 +1,19 @@
+/// <summary>
+/// Keys of the localisation table that the code names by enum.
+/// </summary>
+public enum LocalisationEnum
+{
+	Days,
+	Error_Title,
+	Error_Connectivity,
+	Error_NoStoreData,
+	TopRun,
+	Week_X,
+	TopRunMag_Reward,
+	TopRunMag_Loser,
+	Success,
+	PostedPhoto,
+	FacebookShare_LinkName,
+	FacebookShare_Caption,
+	FacebookShare_Description
+}
