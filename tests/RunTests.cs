@@ -143,6 +143,8 @@ public class RunTests
 		Assert.True(lScore > 100);
 		Assert.True(EngineHost.Click("ManagedButton SaveMeSkip"));
 		Assert.Equal(1, Count("State Endless -> Result"));
+		Assert.True(Shown("Result"));
+		Assert.True(EngineHost.Click("ManagedButton ResultExit"));
 		Assert.Equal(1, Count("State Result -> MainMenu"));
 		Assert.True(Shown("MainMenu"));
 		Assert.Equal(lScore, UI.Instance.m_Score);
@@ -162,7 +164,7 @@ public class RunTests
 		EngineHost.RunFrames(280);
 		Assert.True(Shown("SaveMe"));
 		EngineHost.RunFrames(30);
-		Assert.Equal(GameController.State.MainMenu, GameController.Instance.state);
+		Assert.Equal(GameController.State.Result, GameController.Instance.state);
 	}
 
 	[Fact]
