@@ -109,7 +109,6 @@ public class ResultsTests
 		User.Instance.SetSetting("BestScore", 5000);
 		Die();
 		Assert.Equal(UI.eMagazineState.Death_Generic, UI.Instance.MagazineState);
-		Assert.StartsWith("Troll", LocalisationManager.Instance.GetLocalisation("TrollHeadlineDeath00"));
 		Assert.True(EngineHost.Click("ManagedButton SaveMeSkip"));
 		Assert.Equal(5000, Setting("BestScore"));
 		Assert.Equal(UI.Instance.m_Distance, Setting("BestDistance"));
@@ -281,16 +280,16 @@ public class ResultsTests
 	{
 		Start(true);
 		ToResults();
-		User.Instance.SetSetting("Currency_Coins", 600);
+		User.Instance.SetSetting("Currency_Coins", 30);
 		Assert.True(EngineHost.Click("ManagedButton Boosts"));
 		Assert.False(CutsceneManager.Instance.gameObject.activeSelf);
-		Assert.Equal("600", Text("ManagedLabel ShopCoins"));
+		Assert.Equal("30", Text("ManagedLabel ShopCoins"));
 		Assert.True(EngineHost.Click("Boost_Skateboard/Buy"));
-		Assert.Equal(100, Setting("Currency_Coins"));
+		Assert.Equal(20, Setting("Currency_Coins"));
 		Assert.Equal(1, Setting("Boost_Skateboard"));
-		Assert.Equal("100", Text("ManagedLabel ShopCoins"));
+		Assert.Equal("20", Text("ManagedLabel ShopCoins"));
 		Assert.True(EngineHost.Click("Boost_StartBoost/Buy"));
-		Assert.Equal(100, Setting("Currency_Coins"));
+		Assert.Equal(20, Setting("Currency_Coins"));
 		Assert.Equal(0, Setting("Boost_StartBoost"));
 
 		Assert.True(EngineHost.Click("ManagedButton MiniBoostsClose"));

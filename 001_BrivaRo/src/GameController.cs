@@ -23,9 +23,8 @@ public class GameController : SingletonMonoBehaviour<GameController>
 	/// </summary>
 	public enum Character
 	{
-		Troll,
-		Ronaldo,
 		Hugo,
+		Ronaldo,
 		Any
 	}
 

@@ -21,11 +21,6 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_Tokens;
 	public int m_Coins;
 	public int m_GrindDistance;
-	// Counted by the pickups (their issue); here until it lands.
-	public int UsedSkateboards;
-	public int BoostCoins;
-	public int MagnetCoins;
-	public int PickupCounter;
 
 	/// <summary>
 	/// The end-of-run cover's sequences.
@@ -57,6 +52,15 @@ public class UI : SingletonMonoBehaviour<UI>
 	{
 		set { m_MainCameraGO.SetActive(value); }
 	}
+
+	/// <summary>
+	/// Of the run's coins, those collected during a boost and while a magnet ran; the pickups collected and the
+	/// boards of the inventory used.
+	/// </summary>
+	public int BoostCoins { get; set; }
+	public int MagnetCoins { get; set; }
+	public int PickupCounter { get; set; }
+	public int UsedSkateboards { get; set; }
 
 	public HUDEndlessPage GetHUDEndlessPage
 	{
@@ -175,11 +179,20 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Shows the end-of-run cover with that sequence; pOnShown runs once it is up.
+	/// The cover panel of each sequence, in eMagazineState's order.
+	/// </summary>
+	private static readonly string[] kMagazineCovers = { "MagazineHeighScore", "MagazineDeath", "MagazineDeath", "MagazineDeath", "MagazineTopRun" };
+
+	/// <summary>
+	/// Shows the end-of-run cover of that sequence; pOnShown runs once it is up.
 	/// </summary>
 	public void DisplayMagazine(eMagazineState pState, Action pOnShown = null)
 	{
 		MagazineState = pState;
+		foreach (string lCover in kMagazineCovers)
+		{
+			DisplayPanel(lCover, lCover == kMagazineCovers[(int)pState]);
+		}
 		DisplayPanel("Magazine", true);
 		if (pOnShown != null)
 		{
@@ -258,7 +271,7 @@ public class UI : SingletonMonoBehaviour<UI>
 		m_Score = 0;
 		m_Distance = 0;
 		m_Tokens = 0;
-		m_Coins = 0;
+		m_Coins = BoostCoins = MagnetCoins = PickupCounter = UsedSkateboards = 0;
 		m_GrindDistance = 0;
 		UpdateValues();
 	}
@@ -267,6 +280,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	{
 		GetLabel("ManagedLabel Score").text = m_Score.ToString();
 		GetLabel("ManagedLabel Distance").text = m_Distance + "m";
+		GetLabel("ManagedLabel Coins").text = m_Coins.ToString();
 	}
 
 	/// <summary>
@@ -291,7 +305,7 @@ public class UI : SingletonMonoBehaviour<UI>
 	}
 
 	/// <summary>
-	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting); false when there is none.
+	/// Uses a skateboard of the inventory (the "Boost_Skateboard" setting) and counts it; false when there is none.
 	/// </summary>
 	public bool UseSkateboard()
 	{
@@ -301,6 +315,7 @@ public class UI : SingletonMonoBehaviour<UI>
 			return false;
 		}
 		User.Instance.IncrementSetting("Boost_Skateboard", -1);
+		UsedSkateboards++;
 		return true;
 	}
 

@@ -49,6 +49,7 @@ public class WeeklyHuntManager : SingletonMonoBehaviour<WeeklyHuntManager>
 	{
 		User.Instance.SetSetting("WeeklyHuntTokens", Tokens + 1);
 		User.Instance.SetSetting("WeeklyHuntWeek", Week);
+		Debug.Log("[WeeklyHuntManager] Tokens this week: " + Tokens);
 	}
 
 	public WeeklyHuntData GetCurrentHuntPrize()
@@ -64,6 +65,6 @@ public class WeeklyHuntManager : SingletonMonoBehaviour<WeeklyHuntManager>
 		WeeklyHuntData lPrize = GetCurrentHuntPrize();
 		User.Instance.IncrementSetting(lPrize.m_Id, lPrize.m_rewardQuantity);
 		User.Instance.SetSetting("WeeklyHuntCollected", Week);
-		Debug.Log("[WeeklyHunt] collected " + lPrize.m_rewardQuantity + " " + lPrize.m_Id);
+		Debug.Log("[WeeklyHuntManager] collected " + lPrize.m_rewardQuantity + " " + lPrize.m_Id);
 	}
 }
