@@ -47,12 +47,12 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	public Action BackButtonFN;
 	public bool BackButtonEnabled = true;
+	public Action<bool> PauseCallback;
 
 	/// <summary>
 	/// The runs finished since the game started.
 	/// </summary>
 	public int RunCount;
-	public Action<bool> PauseCallback;
 
 	private State m_State = State.Intro;
 

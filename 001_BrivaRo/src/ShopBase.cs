@@ -44,7 +44,7 @@ public abstract class ShopBase : UIScreen
 	}
 
 	/// <summary>
-	/// Lists the items of the tab's store front.
+	/// Lists the items of the tab's store front, named as the tab without its "k" (kBoosts: "Boosts").
 	/// </summary>
 	public void SelectTab(ETabs pTab)
 	{
