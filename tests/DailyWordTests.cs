@@ -254,7 +254,7 @@ public class DailyWordTests
 		Assert.True(UI.Instance.GetPanel("MysteryBoxRewards").gameObject.activeSelf);
 		string[] lPrize = System.Text.RegularExpressions.Regex.Match(Logged("[MysteryBox] Super box: ").Single(), ", (\\d+) (\\w+) \\(now").Groups.Cast<System.Text.RegularExpressions.Group>().Skip(1).Select(g => g.Value).ToArray();
 		Assert.Equal(int.Parse(lPrize[0]), Setting(lPrize[1]));
-		Assert.Matches("^You won " + lPrize[0] + " (coins|gems|skateboards?)!$", UI.Instance.GetLabel("ManagedLabel MysteryBox_Prize").text);
+		Assert.Matches("^" + lPrize[0] + " (coins?|gems?|Skateboards?)$", UI.Instance.GetLabel("ManagedLabel MysteryBox_Prize").text);
 		Assert.Equal(lPrize[1] == "Currency_Coins" ? int.Parse(lPrize[0]) : 0, Setting("Currency_Coins"));
 		Assert.True(EngineHost.Click("ManagedButton MysteryBoxContinue"));
 		Assert.False(UI.Instance.GetPanel("MysteryBoxRewards").gameObject.activeSelf);
