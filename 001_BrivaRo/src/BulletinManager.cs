@@ -1,11 +1,12 @@
 using SelnoRelClient;
 using SelnoRelClient.Bulletin.Core;
+using SelnoRelClient.HugoTrollRace2.DailyEventBulletins;
 using SelnoRelClient.HugoTrollRace2.GameBulletins;
 using UnityEngine;
 
 /// <summary>
 /// Asks the server for the bulletins it holds for the game at start, and hands each to the manager that handles
-/// its kind: sales to PushSaleMgr.
+/// its kind: sales to PushSaleMgr, the day's events to DailyEventManager.
 /// </summary>
 public class BulletinManager : SingletonMonoBehaviour<BulletinManager>
 {
@@ -34,6 +35,10 @@ public class BulletinManager : SingletonMonoBehaviour<BulletinManager>
 			if (lBulletin is PushSalesBulletin)
 			{
 				PushSaleMgr.Instance.OnBulletin((PushSalesBulletin)lBulletin);
+			}
+			else if (lBulletin is DailyEventBulletin)
+			{
+				DailyEventManager.Instance.OnBulletin((DailyEventBulletin)lBulletin);
 			}
 		}
 	}

@@ -28,7 +28,7 @@ public static class Generic
 		}
 	}
 
-	public static void DestroyChildren(GameObject pParent)
+	public static void DestroyChildren(this GameObject pParent)
 	{
 		DestroyChildren(pParent.transform);
 	}

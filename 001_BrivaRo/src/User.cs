@@ -69,6 +69,14 @@ public class User : SingletonMonoBehaviour<User>
 	}
 
 	/// <summary>
+	/// Records a store item as bought (by its id), for CheckPurchase.
+	/// </summary>
+	public void Purchase(int pItemId)
+	{
+		SetSetting("Purchased_" + pItemId.ToString(CultureInfo.InvariantCulture), true);
+	}
+
+	/// <summary>
 	/// True for an item bought with the game's own currency; no real-money purchase is recorded here.
 	/// </summary>
 	public bool CheckPurchase(int pItemId)

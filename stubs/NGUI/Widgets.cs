@@ -66,8 +66,26 @@ public class UITexture : UIWidget
 public class UIPanel : UIRect
 {
 	[SerializeField] int mDepth;
+	/// <summary>The clipped area: its centre (x, y) and size (z, w), in the panel's space.</summary>
+	[SerializeField] Vector4 mClipRange;
+	[SerializeField] Vector2 mClipOffset;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
+
+	/// <summary>A scroll view moves its panel and takes the move off this, so the clipped area stays in place.</summary>
+	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
+
+	/// <summary>The corners of the clipped area in the world: bottom left, top left, top right, bottom right.</summary>
+	public Vector3[] worldCorners
+	{
+		get
+		{
+			float x0 = mClipOffset.x + mClipRange.x - mClipRange.z * 0.5f, x1 = x0 + mClipRange.z;
+			float y0 = mClipOffset.y + mClipRange.y - mClipRange.w * 0.5f, y1 = y0 + mClipRange.w;
+			return new[] { transform.TransformPoint(new Vector3(x0, y0, 0f)), transform.TransformPoint(new Vector3(x0, y1, 0f)),
+				transform.TransformPoint(new Vector3(x1, y1, 0f)), transform.TransformPoint(new Vector3(x1, y0, 0f)) };
+		}
+	}
 }
 
 public class UIProgressBar : UIWidget
@@ -100,6 +118,9 @@ public class UIButton : UIWidget
 	[SerializeField] bool mIsEnabled = true;
 
 	public bool isEnabled { get { return mIsEnabled && enabled; } set { mIsEnabled = value; } }
+
+	/// <summary>The sprites shown in each state; nothing is drawn here, so they are only kept.</summary>
+	public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
 
 	protected virtual void OnClick()
 	{
@@ -220,14 +241,19 @@ public class UITable : UIWidgetContainer
 	}
 }
 
-/// <summary>Its content moves with drags; ResetPosition puts it back where it started.</summary>
+/// <summary>
+/// Its content moves with drags (NGUI's OnDrag on it), the panel's clipped area staying in place; a drag ends in the
+/// first frame without one. ResetPosition puts it back where it started.
+/// </summary>
 public class UIScrollView : MonoBehaviour
 {
 	public delegate void OnDragNotification();
 
 	public OnDragNotification onDragStarted;
+	public OnDragNotification onDragFinished;
 	Vector3 mStart;
 	bool mStarted;
+	int mDragFrame = -1;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
@@ -239,8 +265,86 @@ public class UIScrollView : MonoBehaviour
 
 	public void ResetPosition()
 	{
-		if (mStarted) transform.localPosition = mStart;
+		if (mStarted) MoveRelative(mStart - transform.localPosition);
 	}
+
+	public void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		if (panel != null) panel.clipOffset -= new Vector2(relative.x, relative.y);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (mDragFrame < 0 && onDragStarted != null) onDragStarted();
+		mDragFrame = Time.frameCount;
+		MoveRelative(new Vector3(delta.x, delta.y, 0f));
+	}
+
+	void Update()
+	{
+		if (mDragFrame < 0 || mDragFrame == Time.frameCount) return;
+		mDragFrame = -1;
+		if (onDragFinished != null) onDragFinished();
+	}
+}
+
+/// <summary>
+/// Centres a child of its grid in the scroll view around it: CenterOn moves the view at once and says so through
+/// onCenter, then onFinished follows in the next frame; after a drag it centres the child nearest the middle.
+/// </summary>
+public class UICenterOnChild : MonoBehaviour
+{
+	public delegate void OnCenterCallback(GameObject centeredObject);
+
+	public OnCenterCallback onCenter;
+	public UIScrollView.OnDragNotification onFinished;
+	bool mMoved;
+
+	public GameObject centeredObject { get; private set; }
+
+	UIScrollView ScrollView { get { return NGUITools.FindInParents<UIScrollView>(gameObject); } }
+
+	void Start() { ScrollView.onDragFinished = Recenter; }
+
+	/// <summary>Centres the child nearest the middle of the clipped area.</summary>
+	public void Recenter()
+	{
+		Vector3 lMiddle = Middle();
+		Transform lNearest = null;
+		foreach (Transform t in transform)
+			if (t.gameObject.activeSelf && (lNearest == null || Mathf.Abs(t.position.x - lMiddle.x) < Mathf.Abs(lNearest.position.x - lMiddle.x))) lNearest = t;
+		if (lNearest != null) CenterOn(lNearest);
+	}
+
+	public void CenterOn(Transform target)
+	{
+		Vector3 lMiddle = Middle();
+		Transform lParent = ScrollView.transform.parent;
+		ScrollView.MoveRelative(lParent == null ? lMiddle - target.position : lParent.InverseTransformPoint(lMiddle) - lParent.InverseTransformPoint(target.position));
+		centeredObject = target.gameObject;
+		mMoved = true;
+		if (onCenter != null) onCenter(centeredObject);
+	}
+
+	Vector3 Middle()
+	{
+		Vector3[] lCorners = ScrollView.panel.worldCorners;
+		return (lCorners[0] + lCorners[2]) * 0.5f;
+	}
+
+	void Update()
+	{
+		if (!mMoved) return;
+		mMoved = false;
+		if (onFinished != null) onFinished();
+	}
+}
+
+/// <summary>Plays its clip when its object is clicked; nothing is heard here, so it only keeps the clip.</summary>
+public class UIPlaySound : MonoBehaviour
+{
+	public AudioClip audioClip;
 }
 
 public static class NGUITools

@@ -61,3 +61,56 @@ namespace SelnoRelClient.HugoTrollRace2.GameBulletins
 	/// <summary>A sale pushed from the server.</summary>
 	public class PushSalesBulletin : SelnoRelClient.Bulletin.Core.Bulletin { }
 }
+
+namespace SelnoRelClient.HugoTrollRace2.DailyEventBulletins
+{
+	/// <summary>A day's event pushed from the server; "EventType" names its kind.</summary>
+	public class DailyEventBulletin : SelnoRelClient.Bulletin.Core.Bulletin
+	{
+		public enum eType
+		{
+			character,
+			MysteryBoxBonus
+		}
+
+		public eType type { get; set; }
+
+		/// <summary>The store items the event features ("Items"), and those it lends for free ("TrialItems").</summary>
+		public int[] Items { get; set; }
+		public int[] TrialItems { get; set; }
+
+		public override void Deserialise(Dictionary<string, object> data)
+		{
+			base.Deserialise(data);
+			object lType;
+			type = data.TryGetValue("EventType", out lType) && lType != null ? (eType)System.Enum.Parse(typeof(eType), lType.ToString()) : eType.character;
+			Items = Ids(data, "Items");
+			TrialItems = Ids(data, "TrialItems");
+		}
+
+		static int[] Ids(Dictionary<string, object> data, string key)
+		{
+			object lList;
+			return data.TryGetValue(key, out lList) && lList is List<object> ? ((List<object>)lList).ConvertAll(System.Convert.ToInt32).ToArray() : new int[0];
+		}
+
+		public override Dictionary<string, object> ToDictionary()
+		{
+			Dictionary<string, object> lData = base.ToDictionary();
+			lData["EventType"] = type.ToString();
+			return lData;
+		}
+	}
+
+	/// <summary>A day's event that puts one character (by index) forward.</summary>
+	public class DailyEventCharacterBonus : DailyEventBulletin
+	{
+		public int character { get; set; }
+
+		public override void Deserialise(Dictionary<string, object> data)
+		{
+			base.Deserialise(data);
+			character = (int)Long(data, "Character");
+		}
+	}
+}

@@ -78,5 +78,8 @@ namespace UnityEngine
 			if (lView == null || systemTypeInstance.IsAssignableFrom(typeof(GameObject))) return lView;
 			return lView.GetComponent(systemTypeInstance);
 		}
+
+		/// <summary>Nothing is held apart from the objects, so there is nothing to unload.</summary>
+		public static void UnloadUnusedAssets() { }
 	}
 }
