@@ -58,4 +58,19 @@ public class BadgeManager : SingletonMonoBehaviour<BadgeManager>
 			lBadge.AddComponent<UILabel>().text = "!";
 		}
 	}
+
+	/// <summary>
+	/// Badges the registered objects of every screen shown now.
+	/// </summary>
+	public void RefreshBadgeVisibility()
+	{
+		foreach (BadgePath lPath in m_Paths)
+		{
+			UIPanel lScreen = UI.Instance.GetPanel(lPath.m_Screen);
+			if (lScreen != null && lScreen.gameObject.activeInHierarchy)
+			{
+				RefreshBadgesForScreen(lScreen);
+			}
+		}
+	}
 }

@@ -12,4 +12,9 @@ public class Pickup
 	public ePickups m_Type;
 
 	public float m_Duration;
+
+	/// <summary>
+	/// The effect that loops while it runs.
+	/// </summary>
+	public UnityEngine.ParticleSystem m_LoopingEffect;
 }

@@ -72,6 +72,11 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 		return m_Pickups.Find(p => p.m_Tag == pTag);
 	}
 
+	public ParticleSystem GetPickupLoopingEffect(string pTag)
+	{
+		return FindPickupFromTag(pTag).m_LoopingEffect;
+	}
+
 	public float GetUpgradedDuration(Pickup pPickup)
 	{
 		return pPickup.m_Duration * OutfitPowerManager.Instance.PickupPower(pPickup.m_Type);

@@ -179,7 +179,7 @@ public class UICharacter : UIScreen
 		SingletonMonoBehaviour<GameController>.Instance.BackButtonFN = SingletonMonoBehaviour<UI>.Instance.ExitApplicationCallback;
 	}
 
-	void FacebookLoginComplete(ConnectFacebook request)
+	void FacebookLoginComplete(FuzzNetClient.Facebook.SignIn.ConnectFacebook request)
 	{
 		if (GetButton("ManagedButton CharacterFacebook").gameObject.activeInHierarchy == true)
 		{
@@ -412,7 +412,7 @@ public class UICharacter : UIScreen
 		GetLabel("ManagedLabel CharacterTitle").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lStoreItem.Name.Replace( "_" + m_CurrentCatagory, string.Empty ) );
 		
 		OutfitPowerManager.OutfitPower lOutfitPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetPower( lStoreItem.Name );
-		if( lOutfitPower != null && lOutfitPower.m_PowerType != OutfitPowerManager.eOutfitPower.none )
+		if( lOutfitPower != null && lOutfitPower.m_PowerType != eOutfitPower.None )
 		{
 			GetLabel("ManagedLabel CharacterPower").text = string.Format( SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation( "OutfitPower_" + lOutfitPower.m_PowerType.ToString() ), lOutfitPower.m_Value.ToString() );
 			GetLabel("ManagedLabel CharacterPower").enabled = true;
@@ -1077,7 +1077,7 @@ public class UICharacter : UIScreen
 					else if (lStoreItem.Costs[0] is CoinPackage)
 					{
 						UpgradeButtons(i, eUpgradeState.Buy, lCanBuy);
-						GetLabel( string.Format( "ManagedLabel  Upgrade{0}Cost", i ) ).text = ((CoinPackage)lStoreItem.Costs[0]).Coins.ToString();
+						GetLabel( string.Format( "ManagedLabel Upgrade{0}Cost", i ) ).text = ((CoinPackage)lStoreItem.Costs[0]).Coins.ToString();
 
 		                GetSprite( string.Format( "ManagedSprite Upgrade{0}Gems", i ) ).gameObject.SetActive( false );
 		                GetSprite( string.Format( "ManagedSprite Upgrade{0}Coins", i ) ).gameObject.SetActive( true );

@@ -153,5 +153,13 @@ namespace UnityEngine
 		}
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
+
+		/// <summary>For EngineHost.ScreenText: the clips playing on active objects.</summary>
+		internal static void Describe(System.Text.StringBuilder text)
+		{
+			foreach (Animation a in Object.FindObjectsOfType<Animation>())
+				foreach (AnimationState s in a.States)
+					if (s.enabled) text.AppendLine("== animation " + a.name + ": " + s.name + " ==");
+		}
 	}
 }

@@ -175,7 +175,7 @@ namespace UnityEngine
 
 		public static bool HasQuit { get { return Application.s_Quitting; } }
 
-		/// <summary>What a repaint shows now: the NGUI panels, the IMGUI controls, then the cameras and shader globals.</summary>
+		/// <summary>What a repaint shows now: the NGUI panels, the IMGUI controls, the cameras and shader globals, then the clips playing.</summary>
 		public static string ScreenText()
 		{
 			StringBuilder lText = new StringBuilder();
@@ -183,6 +183,7 @@ namespace UnityEngine
 			Engine.GuiPass(EventType.Repaint);
 			foreach (string lLine in GUI.s_LastFrame) lText.AppendLine(lLine);
 			Camera.Describe(lText);
+			Animation.Describe(lText);
 			return lText.ToString();
 		}
 	}

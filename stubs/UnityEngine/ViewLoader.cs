@@ -224,7 +224,9 @@ namespace UnityEngine
 				return new AnimationCurve((Keyframe[])Convert(v, typeof(Keyframe[]), context));
 			if (t == typeof(Quaternion) && v.ValueKind == JsonValueKind.Array && v.GetArrayLength() == 3)
 				return Quaternion.Euler((Vector3)Convert(v, typeof(Vector3), context));
-			object lValue = Activator.CreateInstance(t, true);
+			// As Unity's serialiser, a class without a constructor of no arguments is made without one.
+			object lValue = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			if (v.ValueKind == JsonValueKind.Array)
 			{
 				// A struct given as an array: its fields in declaration order, as [x, y, z] or [r, g, b, a].
