@@ -144,7 +144,7 @@ public class AwardTests
 		string lData = Start(null, lAwards);
 		User.Instance.SetSetting("TotalCompleteMissions", 16);
 		User.Instance.SetSetting("AwardsData_CompleteMissions", "{\"level\":2,\"a\":0,\"b\":0,\"state\":0}");
-		User.Instance.SetSetting("Purchased_Skateboard03", true);
+		User.Instance.Purchase(StoreManager.Instance.FindItemName("Skateboard", "Skateboard03").ItemId);
 		Start(lData, lAwards);
 		Assert.Equal(0.4f, Model("CompleteMissions").Progress(), 4);
 		Assert.Equal(0.5f, Model("NewBoards").Progress());

@@ -7,6 +7,8 @@ public enum LocalisationEnum
 	Error_Title,
 	Error_Connectivity,
 	Error_NoStoreData,
+	Message_HugoLocked,
+	CharacterMenu_PercentageOff,
 	TopRun,
 	Week_X,
 	TopRunMag_Reward,

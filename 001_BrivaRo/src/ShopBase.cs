@@ -49,7 +49,7 @@ public abstract class ShopBase : UIScreen
 	public void SelectTab(ETabs pTab)
 	{
 		Generic.DestroyChildren(m_Grid.gameObject);
-		foreach (StoreItem lItem in StoreManager.Instance.m_StoreFronts.Find(f => f.Category == pTab.ToString().Substring(1)).Items)
+		foreach (StoreItem lItem in StoreManager.Instance.FindStoreFront(pTab.ToString().Substring(1)).Items)
 		{
 			GameObject lRow = Instantiate(m_RowTemplate);
 			lRow.name = lItem.Name;

@@ -23,6 +23,13 @@ public class UI : SingletonMonoBehaviour<UI>
 	public int m_GrindDistance;
 
 	/// <summary>
+	/// What the locker's buy buttons play: a real-money, a coin and a gem purchase.
+	/// </summary>
+	public AudioClip m_StoreAudioIAPSpend;
+	public AudioClip m_StoreAudioCoinsSpend;
+	public AudioClip m_StoreAudioGemsSpend;
+
+	/// <summary>
 	/// The end-of-run cover's sequences.
 	/// </summary>
 	public enum eMagazineState
