@@ -167,9 +167,9 @@ public class LockerTests
 	}
 
 	[Fact]
-	public void AFilterPreviewedFromItsItemIsTakenOffOnLeaving()
+	public void AFilterPreviewedFromItsItemIsTakenOffOnLeavingAndOnceBoughtIsWornAtTheNextStart()
 	{
-		Start(null, "LOW");
+		string lData = Start(null, "LOW");
 		UICharacter lLocker = Object.FindObjectOfType<UICharacter>();
 		lLocker.Screen_PreviewItem(Id("Filter", "OldMovie_Filter"));
 		EngineHost.RunFrames(3);
@@ -179,6 +179,15 @@ public class LockerTests
 		Escape();
 		Assert.Null(Filter());
 		Assert.Contains("Log: [CameraFilterPack] CameraFilterPack_Color_GrayScale removed from MainCamera", EngineHost.Log);
+
+		User.Instance.SetSetting("Currency_Coins", 400);
+		lLocker.Screen_PreviewItem(Id("Filter", "OldMovie_Filter"));
+		EngineHost.RunFrames(3);
+		Tap("ManagedButton CharacterBuy");
+		Assert.Equal("OldMovie_Filter", Setting("Outfit_Filter"));
+		Start(lData, "LOW");
+		Assert.IsType<CameraFilterPack_Color_GrayScale>(Filter());
+		Assert.Contains("Log: [CameraFilterPack] CameraFilterPack_Color_GrayScale added to MainCamera", EngineHost.Log);
 	}
 
 	[Fact]
