@@ -344,7 +344,8 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	}
 
 	/// <summary>
-	/// The character on show twitches (its "Twitch" animation) every m_TwitchTime seconds until End_Twitch.
+	/// The character on show twitches (its "Twitch" animation, then its idle again) every m_TwitchTime seconds until
+	/// End_Twitch.
 	/// </summary>
 	public void Begin_Twitch()
 	{
@@ -359,6 +360,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	private void Twitch()
 	{
 		HugoController.Instance.PlayAnimationInstant("Twitch");
+		HugoController.Instance.PlayAnimationQueued("Idle");
 		Invoke("Twitch", m_TwitchTime);
 	}
 }
