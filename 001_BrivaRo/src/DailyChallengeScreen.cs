@@ -57,6 +57,7 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 
 	public void Init()
 	{
+		SingletonMonoBehaviour<ChallengeManager>.Instance.RequestDailyChallenges(new Action<List<SelnorelChallengeBasic>>(this._ChallengeCallback));
 	}
 
 	/// <summary>

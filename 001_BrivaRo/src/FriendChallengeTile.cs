@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using FuzzNetClient.MiderelTrollRace2.FriendChallenge;
-using FuzzNetClient.MiderelTrollRace2.Leaderboard;
+using SelnoRelClient.HugoTrollRace2.FriendChallenge;
+using FuzzNetClient.HugoTrollRace2.Leaderboard;
 using System;
 
 public class FriendChallengeTile : MonoBehaviour 
@@ -43,7 +43,7 @@ public class FriendChallengeTile : MonoBehaviour
 		}
 	}
 
-	public void Init(FuzzNetClient.MiderelTrollRace2.FriendChallenge.FriendChallenge lChallenge)
+	public void Init(SelnoRelClient.HugoTrollRace2.FriendChallenge.FriendChallenge lChallenge)
 	{
 		m_Challenge = lChallenge;
 		_GetReferences();

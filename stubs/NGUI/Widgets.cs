@@ -34,6 +34,8 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected int mDepth;
 
@@ -66,8 +68,11 @@ public class UITexture : UIWidget
 public class UIPanel : UIRect
 {
 	[SerializeField] int mDepth;
+	/// <summary>The clipped area: its centre (x, y) and size (z, w).</summary>
+	[SerializeField] Vector4 mClipRange;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public Vector4 finalClipRegion { get { return mClipRange; } }
 }
 
 public class UIProgressBar : UIWidget
@@ -179,16 +184,24 @@ public abstract class UIWidgetContainer : MonoBehaviour
 
 	public void Reposition()
 	{
-		int i = 0;
-		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf) t.localPosition = Place(i++, t.localPosition.z);
+		List<Transform> lChildren = GetChildList();
+		for (int i = 0; i < lChildren.Count; i++) lChildren[i].localPosition = Place(i, lChildren.Count, lChildren[i].localPosition.z);
 		if (onReposition != null) onReposition();
 	}
 
-	protected abstract Vector3 Place(int index, float z);
+	/// <summary>The children that are laid out, in order.</summary>
+	public List<Transform> GetChildList()
+	{
+		List<Transform> lChildren = new List<Transform>();
+		foreach (Transform t in transform)
+			if (!hideInactive || t.gameObject.activeSelf) lChildren.Add(t);
+		return lChildren;
+	}
+
+	protected abstract Vector3 Place(int index, int count, float z);
 }
 
-/// <summary>Cells of a fixed size, a row (or column) of maxPerLine at a time.</summary>
+/// <summary>Cells of a fixed size, a row (or column) of maxPerLine at a time; pivot Center puts a single line's cells around the origin.</summary>
 public class UIGrid : UIWidgetContainer
 {
 	public enum Arrangement { Horizontal, Vertical }
@@ -197,11 +210,13 @@ public class UIGrid : UIWidgetContainer
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
+	public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
 
-	protected override Vector3 Place(int index, float z)
+	protected override Vector3 Place(int index, int count, float z)
 	{
 		int lLine = maxPerLine > 0 ? index / maxPerLine : 0, lCell = maxPerLine > 0 ? index % maxPerLine : index;
-		return arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * lCell, -cellHeight * lLine, z) : new Vector3(cellWidth * lLine, -cellHeight * lCell, z);
+		float lShift = pivot == UIWidget.Pivot.Center ? (Mathf.Min(count, maxPerLine > 0 ? maxPerLine : count) - 1) * 0.5f : 0f;
+		return arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * (lCell - lShift), -cellHeight * lLine, z) : new Vector3(cellWidth * lLine, -cellHeight * (lCell - lShift), z);
 	}
 }
 
@@ -213,7 +228,7 @@ public class UITable : UIWidgetContainer
 	public float rowHeight = 100f;
 	public float columnWidth = 100f;
 
-	protected override Vector3 Place(int index, float z)
+	protected override Vector3 Place(int index, int count, float z)
 	{
 		int lRow = columns > 0 ? index / columns : index, lColumn = columns > 0 ? index % columns : 0;
 		return new Vector3(lColumn * (columnWidth + padding.x * 2f), -lRow * (rowHeight + padding.y * 2f), z);
