@@ -262,6 +262,7 @@ namespace UnityEngine
 			return lResult is IEnumerator ? StartCoroutine((IEnumerator)lResult) : null;
 		}
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
