@@ -364,4 +364,11 @@ public class ChallengeManager : SingletonMonoBehaviour<ChallengeManager>
 			ActiveFriendChallenge = null;
 		}
 	}
+
+	/// <summary>
+	/// Posts the challenges' leaderboard entries again, as after a login; the challenges hold none of their own.
+	/// </summary>
+	public void ResubmitLeaderboardEntries()
+	{
+	}
 }
