@@ -17,13 +17,18 @@ public class SpringPanel : MonoBehaviour
 		return lSpring;
 	}
 
+	/// <summary>As a scroll view does, the panel's clip offset takes the move off, so the clipped area stays in place.</summary>
 	void Update()
 	{
-		transform.localPosition = Vector3.Lerp(transform.localPosition, target, strength * Time.deltaTime);
-		if ((transform.localPosition - target).sqrMagnitude < 0.01f)
+		Vector3 lNext = Vector3.Lerp(transform.localPosition, target, strength * Time.deltaTime);
+		if ((lNext - target).sqrMagnitude < 0.01f)
 		{
-			transform.localPosition = target;
+			lNext = target;
 			enabled = false;
 		}
+		Vector3 lMove = lNext - transform.localPosition;
+		transform.localPosition = lNext;
+		UIPanel lPanel = GetComponent<UIPanel>();
+		if (lPanel != null) lPanel.clipOffset -= new Vector2(lMove.x, lMove.y);
 	}
 }
