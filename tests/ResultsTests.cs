@@ -213,7 +213,7 @@ public class ResultsTests
 		Assert.Equal("2 Carl 7 runs", Rows("Leaderboards", "CollectGrid")[1]);
 		Assert.Equal(new[] { "CollectFriendRaceCount f2", "PokeFriend f3" }, EngineHost.ServerPosts);
 		Assert.True(EngineHost.Click("ManagedButton Invite"));
-		Assert.Contains("Log: [Facebook] feed post \"Race me!\": Can you beat my run? http://share.example/", EngineHost.Log);
+		Assert.Contains("Log: [Facebook] feed post \"Race me!\": Can you beat my run? Run, jump and grind your way to the top of the leaderboard. http://share.example/", EngineHost.Log);
 
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.RunFrames(1);

@@ -17,5 +17,15 @@ public enum LocalisationEnum
 	PostedPhoto,
 	FacebookShare_LinkName,
 	FacebookShare_Caption,
-	FacebookShare_Description
+	FacebookShare_Description,
+	Condition_Character,
+	Condition_SingleRun,
+	Condition_InAnyWay,
+	Challenge_Claimed,
+	Challenge_TitleCollected,
+	Challenge_DailyCollected,
+	GoalRewards,
+	Challenge_GoalsUnlocked_Single,
+	Challenge_GoalsUnlocked_Multiple,
+	Challenge_FriendVictoryGloat
 }

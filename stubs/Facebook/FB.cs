@@ -36,7 +36,7 @@ public static class FB
 		string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "",
 		System.Collections.Generic.Dictionary<string, string[]> properties = null, Facebook.FacebookDelegate callback = null)
 	{
-		Debug.Log("[Facebook] feed post \"" + linkName + "\": " + linkCaption + " " + link);
+		Debug.Log("[Facebook] feed post \"" + linkName + "\": " + string.Join(" ", System.Array.FindAll(new[] { linkCaption, linkDescription, link }, s => !string.IsNullOrEmpty(s))));
 		s_Posts++;
 		if (callback != null) callback(new FBResult(null, "{\"post_id\":\"" + s_Posts + "\"}"));
 	}

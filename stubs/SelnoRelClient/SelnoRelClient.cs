@@ -37,6 +37,8 @@ namespace SelnoRelClient
 	{
 		public string Identifier;
 		public string DisplayName;
+		/// <summary>Where the player's picture is.</summary>
+		public string ImageUrl;
 	}
 
 	public abstract class SelnoRelRequest

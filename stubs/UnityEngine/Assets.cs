@@ -20,8 +20,21 @@ namespace UnityEngine
 
 	public class Texture : Object { }
 
+	public enum TextureFormat { RGB565 = 7 }
+
 	public class Texture2D : Texture
 	{
+		public int width, height;
+		public TextureFormat format;
+
+		public Texture2D() { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.width = width;
+			this.height = height;
+			this.format = format;
+		}
+
 		/// <summary>A blank texture encodes to no bytes.</summary>
 		public byte[] EncodeToPNG() { return new byte[0]; }
 	}

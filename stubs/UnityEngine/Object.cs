@@ -37,6 +37,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void DestroyObject(Object obj, float t) { Engine.Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target) { }
@@ -261,6 +262,7 @@ namespace UnityEngine
 			return lResult is IEnumerator ? StartCoroutine((IEnumerator)lResult) : null;
 		}
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }

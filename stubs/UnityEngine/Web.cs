@@ -21,5 +21,9 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public string error { get { return "Cannot connect to destination host"; } }
 		public string text { get { return ""; } }
+		/// <summary>Nothing is downloaded: the image is a blank texture, and loading it leaves a texture as it was.</summary>
+		public Texture2D textureNonReadable { get { return new Texture2D(); } }
+		public void LoadImageIntoTexture(Texture2D tex) { }
+		public void Dispose() { }
 	}
 }

@@ -1,0 +1,34 @@
+// Stand-in for NGUI's SpringPanel: springs a scroll view's panel to a local position over the next frames.
+using UnityEngine;
+
+public class SpringPanel : MonoBehaviour
+{
+	public Vector3 target = Vector3.zero;
+	public float strength = 10f;
+
+	/// <summary>Starts (or retargets) the spring on the object; each frame closes strength * deltaTime of the gap.</summary>
+	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
+	{
+		SpringPanel lSpring = go.GetComponent<SpringPanel>();
+		if (lSpring == null) lSpring = go.AddComponent<SpringPanel>();
+		lSpring.target = pos;
+		lSpring.strength = strength;
+		lSpring.enabled = true;
+		return lSpring;
+	}
+
+	/// <summary>As a scroll view does, the panel's clip offset takes the move off, so the clipped area stays in place.</summary>
+	void Update()
+	{
+		Vector3 lNext = Vector3.Lerp(transform.localPosition, target, strength * Time.deltaTime);
+		if ((lNext - target).sqrMagnitude < 0.01f)
+		{
+			lNext = target;
+			enabled = false;
+		}
+		Vector3 lMove = lNext - transform.localPosition;
+		transform.localPosition = lNext;
+		UIPanel lPanel = GetComponent<UIPanel>();
+		if (lPanel != null) lPanel.clipOffset -= new Vector2(lMove.x, lMove.y);
+	}
+}
