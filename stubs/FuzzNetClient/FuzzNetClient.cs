@@ -110,10 +110,8 @@ namespace FuzzNetClient
 
 		public static long DateTimeToEpoch(DateTime time) { return (long)(time.ToUniversalTime() - kEpoch).TotalMilliseconds; }
 
-		public static DateTime EpochToDateTime(long epoch) { return kEpoch.AddMilliseconds(epoch); }
-
 		/// <summary>The epoch counted in seconds when inSeconds is set, else in milliseconds.</summary>
-		public static DateTime EpochToDateTime(long epoch, bool inSeconds) { return inSeconds ? kEpoch.AddSeconds(epoch) : kEpoch.AddMilliseconds(epoch); }
+		public static DateTime EpochToDateTime(long epoch, bool inSeconds = false) { return inSeconds ? kEpoch.AddSeconds(epoch) : kEpoch.AddMilliseconds(epoch); }
 
 		/// <summary>The last millisecond of the day the time falls in.</summary>
 		public static long GetEndOfDay(DateTime time) { return DateTimeToEpoch(time.Date.AddDays(1)) - 1; }
@@ -136,14 +134,6 @@ namespace FuzzNetClient.HugoTrollRace2.DailyChallenge
 		public string DailyWord;
 		public int DayOfYear;
 		public double SecondsRemaining;
-
-		public override void Deserialise(Dictionary<string, object> data)
-		{
-			object lValue;
-			DailyWord = data.TryGetValue("DailyWord", out lValue) ? lValue as string : null;
-			DayOfYear = data.TryGetValue("DayOfYear", out lValue) && lValue != null ? Convert.ToInt32(lValue) : 0;
-			SecondsRemaining = data.TryGetValue("SecondsRemaining", out lValue) && lValue != null ? Convert.ToDouble(lValue) : 0.0;
-		}
 
 		public override Dictionary<string, object> ToDictionary()
 		{

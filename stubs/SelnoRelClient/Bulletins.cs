@@ -11,15 +11,6 @@ namespace SelnoRelClient.Bulletin.Core
 		public long EndTimestamp { get; set; }
 		public long TimeWindow { get; set; }
 
-		public override void Deserialise(Dictionary<string, object> data)
-		{
-			object lIdentifier;
-			Identifier = data.TryGetValue("Identifier", out lIdentifier) ? lIdentifier as string : null;
-			StartTimestamp = Long(data, "StartTimestamp");
-			EndTimestamp = Long(data, "EndTimestamp");
-			TimeWindow = Long(data, "TimeWindow");
-		}
-
 		public override Dictionary<string, object> ToDictionary()
 		{
 			Dictionary<string, object> lData = base.ToDictionary();
