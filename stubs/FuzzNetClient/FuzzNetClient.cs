@@ -78,12 +78,7 @@ namespace FuzzNetClient
 				lResponse.Deserialise(lData);
 				request.fuzznetResponse = lResponse;
 				Debug.Log("[FuzzNet] " + lName + " answered");
-				string lPosted = request.Posted();
-				if (lPosted != null)
-				{
-					EngineHost.ServerPosts.Add(lPosted);
-					Debug.Log("[FuzzNet] kept " + lPosted);
-				}
+				EngineHost.KeepPost("FuzzNet", request.Posted());
 			}
 			if (lFailure != null)
 			{

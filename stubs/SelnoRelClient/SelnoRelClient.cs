@@ -78,12 +78,7 @@ namespace SelnoRelClient
 				SelnoRelObject lResponse = request.CreateResponse();
 				lResponse.Deserialise(JsonTree.Parse(lJson) as Dictionary<string, object>);
 				request.selnorelResponse = lResponse;
-				string lPosted = request.Posted();
-				if (lPosted != null)
-				{
-					EngineHost.ServerPosts.Add(lPosted);
-					Debug.Log("[SelnoRel] kept " + lPosted);
-				}
+				EngineHost.KeepPost("SelnoRel", request.Posted());
 			}
 			if (request.selnorelRequestCompleteCallback != null) request.selnorelRequestCompleteCallback(request);
 		}

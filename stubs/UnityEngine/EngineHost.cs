@@ -67,6 +67,14 @@ namespace UnityEngine
 		/// <summary>What the game posted to the stand-in servers for them to keep, such as "SubmitScore BestScore 1200".</summary>
 		public static readonly List<string> ServerPosts = new List<string>();
 
+		/// <summary>The stand-in server keeps what a request posts (null: nothing) and logs it.</summary>
+		public static void KeepPost(string client, string posted)
+		{
+			if (posted == null) return;
+			ServerPosts.Add(posted);
+			Debug.Log("[" + client + "] kept " + posted);
+		}
+
 		public static string GetServerData(string requestType)
 		{
 			string lJson;
