@@ -17,7 +17,7 @@ public class SpringPanel : MonoBehaviour
 		return lSpring;
 	}
 
-	/// <summary>As a scroll view does, the panel's clip offset takes the move off, so the clipped area stays in place.</summary>
+	/// <summary>Moves the scroll view, whose panel's clip offset takes the move off, so the clipped area stays in place.</summary>
 	void Update()
 	{
 		Vector3 lNext = Vector3.Lerp(transform.localPosition, target, strength * Time.deltaTime);
@@ -26,9 +26,6 @@ public class SpringPanel : MonoBehaviour
 			lNext = target;
 			enabled = false;
 		}
-		Vector3 lMove = lNext - transform.localPosition;
-		transform.localPosition = lNext;
-		UIPanel lPanel = GetComponent<UIPanel>();
-		if (lPanel != null) lPanel.clipOffset -= new Vector2(lMove.x, lMove.y);
+		GetComponent<UIScrollView>().MoveRelative(lNext - transform.localPosition);
 	}
 }

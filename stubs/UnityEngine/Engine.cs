@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>> s_Invokes = new List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly Dictionary<Type, List<FieldInfo>> s_Fields = new Dictionary<Type, List<FieldInfo>>();
 		static readonly object s_NotCopied = new object();
 		static readonly List<Animation> s_Animations = new List<Animation>();
@@ -76,11 +76,15 @@ namespace UnityEngine
 		{
 			mb.m_Awoken = true;
 			CallMessage(mb, "Awake", null);
-			if (mb.m_Enabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy && !mb.m_OnEnableCalled)
-			{
-				mb.m_OnEnableCalled = true;
-				CallMessage(mb, "OnEnable", null);
-			}
+			if (mb.m_Enabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) SetOnEnable(mb, true);
+		}
+
+		/// <summary>Sends OnEnable or OnDisable, once each way, as the behaviour turns on or off.</summary>
+		static void SetOnEnable(MonoBehaviour mb, bool on)
+		{
+			if (mb.m_OnEnableCalled == on) return;
+			mb.m_OnEnableCalled = on;
+			CallMessage(mb, on ? "OnEnable" : "OnDisable", null);
 		}
 
 		/// <summary>The object and the descendants that follow its activity (children with activeSelf).</summary>
@@ -110,20 +114,12 @@ namespace UnityEngine
 					{
 						if (!g.activeInHierarchy) break;
 						if (!mb.m_Awoken) Awaken(mb);
-						else if (mb.m_Enabled && !mb.m_OnEnableCalled)
-						{
-							mb.m_OnEnableCalled = true;
-							CallMessage(mb, "OnEnable", null);
-						}
+						else if (mb.m_Enabled) SetOnEnable(mb, true);
 					}
 					else
 					{
 						StopCoroutines(mb, x => true);
-						if (mb.m_OnEnableCalled)
-						{
-							mb.m_OnEnableCalled = false;
-							CallMessage(mb, "OnDisable", null);
-						}
+						SetOnEnable(mb, false);
 					}
 				}
 			}
@@ -133,16 +129,7 @@ namespace UnityEngine
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb == null || !mb.m_Awoken || !mb.gameObject.activeInHierarchy) return;
-			if (mb.m_Enabled && !mb.m_OnEnableCalled)
-			{
-				mb.m_OnEnableCalled = true;
-				CallMessage(mb, "OnEnable", null);
-			}
-			else if (!mb.m_Enabled && mb.m_OnEnableCalled)
-			{
-				mb.m_OnEnableCalled = false;
-				CallMessage(mb, "OnDisable", null);
-			}
+			SetOnEnable(mb, mb.m_Enabled);
 		}
 
 		internal static IEnumerable<Component> InChildren(GameObject go, Type type, bool includeInactive)
@@ -184,7 +171,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name)
 		{
-			string lKey = type.FullName + ":" + name;
+			(Type, string) lKey = (type, name);
 			MethodInfo lMethod;
 			if (s_Methods.TryGetValue(lKey, out lMethod)) return lMethod;
 			for (Type t = type; lMethod == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -380,11 +367,7 @@ namespace UnityEngine
 			else if (lComponent != null)
 			{
 				MonoBehaviour mb = lComponent as MonoBehaviour;
-				if (mb != null && mb.m_OnEnableCalled)
-				{
-					mb.m_OnEnableCalled = false;
-					CallMessage(mb, "OnDisable", null);
-				}
+				if (mb != null) SetOnEnable(mb, false);
 				DestroyComponent(lComponent);
 				lComponent.gameObject.m_Components.Remove(lComponent);
 			}
@@ -582,9 +565,10 @@ namespace UnityEngine
 			GUI.BeginPass(type == EventType.Repaint);
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
-				if (mb.m_Destroyed || !mb.isActiveAndEnabled || FindMethod(mb.GetType(), "OnGUI") == null) continue;
+				MethodInfo lOnGui = FindMethod(mb.GetType(), "OnGUI");
+				if (mb.m_Destroyed || !mb.isActiveAndEnabled || lOnGui == null) continue;
 				GUI.BeginCall();
-				CallMessage(mb, "OnGUI", null);
+				Call(mb, lOnGui, null);
 			}
 			GUI.EndPass();
 		}
