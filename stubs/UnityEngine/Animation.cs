@@ -24,7 +24,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 
 		/// <summary>As Unity's tracked references: true while the state exists.</summary>
 		public static implicit operator bool(AnimationState state) { return !ReferenceEquals(state, null); }
@@ -76,7 +75,6 @@ namespace UnityEngine
 			return s == null ? null : s.m_Clip;
 		}
 
-		public int GetClipCount() { return States.Count; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 
@@ -110,7 +108,6 @@ namespace UnityEngine
 			else m_Queue.Add(s);
 			return s;
 		}
-		public AnimationState PlayQueued(string animation) { return CrossFadeQueued(animation); }
 
 		public void Stop()
 		{

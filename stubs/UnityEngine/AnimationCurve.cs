@@ -46,15 +46,6 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
 
-		public int AddKey(float time, float value)
-		{
-			Keyframe[] lKeys = new Keyframe[keys.Length + 1];
-			Array.Copy(keys, lKeys, keys.Length);
-			lKeys[keys.Length] = new Keyframe(time, value);
-			keys = lKeys;
-			Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
-			return Array.FindIndex(keys, k => k.time == time);
-		}
 
 		public float Evaluate(float time)
 		{

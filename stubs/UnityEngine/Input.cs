@@ -29,7 +29,6 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		static readonly List<Touch> s_Touches = new List<Touch>();
 		static readonly Queue<Vector2[]> s_TouchScript = new Queue<Vector2[]>();
 		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
@@ -43,7 +42,6 @@ namespace UnityEngine
 		{
 			s_Held.Clear();
 			s_Down.Clear();
-			s_Up.Clear();
 			s_Touches.Clear();
 			s_TouchScript.Clear();
 			s_Hold = null;
@@ -53,7 +51,7 @@ namespace UnityEngine
 		}
 
 		internal static void Press(KeyCode key) { if (s_Held.Add(key)) s_Down.Add(key); }
-		internal static void Release(KeyCode key) { if (s_Held.Remove(key)) s_Up.Add(key); }
+		internal static void Release(KeyCode key) { s_Held.Remove(key); }
 		/// <summary>Overrides an axis; null hands it back to the pointer.</summary>
 		internal static void SetAxis(string name, float? value)
 		{
@@ -89,7 +87,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			s_Down.Clear();
-			s_Up.Clear();
 			s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended);
 			s_LastMousePosition = s_MousePosition;
 		}
@@ -100,8 +97,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 
 		/// <summary>Unity's key names: "0".."9", "a".."z", "escape", "space", "right alt", ...</summary>

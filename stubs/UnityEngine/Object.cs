@@ -40,7 +40,6 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void DestroyObject(Object obj, float t) { Engine.Destroy(obj, t); }
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
@@ -65,7 +64,6 @@ namespace UnityEngine
 			foreach (Object o in Engine.FindObjects(typeof(T))) lList.Add((T)o);
 			return lList.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
 	}
 
 	public sealed class GameObject : Object
@@ -135,21 +133,12 @@ namespace UnityEngine
 				if (!c.m_Destroyed && c is T) lList.Add((T)(object)c);
 			return lList.ToArray();
 		}
-		public Component[] GetComponents(Type type)
-		{
-			return m_Components.FindAll(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
-		}
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			T[] lAll = GetComponentsInChildren<T>(includeInactive);
 			return lAll.Length > 0 ? lAll[0] : default(T);
-		}
-		public Component GetComponentInChildren(Type type)
-		{
-			foreach (Component c in Engine.InChildren(this, type, false)) return c;
-			return null;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -215,7 +204,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
@@ -252,7 +240,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal bool m_OnEnableCalled;
 
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get; private set; }
 		public static float timeScale { get; set; }
-		public static float fixedDeltaTime { get; set; }
 		public static int frameCount { get; private set; }
 
 		static Time() { Reset(); }
@@ -36,7 +35,6 @@ namespace UnityEngine
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 			frameCount = 0;
 		}
 
@@ -69,7 +67,6 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		static LogCallback s_LogCallback;
-		public static event LogCallback logMessageReceived;
 
 		/// <summary>Replaces the one registered handler, as Unity 5's API does.</summary>
 		public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
@@ -95,7 +92,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_LogCallback = null;
-			logMessageReceived = null;
 			platform = RuntimePlatform.Android;
 			targetFrameRate = -1;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -114,7 +110,6 @@ namespace UnityEngine
 		internal static void Dispatch(string condition, string stackTrace, LogType type)
 		{
 			if (s_LogCallback != null) s_LogCallback(condition, stackTrace, type);
-			if (logMessageReceived != null) logMessageReceived(condition, stackTrace, type);
 		}
 	}
 
@@ -175,21 +170,8 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v); }
-		public static void SetInt(string key, int value) { Set(key, "int", value.ToString()); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v = Get(key, "float");
-			return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
-		}
-		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, "string") ?? defaultValue; }
 		public static void SetString(string key, string value) { Set(key, "string", value); }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 
 		public static void Save()
 		{

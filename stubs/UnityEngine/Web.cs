@@ -18,7 +18,6 @@ namespace UnityEngine
 		public WWW(string url) { this.url = url; Debug.Log("[WWW] a web request failed: offline"); }
 		public WWW(string url, WWWForm form) : this(url) { }
 
-		public bool isDone { get { return true; } }
 		public string error { get { return "Cannot connect to destination host"; } }
 		public string text { get { return ""; } }
 		/// <summary>Nothing is downloaded: the image is a blank texture, and loading it leaves a texture as it was.</summary>
