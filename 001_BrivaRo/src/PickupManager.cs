@@ -61,11 +61,14 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 
 	private readonly List<PickupHandler> m_Active = new List<PickupHandler>();
 
-	public bool Skateboard { get; private set; }
+	/// <summary>
+	/// A handler is active from before the runner's start callback until before its end callback, which read these.
+	/// </summary>
+	public bool Skateboard { get { return GetActivePickupHandler(ePickups.Skateboard) != null; } }
 
-	public bool DoubleJump { get; private set; }
+	public bool DoubleJump { get { return GetActivePickupHandler(ePickups.DoubleJump) != null; } }
 
-	public bool Invincibility { get; private set; }
+	public bool Invincibility { get { return GetActivePickupHandler(ePickups.Invincibility) != null; } }
 
 	public Pickup FindPickupFromTag(string pTag)
 	{
@@ -128,7 +131,6 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 		Debug.Log("[PickupManager] " + lPickup.m_Type + " for " + lHandler.Duration.ToString("0.0") + "s");
 		if (lNew)
 		{
-			SetFlag(lPickup.m_Type, true);
 			Runner("PickupCallback_" + lPickup.m_Type, true);
 		}
 		return lHandler;
@@ -228,30 +230,10 @@ public class PickupManager : SingletonMonoBehaviour<PickupManager>
 		{
 			return;
 		}
-		SetFlag(pHandler.Type, false);
 		Debug.Log("[PickupManager] " + pHandler.Type + " ended after " + (Time.time - pHandler.m_StartTime).ToString("0.0") + "s");
 		if (pCallback)
 		{
 			Runner("PickupCallback_" + pHandler.Type, false);
-		}
-	}
-
-	/// <summary>
-	/// The flags change before the runner is called: its callbacks read them.
-	/// </summary>
-	private void SetFlag(ePickups pType, bool pState)
-	{
-		switch (pType)
-		{
-		case ePickups.Skateboard:
-			Skateboard = pState;
-			break;
-		case ePickups.DoubleJump:
-			DoubleJump = pState;
-			break;
-		case ePickups.Invincibility:
-			Invincibility = pState;
-			break;
 		}
 	}
 
