@@ -82,7 +82,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	public bool HasInternet
 	{
-		get { return Application.internetReachability != NetworkReachability.NotReachable; }
+		get { return ConnectivityMonitor.Primary.CurrentlyOnline; }
 	}
 
 	public Character CurrentCharacter
