@@ -283,11 +283,22 @@ public class UI : SingletonMonoBehaviour<UI>
 		UpdateValues();
 	}
 
+	private UILabel m_ScoreLabel, m_DistanceLabel, m_CoinsLabel;
+
+	/// <summary>
+	/// Shows the run's totals on the HUD; called most frames of a run, so the labels are found once.
+	/// </summary>
 	public void UpdateValues()
 	{
-		GetLabel("ManagedLabel Score").text = m_Score.ToString();
-		GetLabel("ManagedLabel Distance").text = m_Distance + "m";
-		GetLabel("ManagedLabel Coins").text = m_Coins.ToString();
+		if (m_ScoreLabel == null)
+		{
+			m_ScoreLabel = GetLabel("ManagedLabel Score");
+			m_DistanceLabel = GetLabel("ManagedLabel Distance");
+			m_CoinsLabel = GetLabel("ManagedLabel Coins");
+		}
+		m_ScoreLabel.text = m_Score.ToString();
+		m_DistanceLabel.text = m_Distance + "m";
+		m_CoinsLabel.text = m_Coins.ToString();
 	}
 
 	/// <summary>
