@@ -1,9 +1,10 @@
 using UnityEngine;
+using WellFired;
 
 /// <summary>
 /// The cutscenes of the menus and the end of a run, with their two cameras: the cutscene camera and the sub
-/// camera that renders the magazine cover. There is no sequencer behind it, so a cutscene is only named, paused and
-/// stopped; stopping it turns its cameras off.
+/// camera that renders the magazine cover. A cutscene is the uSequencer sequence of the child named for it (a view
+/// in Resources/Cutscenes); a name with none plays nothing. Stopping it turns its cameras off.
 /// </summary>
 public class CutsceneManager : SingletonMonoBehaviour<CutsceneManager>
 {
@@ -18,9 +19,7 @@ public class CutsceneManager : SingletonMonoBehaviour<CutsceneManager>
 	/// </summary>
 	public Transform m_CameraCenter;
 
-	public string PlayingCutscene { get; private set; }
-
-	public bool Paused { get; private set; }
+	private USSequencer m_Sequence;
 
 	public bool CutsceneCameraGameObject
 	{
@@ -49,25 +48,26 @@ public class CutsceneManager : SingletonMonoBehaviour<CutsceneManager>
 
 	public void PlayCutscene(string pName)
 	{
-		PlayingCutscene = pName;
-		Paused = false;
 		Debug.Log("[Cutscene] " + pName);
+		Transform lCutscene = transform.Find(pName);
+		m_Sequence = lCutscene == null ? null : lCutscene.GetComponent<USSequencer>();
+		if (m_Sequence != null) m_Sequence.Play();
 	}
 
 	public void PauseCutscene()
 	{
-		Paused = true;
+		if (m_Sequence != null) m_Sequence.Pause();
 	}
 
 	public void ResumeCutscene()
 	{
-		Paused = false;
+		if (m_Sequence != null) m_Sequence.Play();
 	}
 
 	public void StopCutscene()
 	{
-		PlayingCutscene = null;
-		Paused = false;
+		if (m_Sequence != null) m_Sequence.Stop();
+		m_Sequence = null;
 		m_CutsceneCameraGameObject.SetActive(false);
 		m_SubCutsceneCameraGameObject.SetActive(false);
 	}

@@ -63,15 +63,30 @@ namespace WellFired
 		public virtual void UndoEvent() { }
 	}
 
+	/// <summary>The "send message" event: when fired, sends its action to the timeline's object.</summary>
+	public class USSendMessageEvent : USEventBase
+	{
+		public string action;
+
+		public override void FireEvent() { AffectedObject.SendMessage(action); }
+		public override void ProcessEvent(float runningTime) { }
+	}
+
 	/// <summary>Plays the events below it: the running time advances with the scaled frame time while it plays.</summary>
 	public class USSequencer : MonoBehaviour
 	{
 		bool m_Playing;
 		float m_RunningTime;
 
+		/// <summary>Plays from the start, or on from where it was paused.</summary>
 		public void Play()
 		{
 			m_Playing = true;
+		}
+
+		public void Pause()
+		{
+			m_Playing = false;
 		}
 
 		/// <summary>Stops the events that were fired and rewinds to the start.</summary>
