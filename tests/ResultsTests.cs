@@ -115,6 +115,25 @@ public class ResultsTests
 	}
 
 	[Fact]
+	public void TheDeathCoversCutsceneCapturesThenShowsAHeadlineWithSmokeAndStarsWithinTheCountdown()
+	{
+		Start(false);
+		User.Instance.SetSetting("BestScore", 5000);
+		Die();
+		Assert.True(Shown("MagazineDeath"));
+		Assert.Equal("", Text("ManagedLabel Headline"));
+
+		EngineHost.RunFrames(150);
+		string lName = CharacterManager.Instance.CharacterName;
+		Assert.Contains(Text("ManagedLabel Headline"), Enumerable.Range(0, 4).Select(i => LocalisationManager.Instance.GetLocalisation(lName + "HeadlineDeath0" + i)));
+		Magazine lMagazine = UI.Instance.GetPanel("Magazine").GetComponent<Magazine>();
+		Assert.True(lMagazine.m_DeathSmokeGO.activeSelf);
+		Assert.True(lMagazine.m_DeathStarsGO.IsPlaying("Stars_Magazine_Caught_Sequence3"));
+		Assert.True(Shown("SaveMe"));
+		Assert.NotEqual("0", Text("ManagedLabel SaveMeTime"));
+	}
+
+	[Fact]
 	public void TheRunIsCreditedOnceWhenTheResultsOpenAgain()
 	{
 		Start(true);
