@@ -124,6 +124,36 @@ public class CameraTests
 		Assert.Contains("field of view 50.00, culled at 50.00", EngineHost.ScreenText());
 	}
 
+	[Fact]
+	public void TheStartBoostBlendsTheRunsCameraIntoFollowBoostAndBackWhenItEnds()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.SetField("GameController", "EndlessController", "m_Pieces", "[\"Track/Coins\"]");
+		EngineHost.RunFrames(180);
+		GameController.Instance.tutorialComplete = true;
+		Assert.True(EngineHost.Click("ManagedButton Play"));
+		EngineHost.RunFrames(120);
+		CameraBehaviour lFollow = Controller.CurrentBehaviour;
+		Assert.Equal("Camera_Follow", lFollow.name);
+
+		HugoController.Instance.m_DebugTriggerBoostStart = true;
+		EngineHost.RunFrames(15);
+		CameraBehaviour lBoost = Controller.CurrentBehaviour;
+		Assert.Equal("Camera_FollowBoost", lBoost.name);
+		Assert.True(lBoost.fieldOfView > lFollow.fieldOfView);
+		Assert.Equal((lFollow.fieldOfView + lBoost.fieldOfView) / 2f, Controller.mainCamera.fieldOfView, 2);
+
+		while (HugoController.Instance.BoostState != HugoController.eBoostState.None)
+		{
+			EngineHost.RunFrames(1);
+		}
+		Assert.Same(lFollow, Controller.CurrentBehaviour);
+		Assert.True(Controller.InTransition);
+		EngineHost.RunFrames(30);
+		Assert.Equal(lFollow.fieldOfView, Controller.mainCamera.fieldOfView);
+	}
+
 	/// <summary>The gestures that became active in each of the next frames.</summary>
 	static string Gestures(int frames)
 	{
