@@ -167,6 +167,17 @@ public class LockerTests
 	}
 
 	[Fact]
+	public void APurchaseIsFoundByTheItemsIdAndByTheNameOfItsStoreItem()
+	{
+		Start();
+		Assert.False(User.Instance.CheckPurchase("Cowboy_Hat"));
+		User.Instance.Purchase(Id("Hat", "Cowboy_Hat"));
+		Assert.True(User.Instance.CheckPurchase("Cowboy_Hat"));
+		Assert.True(User.Instance.CheckPurchase(Id("Hat", "Cowboy_Hat")));
+		Assert.False(User.Instance.CheckPurchase("Cowboy_Torso"));
+	}
+
+	[Fact]
 	public void AFilterPreviewedFromItsItemIsTakenOffOnLeavingAndOnceBoughtIsWornAtTheNextStart()
 	{
 		string lData = Start(null, "LOW");

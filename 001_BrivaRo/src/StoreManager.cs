@@ -73,6 +73,15 @@ public class StoreManager : SingletonMonoBehaviour<StoreManager>
 	}
 
 	/// <summary>
+	/// The item of that name in any category; null when there is none.
+	/// </summary>
+	public StoreItem FindItemName(string pName)
+	{
+		StoreFront lFront = m_StoreFronts == null ? null : Array.Find(m_StoreFronts, f => Array.Exists(f.Items, i => i.Name == pName));
+		return lFront == null ? null : FindItemName(lFront.Name, pName);
+	}
+
+	/// <summary>
 	/// Buys the item: true when it is free, or its coins or gems are taken from "Currency_Coins" or "Currency_Gems".
 	/// When they fall short it is false, and the app store is asked for a pack of that currency: once it is paid,
 	/// the pack's currency is credited and pRetry runs. A real-money price goes to the app store, and pRetry runs once

@@ -84,9 +84,13 @@ public class User : SingletonMonoBehaviour<User>
 		return CheckPurchase(pItemId.ToString(CultureInfo.InvariantCulture));
 	}
 
+	/// <summary>
+	/// True for an item bought, named by its id or, for a store item, by its name.
+	/// </summary>
 	public bool CheckPurchase(string pName)
 	{
 		bool lBought;
-		return GetSetting("Purchased_" + pName, out lBought) && lBought;
+		SelnoRelClient.Store.Core.StoreItem lItem = StoreManager.Instance.FindItemName(pName);
+		return GetSetting("Purchased_" + (lItem == null ? pName : lItem.ItemId.ToString(CultureInfo.InvariantCulture)), out lBought) && lBought;
 	}
 }
