@@ -167,6 +167,27 @@ public class LockerTests
 	}
 
 	[Fact]
+	public void ARunStartsWithThePowersOfTheWornOutfitAndBoardThatAreBought()
+	{
+		Start();
+		User.Instance.Purchase(Id("Hat", "Cowboy_Hat"));
+		User.Instance.SetSetting("Outfit_Ronaldo_Hat", "Cowboy_Hat");
+		User.Instance.SetSetting("Outfit_Ronaldo_Torso", "Cowboy_Torso");
+		User.Instance.Purchase(Id("Skateboard", "Skateboard00_Upgrade0"));
+		User.Instance.Purchase(Id("Skateboard", "Skateboard00_Upgrade2"));
+		GameController.Instance.tutorialComplete = true;
+		Tap("ManagedButton Play");
+		Assert.Contains("Log: [PickupManager] Magnet for 22.0s", EngineHost.Log);
+		Assert.Equal(11f, PickupManager.Instance.GetUpgradedDuration(PickupManager.Instance.FindPickupFromTag("Pickup_Magnet")), 3);
+		Assert.Equal(1f, OutfitPowerManager.Instance.PickupPower(ePickups.ScoreMultiplier));
+		Assert.False(OutfitPowerManager.Instance.SkateboardPowerActive(eSkateboardPower.ComboMultiplier));
+		ParticleSystem lTrail = HugoController.Instance.TrailEmitter;
+		Assert.Equal("SkateboardTrail(Clone)", lTrail.name);
+		Assert.Equal(CharacterManager.Instance.m_Skateboard.transform, lTrail.transform.parent);
+		Assert.True(lTrail.isPlaying);
+	}
+
+	[Fact]
 	public void APurchaseIsFoundByTheItemsIdAndByTheNameOfItsStoreItem()
 	{
 		Start();

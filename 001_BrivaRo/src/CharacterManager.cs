@@ -196,6 +196,30 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	}
 
 	/// <summary>
+	/// The worn outfit's powers (by front) and the worn board's upgrades act in the run; a trail upgrade's trail rides
+	/// on the board, else the board's own.
+	/// </summary>
+	public void RegisterPowers()
+	{
+		Dictionary<string, string> lOutfit = new Dictionary<string, string>();
+		foreach (eAvatarSegments lSegment in Enum.GetValues(typeof(eAvatarSegments)))
+		{
+			lOutfit[lSegment.ToString()] = Worn(string.Format("Outfit_{0}_{1}", CharacterName, lSegment));
+		}
+		OutfitPowerManager.Instance.RegisterOutfit(lOutfit);
+		OutfitPowerManager.Instance.RegisterSkateboard(Worn(string.Format("Outfit_{0}_Skateboard", CharacterName)));
+		GameObject lTrail = OutfitPowerManager.Instance.SkateboardTrail();
+		if (lTrail != null)
+		{
+			AttachSkateboardTrail(lTrail);
+		}
+		else
+		{
+			RemoveSkateboardTrail();
+		}
+	}
+
+	/// <summary>
 	/// A copy of the trail's particles rides on the board, as the runner's trail.
 	/// </summary>
 	public void AttachSkateboardTrail(GameObject pParticles)

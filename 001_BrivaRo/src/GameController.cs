@@ -186,7 +186,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 
 	/// <summary>
 	/// A run from the start line: the menu and the last run's values and pickups go, the track is laid again,
-	/// and the runner starts at its start.
+	/// and the runner starts at its start with the powers of what the character wears.
 	/// </summary>
 	public void NewGame()
 	{
@@ -200,6 +200,7 @@ public class GameController : SingletonMonoBehaviour<GameController>
 		lRunner.SetPositionAndOrientation(Vector3.zero);
 		lRunner.ClearRespawnPoint();
 		lRunner.ResetCamera();
+		CharacterManager.Instance.RegisterPowers();
 		state = State.Endless;
 		lRunner.StartRunning();
 	}
