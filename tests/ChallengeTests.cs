@@ -223,9 +223,9 @@ public class ChallengeTests
 	}
 
 	[Fact]
-	public void ALostFriendChallengeIsPostedWithNoReward()
+	public void ALostFriendChallengeIsPostedWithNoRewardAtItsRunsEndWithoutTheDailyGoals()
 	{
-		Start(null, Challenges(0, kOneDaily));
+		Start(null, null);
 		EngineHost.SetServerData("GetFriendChallenges", "{\"Challenges\": [" + Friend("fc-9", "Waiting", "Dan", 100000, "BestScore") + "]}");
 		EngineHost.SetServerData("CompleteFriendChallenge", "{}");
 		OnBlocks();
@@ -233,6 +233,13 @@ public class ChallengeTests
 		RunToResults();
 		Assert.False(Shown("Message"));
 		Assert.Equal("CompleteFriendChallenge fc-9 " + UI.Instance.m_Score, EngineHost.ServerPosts.Single());
+
+		// The goals arrive later; an ordinary run is not credited with the challenge.
+		ToMainMenu();
+		EngineHost.SetServerData("GetChallenges", Challenges(0, kOneDaily));
+		ChallengeManager.Instance.RequestDailyChallenges(null);
+		Run();
+		Assert.Single(EngineHost.ServerPosts);
 	}
 
 	[Fact]

@@ -165,9 +165,9 @@ public class ChallengeManager : SingletonMonoBehaviour<ChallengeManager>
 	}
 
 	/// <summary>
-	/// After a run's stats are added: today's daily goal and each running event goal become complete when their
-	/// stat reaches the target. Reached events and a beaten friend challenge are shown with their rewards; the daily
-	/// goal raises the main menu's alert instead.
+	/// After each run, its stats added once the goals have arrived: today's daily goal and each running event goal
+	/// become complete when their stat reaches the target. Reached events and a beaten friend challenge are shown with
+	/// their rewards; the daily goal raises the main menu's alert instead.
 	/// </summary>
 	public void CheckStatsForRewards()
 	{

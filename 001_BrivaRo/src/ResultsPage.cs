@@ -210,8 +210,8 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
                 SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Distance + lCharacterSufix, UiInstance.m_Distance);
                 SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Grind + lCharacterSufix, UiInstance.m_GrindDistance);
                 SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Score + lCharacterSufix, (int)UiInstance.m_Score);
-                SingletonMonoBehaviour<ChallengeManager>.Instance.CheckStatsForRewards();
             }
+            SingletonMonoBehaviour<ChallengeManager>.Instance.CheckStatsForRewards();
         }
         // This passes true, while the re-login paths call it with the default false.
         ResultInitCallbackUI(true);
