@@ -223,6 +223,30 @@ public class LockerTests
 	}
 
 	[Fact]
+	public void TheDaysEventMarksTheItemsItFeaturesOrLendsAndOffersTheLentOnesForFree()
+	{
+		TestHost.Start();
+		EngineHost.SetServerData("GetBulletins", "{\"Bulletins\": [{\"Type\": \"DailyEventCharacterBonus\", \"Character\": 0, \"Items\": [1502], \"TrialItems\": [1201], \"EndTimestamp\": 4102444800000}]}");
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(180);
+		Tap("ManagedButton Characters");
+		Tap("ManagedButton Character_Skateboards");
+		Assert.Equal(new[] { "Skateboard_" + Id("Skateboard", "Skateboard02") }, Marked());
+		Tap("ManagedButton Character_Outfits");
+		Tap("ManagedButton Hat");
+		Assert.Equal(new[] { "Hat_" + Id("Hat", "Cowboy_Hat") }, Marked());
+		Drag(-200f);
+		Assert.True(Shown("ManagedButton CharacterFreeTrial"));
+		Assert.False(Shown("ManagedButton CharacterBuy"));
+	}
+
+	static string[] Marked()
+	{
+		Transform lGrid = UI.Instance.GetPanel("ScrollView").transform.Find("ItemGrid");
+		return lGrid.Cast<Transform>().Where(t => t.Find("Sprite DailyEvent").gameObject.activeSelf).Select(t => t.name).ToArray();
+	}
+
+	[Fact]
 	public void ShortOfCoinsTheAppStoreIsAskedForAPackAndAPaidOneBuysTheBoard()
 	{
 		Start();

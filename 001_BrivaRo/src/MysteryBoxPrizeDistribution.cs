@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using eDailyEventType = SelnoRelClient.HugoTrollRace2.DailyEventBulletins.DailyEventBulletin.eType;
 
 [System.Serializable]
 public class MysteryBoxPrizeDistribution
