@@ -112,20 +112,19 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void ARunBeginningResetsOneRunMissionsAndReplacesCompletedOnesFromThePool()
+	public void ARunBeginningResetsOneRunMissionsAndReplacesCompletedOnesFromThePoolTheyGoBackTo()
 	{
+		// A pool of three: all are dealt, so the completed one is dealt again, reset.
 		string lData = Start(null, kJump, kNoCrash, kRoll);
-		EngineHost.SetField("MissionManager", "MissionManager", "m_MissionPool", "[" + kTrip + "]");
 		Missions.IncrementMissionScore(Mission.EObjectiveType.k_roll, 2);
 		Missions.IncrementMissionScore(Mission.EObjectiveType.k_jump, 5);
 		Missions.StartSkateboard();
 		Missions.IncrementMissionScore(Mission.EObjectiveType.k_skateboardNoCrash, 1);
 
 		GameController.Instance.state = GameController.State.Endless;
-		Assert.Equal(new Dictionary<string, float> { { "Trip", 0f }, { "NoCrash", 1f }, { "Roll", 0f } }, Counters());
-		Assert.Contains(Missions.m_MissionPool, m => m.m_Name == "Jump");
+		Assert.Equal(new Dictionary<string, float> { { "Jump", 0f }, { "NoCrash", 1f }, { "Roll", 0f } }, Counters());
 
 		Start(lData, kJump, kNoCrash, kRoll, kTrip);
-		Assert.Equal(new Dictionary<string, float> { { "Trip", 0f }, { "NoCrash", 1f }, { "Roll", 0f } }, Counters());
+		Assert.Equal(new Dictionary<string, float> { { "Jump", 0f }, { "NoCrash", 1f }, { "Roll", 0f } }, Counters());
 	}
 }

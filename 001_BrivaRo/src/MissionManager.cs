@@ -169,8 +169,8 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
 	}
 
 	/// <summary>
-	/// When a run begins, the completed missions make room for new ones from the pool, then go back to it, and the
-	/// one-run missions start again.
+	/// When a run begins, the completed missions go back to the pool and make room for new ones from it (the same one
+	/// may be dealt again, reset), and the one-run missions start again.
 	/// </summary>
 	private void OnDidBeginState(GameController.State pOldState, GameController.State pNewState)
 	{
@@ -188,8 +188,8 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
 				lMissions[i] = null;
 			}
 		}
-		m_ActiveGroup.PopulateNulls();
 		m_MissionPool.AddRange(lCompleted);
+		m_ActiveGroup.PopulateNulls();
 		m_ActiveGroup.ResetSessionProgress();
 		SaveActiveMissionGroups();
 	}
