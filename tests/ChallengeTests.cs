@@ -191,6 +191,19 @@ public class ChallengeTests
 	}
 
 	[Fact]
+	public void ARunThatGrindsARailCountsItsGrindForTodaysGrindGoal()
+	{
+		Start(null, Challenges(0, new[] { Goal(61, "Grind", 10, "Coins", 75) }));
+		GameController.Instance.tutorialComplete = true;
+		EngineHost.SetField("GameController", "EndlessController", "m_Pieces", "[\"Track/Rail\", \"Track/Block\"]");
+		Assert.True(EngineHost.Click("ManagedButton Play"));
+		RunToResults();
+		Assert.InRange(Stats.GetStatsValue("DAILY", Key("Grind")), 15, 20);
+		ToMainMenu();
+		Assert.Equal("Claim 75 Coins", Text("ManagedLabel DailyChallengeClaim"));
+	}
+
+	[Fact]
 	public void AFriendChallengeIsPlayedFromItsRowAndAWinPaysSharesTheGloatAndIsPosted()
 	{
 		string lFriends = "{\"Challenges\": [" + Friend("fc-1", "Waiting", "Anna", 1, "BestDistance") + "," + Friend("fc-2", "Waiting", "Ben", 5000, "BestScore") + ","

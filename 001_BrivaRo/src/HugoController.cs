@@ -2242,6 +2242,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 								{
 									m_AudioScoreIncrement.PlayClip();
 									m_OLDGrindDistance = m_GrindDistance;
+									SingletonMonoBehaviour<UI>.Instance.m_GrindDistance++;
 								}
 								if (m_SkateboardPickupHandler != null)
 								{
