@@ -168,7 +168,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void AJumpClearsTheLowWallAndADuckPassesUnderTheBarrier()
+	public void AJumpClearsTheLowWallAndADuckPassesUnderTheBarrierWhileACrashIsNoLeap()
 	{
 		Play("[\"Track/Jump\", \"Track/Duck\"]");
 		RunTo(22f);
@@ -182,6 +182,12 @@ public class RunTests
 		RunTo(100f);
 		Assert.Equal(1, Count("ReportProgress WatchYourHead"));
 		Assert.Equal(HugoController.eAnimationPrefix.Board, Runner.AnimationPrefix);
+		RunTo(155f);
+		Assert.False(PickupManager.Instance.Skateboard);
+		Assert.Equal(1, Count("ReportProgress LookBeforeYouLeap"));
+		int lJumps;
+		User.Instance.GetSetting("Stat_JumpObsticle", out lJumps);
+		Assert.Equal(1, lJumps);
 	}
 
 	[Fact]
