@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using MiniJSON;
 using SelnoRelClient.Store.Core;
 using UnityEngine;
@@ -77,8 +78,7 @@ public class StoreManager : SingletonMonoBehaviour<StoreManager>
 	/// </summary>
 	public StoreItem FindItemName(string pName)
 	{
-		StoreFront lFront = m_StoreFronts == null ? null : Array.Find(m_StoreFronts, f => Array.Exists(f.Items, i => i.Name == pName));
-		return lFront == null ? null : FindItemName(lFront.Name, pName);
+		return m_StoreFronts == null ? null : m_StoreFronts.SelectMany(f => f.Items).FirstOrDefault(i => i.Name == pName);
 	}
 
 	/// <summary>

@@ -81,16 +81,21 @@ public class User : SingletonMonoBehaviour<User>
 	/// </summary>
 	public bool CheckPurchase(int pItemId)
 	{
-		return CheckPurchase(pItemId.ToString(CultureInfo.InvariantCulture));
+		bool lBought;
+		return GetSetting("Purchased_" + pItemId.ToString(CultureInfo.InvariantCulture), out lBought) && lBought;
 	}
 
 	/// <summary>
-	/// True for an item bought, named by its id or, for a store item, by its name.
+	/// True for a store item bought, named by its name; any other name is read as its own purchase setting.
 	/// </summary>
 	public bool CheckPurchase(string pName)
 	{
-		bool lBought;
 		SelnoRelClient.Store.Core.StoreItem lItem = StoreManager.Instance.FindItemName(pName);
-		return GetSetting("Purchased_" + (lItem == null ? pName : lItem.ItemId.ToString(CultureInfo.InvariantCulture)), out lBought) && lBought;
+		if (lItem != null)
+		{
+			return CheckPurchase(lItem.ItemId);
+		}
+		bool lBought;
+		return GetSetting("Purchased_" + pName, out lBought) && lBought;
 	}
 }
