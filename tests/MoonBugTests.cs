@@ -60,4 +60,21 @@ public class MoonBugTests
 		Assert.False(EngineHost.ClickGui("Console"));
 		Assert.DoesNotContain("== window", EngineHost.ScreenText());
 	}
+
+	[Fact]
+	public void AnEndTimerWithNoStartIsIgnored()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		MoonBug.EndTimer(0);
+		MoonBug.StartTimer(0);
+		EngineHost.RunFrames(1);
+		MoonBug.EndTimer(0);
+		Open(kEdgeTouch);
+		EngineHost.ClickGui("Helper");
+		EngineHost.ClickGui("Code Timers");
+		EngineHost.ClickGui("Helpers");
+		Assert.Contains("T0:16.66", EngineHost.ScreenText());
+	}
 }

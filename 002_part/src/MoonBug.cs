@@ -1898,7 +1898,7 @@ public class MoonBug : MonoBehaviour
 
 	protected void _EndTimer(int lTimerIndex)
 	{
-		if(lTimerIndex < m_CodeTimer.Count && m_CodeTimer[lTimerIndex].m_TimerStarted)
+		if(m_CodeTimer != null && lTimerIndex < m_CodeTimer.Count && m_CodeTimer[lTimerIndex].m_TimerStarted)
 		{
 			// Shows the elapsed time in milliseconds with six decimals. An end without a matching
 			// start is ignored.
