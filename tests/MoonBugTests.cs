@@ -77,4 +77,21 @@ public class MoonBugTests
 		EngineHost.ClickGui("Helpers");
 		Assert.Contains("T0:16.66", EngineHost.ScreenText());
 	}
+
+	[Fact]
+	public void AUserFunctionThatLogsLeavesTheEntriesAfterIt()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		MoonBug.AddFunction(0, "Log a line", () => Debug.Log("[Metrics] event sent"));
+		MoonBug.AddFunction(1, "Next", () => { });
+		Open(kEdgeTouch);
+		EngineHost.ClickGui("User");
+		EngineHost.ScreenText();
+		float lLastY = GUILayoutUtility.GetLastRect().y;
+		// The click's pass lays out the page as the repaint does: no entry after the one clicked is skipped.
+		Assert.True(EngineHost.ClickGui("Log a line"));
+		Assert.Equal(lLastY, GUILayoutUtility.GetLastRect().y);
+	}
 }

@@ -1186,11 +1186,11 @@ public class MoonBug : MonoBehaviour
 				// A '[' with no ']' after it ends the scan.
 				if(m_tLenght < 0) break;
 				m_tPageName = condition.Substring(m_tPos, m_tLenght);
-				for(m_tCount = 0; m_tCount < m_PageList.Count; m_tCount++)
+				for(int i = 0; i < m_PageList.Count; i++)
 				{
-					if(m_PageList[m_tCount] == m_tPageName)
+					if(m_PageList[i] == m_tPageName)
 					{
-						m_tPageBits |= 1 << (m_tCount + 1);
+						m_tPageBits |= 1 << (i + 1);
 						break;
 					}
 				}
