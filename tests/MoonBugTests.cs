@@ -24,6 +24,8 @@ public class MoonBugTests
 		MoonBug.Log("[Award] progress");
 
 		Open(kEdgeTouch);
+		// The Main tab's frame rate slider leaves the default (unlimited) as it is.
+		Assert.Equal(-1, Application.targetFrameRate);
 		Assert.True(EngineHost.ClickGui("Console"));
 		EngineHost.RunFrames(1);
 		string lScreen = EngineHost.ScreenText();

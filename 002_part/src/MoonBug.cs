@@ -784,9 +784,13 @@ public class MoonBug : MonoBehaviour
                 GUILayout.Space(20);
                 GUILayout.Label("Target Frame Rate " + Application.targetFrameRate);
                 GUILayout.EndHorizontal();
-                // The slider takes its start value from Application.targetFrameRate and clamps it
-                // to 10..60, so opening this tab writes that range back.
-                Application.targetFrameRate = Mathf.FloorToInt(GUILayout.HorizontalSlider(Application.targetFrameRate, 10, 60));
+                // The slider shows Application.targetFrameRate within 10..60 and writes it back only
+                // when moved, so the default (unlimited) stays until the user picks a rate.
+                int lFrameRate = Mathf.FloorToInt(GUILayout.HorizontalSlider(Application.targetFrameRate, 10, 60));
+                if (lFrameRate != Mathf.Clamp(Application.targetFrameRate, 10, 60))
+                {
+                    Application.targetFrameRate = lFrameRate;
+                }
                 break;
 
             case 1:
