@@ -96,4 +96,19 @@ public class MoonBugTests
 		Assert.True(EngineHost.ClickGui("Log a line"));
 		Assert.Equal(lLastY, GUILayoutUtility.GetLastRect().y);
 	}
+
+	[Fact]
+	public void TheTimeControlsRunTimeFourTimesFaster()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		Open(kEdgeTouch);
+		EngineHost.ClickGui("Helper");
+		EngineHost.ClickGui("Time Controls");
+		EngineHost.ClickGui("Helpers");
+		Assert.True(EngineHost.ClickGui("x4"));
+		EngineHost.RunFrames(1);
+		Assert.Equal(4f, Time.timeScale);
+	}
 }

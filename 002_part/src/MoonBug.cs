@@ -1727,9 +1727,8 @@ public class MoonBug : MonoBehaviour
         }
         GUILayout.EndHorizontal();
 
-        // This runs after the buttons, so a value such as x4 or x8 is clamped back to 2 the next
-        // time the slider is drawn.
-        Time.timeScale = GUILayout.HorizontalSlider(Time.timeScale, 0, 2);
+        // This runs after the buttons, so its range reaches x8 to keep what they set.
+        Time.timeScale = GUILayout.HorizontalSlider(Time.timeScale, 0, 8);
     }
 
     private void Update_HelpersGameTime()
