@@ -556,7 +556,7 @@ public class MoonBug : MonoBehaviour
 	{
 		if(m_Profiler)
 		{
-            m_ProfilerRenderTime = Time.time;
+            m_ProfilerRenderTime = Time.realtimeSinceStartup;
 		}
 	}
 
@@ -566,7 +566,7 @@ public class MoonBug : MonoBehaviour
 		{
 			// m_ProfilerIndex was already moved on in Update, so this writes into the next ring
 			// slot.
-			m_ProfilerRenderFrames[m_ProfilerIndex] = Time.time - m_ProfilerRenderTime;
+			m_ProfilerRenderFrames[m_ProfilerIndex] = Time.realtimeSinceStartup - m_ProfilerRenderTime;
 		}
 
 		if(m_DrawScreen != null)
