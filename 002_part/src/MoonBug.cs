@@ -1959,7 +1959,7 @@ public class MoonBug : MonoBehaviour
 	}
 	protected void _RemoveFunction(int lIndex)
 	{
-		if(lIndex < m_CustomFunctions.Count)
+		if(m_CustomFunctions != null && lIndex >= 0 && lIndex < m_CustomFunctions.Count)
 		{
             m_CustomFunctions[lIndex].m_DisplayName = "";
 			m_CustomFunctions[lIndex].m_Callback = null;
@@ -1999,7 +1999,7 @@ public class MoonBug : MonoBehaviour
 	}
 	protected void _RemoveToggle(int lIndex)
 	{
-		if(lIndex < m_CustomToggles.Count)
+		if(m_CustomToggles != null && lIndex >= 0 && lIndex < m_CustomToggles.Count)
 		{
             m_CustomToggles[lIndex].m_DisplayName = "";
 			m_CustomToggles[lIndex].m_Callback = null;
