@@ -314,13 +314,13 @@ public class MoonBug : MonoBehaviour
     int m_tLenght;
 
     /// <summary>
-    /// While an instance exists, the message goes straight into the overlay list with an empty
-    /// stack trace and Debug.Log is never called. Set m_ForceToConsole to send it to the Unity
-    /// console instead.
+    /// While an instance that is not Off exists, the message goes straight into the overlay list
+    /// with an empty stack trace and Debug.Log is never called. Set m_ForceToConsole to send it to
+    /// the Unity console instead.
     /// </summary>
     public static void Log(string message, bool lConsole = false)
 	{
-		if(m_Instance!=null && !Instance.m_ForceToConsole)
+		if(m_Instance!=null && !Instance.m_ForceToConsole && Instance.m_State!=eBehaviors.Off)
 		{
 			Instance.UnityLogCallback(message, "", LogType.Log);
 		}
@@ -331,7 +331,7 @@ public class MoonBug : MonoBehaviour
 	}
 	public static void LogError(string message, bool lConsole = false)
 	{
-		if(m_Instance!=null && !Instance.m_ForceToConsole)
+		if(m_Instance!=null && !Instance.m_ForceToConsole && Instance.m_State!=eBehaviors.Off)
 		{
 			Instance.UnityLogCallback(message, "", LogType.Error);
 		}
@@ -345,7 +345,7 @@ public class MoonBug : MonoBehaviour
 	/// </summary>
 	public static void LogException(Exception exception, bool lConsole = false)
 	{
-		if(m_Instance!=null && !Instance.m_ForceToConsole)
+		if(m_Instance!=null && !Instance.m_ForceToConsole && Instance.m_State!=eBehaviors.Off)
 		{
 			Instance.UnityLogCallback(exception.Message, "", LogType.Exception);
 		}
@@ -356,7 +356,7 @@ public class MoonBug : MonoBehaviour
 	}
 	public static void LogWarning(string message, bool lConsole = false)
 	{
-		if(m_Instance!=null && !Instance.m_ForceToConsole)
+		if(m_Instance!=null && !Instance.m_ForceToConsole && Instance.m_State!=eBehaviors.Off)
 		{
 			Instance.UnityLogCallback(message, "", LogType.Warning);
 		}
