@@ -543,6 +543,10 @@ public class MoonBug : MonoBehaviour
         // screen.
         m_TouchThreshold = Mathf.Min(Screen.height,Screen.width) * 0.1f;
     }
+	private void OnDestroy()
+	{
+		Application.RegisterLogCallback(null);
+	}
 	private void Update()
 	{
 		if(m_UpdateScreen != null) m_UpdateScreen();
