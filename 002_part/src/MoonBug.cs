@@ -800,7 +800,7 @@ public class MoonBug : MonoBehaviour
             case 1:
                 // The Helpers button is greyed out while every helper toggle is off, because
                 // Draw_Helpers would then have no sub screens to draw.
-                if (!m_FPS && !m_Memory && !m_Position && !m_Timer && !m_Custom && !m_TimeControls && !m_Screenshot)
+                if (!m_FPS && !m_GameTime && !m_Memory && !m_Position && !m_Timer && !m_Custom && !m_TimeControls && !m_Screenshot)
                 {
                     GUI.enabled = false; 
                 }
