@@ -27,6 +27,9 @@ public class MetricsTests
 		EngineHost.Log.Clear();
 		BrivaRo.Metrics.MetricsManager.LogEvent("Purchase", "Coins", new Dictionary<string, object> { { "Amount", 5L }, { "Note", "big" } });
 		Assert.Equal(new[] { "Log: [GoogleAnalytics] UA-00000000-2 event category=Purchase action=Coins label=Amount value=5" }, EngineHost.Log.ToArray());
+
+		BrivaRo.Metrics.MetricsManager.LogEvent("Purchase", "Gems", new Dictionary<string, object> { { "Gift", null }, { "Amount", 3L } });
+		Assert.True(Logged("action=Gems label=Amount value=3"));
 	}
 
 	[Fact]

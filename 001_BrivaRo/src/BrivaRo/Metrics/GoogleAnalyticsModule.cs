@@ -109,14 +109,14 @@ namespace BrivaRo.Metrics
                     long lLongValue = 0;
 
                     // Longs are used as they are. Other values are parsed from their text, e.g.
-                    // int 3 gives 3, while 2.5 fails to parse and that parameter is skipped.
+                    // int 3 gives 3, while 2.5 or null fails to parse and that parameter is skipped.
                     if( lKVP.Value is long )
                     {
                         lLongValue = (long)lKVP.Value;
                     }
                     else
                     {
-                        if(!long.TryParse(lKVP.Value.ToString(), out lLongValue))
+                        if(!long.TryParse(System.Convert.ToString(lKVP.Value), out lLongValue))
                         {
                             MetricsManager.Log("[GoogleAnalyticsModule] Ignoring parameter as unable to format as long: " + lKVP.Key);
                             continue;
