@@ -30,6 +30,8 @@ public class MetricsTests
 
 		BrivaRo.Metrics.MetricsManager.LogEvent("Purchase", "Gems", new Dictionary<string, object> { { "Gift", null }, { "Amount", 3L } });
 		Assert.True(Logged("action=Gems label=Amount value=3"));
+		BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", new Dictionary<string, object> { { "Distance", 120 } });
+		Assert.True(Logged("[Flurry] event Death {Distance=120}"));
 	}
 
 	[Fact]

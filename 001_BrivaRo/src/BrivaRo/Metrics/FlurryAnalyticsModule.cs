@@ -50,9 +50,8 @@ namespace BrivaRo.Metrics
                 Dictionary<string, string> finalParams = new Dictionary<string, string>();
                 foreach (var kvp in lParams)
                 {
-                    // Values that are not strings, such as an int 5, arrive as null rather than as
-                    // text.
-                    finalParams.Add(kvp.Key, kvp.Value as string);
+                    // Values that are not strings, such as an int 5, are sent as their text.
+                    finalParams.Add(kvp.Key, System.Convert.ToString(kvp.Value));
                 }
                 FFFlurryAnalytics.logEvent(lName, finalParams, false);
             }
