@@ -35,6 +35,17 @@ public class MetricsTests
 	}
 
 	[Fact]
+	public void TimedEventReportsItsDurationInMilliseconds()
+	{
+		StartGame();
+		MetricsManager.LogEvent("Tutorial", true);
+		System.Threading.Thread.Sleep(50);
+		MetricsManager.EndTimedEvent("Tutorial");
+		string lTiming = EngineHost.Log.Find(l => l.Contains("timing category=Tutorial"));
+		Assert.InRange(long.Parse(lTiming.Substring(lTiming.IndexOf("interval=") + 9)), 50, 5000);
+	}
+
+	[Fact]
 	public void GlobalManagerSendsParametersToFlurryAndGoogleEventsToBoth()
 	{
 		StartGame();

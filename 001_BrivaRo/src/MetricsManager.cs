@@ -156,7 +156,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
         {
             //Generate time delta
             GaTimedEventData gaTimedEvent = m_GaTimedEventsPending[lEventName];
-            long elapsedTicks = (System.DateTime.Now.Ticks - gaTimedEvent.startTick) / System.TimeSpan.TicksPerSecond;
+            long elapsedTicks = (System.DateTime.Now.Ticks - gaTimedEvent.startTick) / System.TimeSpan.TicksPerMillisecond;
 
 
             if (lParameters != null)
