@@ -47,7 +47,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
             m_GoogleAnalytics.StartSession();
     }
 
-    void OnDispose()
+    void OnDestroy()
     {
         m_GoogleAnalytics.StopSession();
         m_GoogleAnalytics.Dispose();

@@ -212,7 +212,7 @@ namespace BrivaRo.Metrics
             }
         }
 
-        void OnDispose()
+        void OnDestroy()
         {
             if( m_Modules != null )
             { 
