@@ -74,6 +74,20 @@ public class FFChartBoost : MonoBehaviour, IAdProvider
 		Chartboost.cacheRewardedVideo(VIDEO_NAME);
 	}
 	
+	private void OnDestroy()
+	{
+		Chartboost.didCacheInterstitialEvent -= onInterstitialCached;
+		Chartboost.didFailToCacheInterstitialEvent -= onInterstitialCacheFailed;
+		Chartboost.didFinishInterstitialEvent -= onInterstitialDismissed;
+		Chartboost.didCacheMoreAppsEvent -= onMoreAppsCached;
+		Chartboost.didFailToCacheMoreAppsEvent -= onMoreAppsCacheFailed;
+		Chartboost.didFinishMoreAppsEvent -= onMoreAppsDismissed;
+		Chartboost.didCacheRewardedVideoEvent -= onRewardedVideoCached;
+		Chartboost.didFailToLoadRewardedVideoEvent -= onRewardedVideoCacheFailed;
+		Chartboost.didFinishRewardedVideoEvent -= onRewardedVideoDismissed;
+		Chartboost.didCompleteRewardedVideoEvent -= onRewardedVideoCompleted;
+	}
+	
 	//----------------------------------------
 	// Methods - IAdProvider
 	//----------------------------------------
