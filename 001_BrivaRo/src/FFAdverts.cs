@@ -268,9 +268,10 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 				}
 					
 				initProviders(priorityResponse.Sectors[i]._providers);
+				string[] sectorProviders = Array.FindAll(priorityResponse.Sectors[i]._providers, n => (_providerWhitelist == null || _providerWhitelist.Contains(n)) && _adPlugins.Exists(p => p.getName().ToLower().Equals(n.ToLower())));
 					
 				// A sector whose providers all failed to start or were filtered out is not added.
-				if(_adPlugins == null || _adPlugins.Count == 0)
+				if(sectorProviders.Length == 0)
 				{
 					continue;
 				}
@@ -278,7 +279,7 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 				// Placement type is inferred from the name: any name containing "Interstitial" is
 				// interstitial, all others rewarded video.
 				FFAdSector.AdType type = (priorityResponse.Sectors[i].Name.Contains("Interstitial") ? FFAdSector.AdType.INTERSTITIAL : FFAdSector.AdType.REWARDED_VIDEO);
-				_adSectors.Add(priorityResponse.Sectors[i].Name, new FFAdSector(priorityResponse.Sectors[i].Name, type, priorityResponse.Sectors[i]._providers, _adPlugins));
+				_adSectors.Add(priorityResponse.Sectors[i].Name, new FFAdSector(priorityResponse.Sectors[i].Name, type, sectorProviders, _adPlugins));
 			}
 		}
 		
