@@ -59,7 +59,8 @@ namespace BrivaRo.Metrics
             // Create
             if( m_GoogleAnalytics != null )
             {
-                Object.Destroy(m_GoogleAnalytics);
+                m_GoogleAnalytics.StopSession();
+                Object.Destroy(m_GoogleAnalytics.gameObject);
                 m_GoogleAnalytics = null;
             }
 
