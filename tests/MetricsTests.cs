@@ -27,6 +27,22 @@ public class MetricsTests
 		EngineHost.Log.Clear();
 		BrivaRo.Metrics.MetricsManager.LogEvent("Purchase", "Coins", new Dictionary<string, object> { { "Amount", 5L }, { "Note", "big" } });
 		Assert.Equal(new[] { "Log: [GoogleAnalytics] UA-00000000-2 event category=Purchase action=Coins label=Amount value=5" }, EngineHost.Log.ToArray());
+
+		BrivaRo.Metrics.MetricsManager.LogEvent("Purchase", "Gems", new Dictionary<string, object> { { "Gift", null }, { "Amount", 3L } });
+		Assert.True(Logged("action=Gems label=Amount value=3"));
+		BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", new Dictionary<string, object> { { "Distance", 120 } });
+		Assert.True(Logged("[Flurry] event Death {Distance=120}"));
+	}
+
+	[Fact]
+	public void TimedEventReportsItsDurationInMilliseconds()
+	{
+		StartGame();
+		MetricsManager.LogEvent("Tutorial", true);
+		System.Threading.Thread.Sleep(50);
+		MetricsManager.EndTimedEvent("Tutorial");
+		string lTiming = EngineHost.Log.Find(l => l.Contains("timing category=Tutorial"));
+		Assert.InRange(long.Parse(lTiming.Substring(lTiming.IndexOf("interval=") + 9)), 50, 5000);
 	}
 
 	[Fact]

@@ -59,7 +59,8 @@ namespace BrivaRo.Metrics
             // Create
             if( m_GoogleAnalytics != null )
             {
-                Object.Destroy(m_GoogleAnalytics);
+                m_GoogleAnalytics.StopSession();
+                Object.Destroy(m_GoogleAnalytics.gameObject);
                 m_GoogleAnalytics = null;
             }
 
@@ -109,14 +110,14 @@ namespace BrivaRo.Metrics
                     long lLongValue = 0;
 
                     // Longs are used as they are. Other values are parsed from their text, e.g.
-                    // int 3 gives 3, while 2.5 fails to parse and that parameter is skipped.
+                    // int 3 gives 3, while 2.5 or null fails to parse and that parameter is skipped.
                     if( lKVP.Value is long )
                     {
                         lLongValue = (long)lKVP.Value;
                     }
                     else
                     {
-                        if(!long.TryParse(lKVP.Value.ToString(), out lLongValue))
+                        if(!long.TryParse(System.Convert.ToString(lKVP.Value), out lLongValue))
                         {
                             MetricsManager.Log("[GoogleAnalyticsModule] Ignoring parameter as unable to format as long: " + lKVP.Key);
                             continue;
