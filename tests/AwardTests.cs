@@ -156,6 +156,17 @@ public class AwardTests
 	}
 
 	[Fact]
+	public void ATopRunStreakAfterAGapCountsItsFirstQualifyingWeek()
+	{
+		Start(null, Award("TopRunWeeks", "ReachRankXInYWeeks", new[] { 1, 1, 1 }, 2));
+		AwardManager.Instance.OnTopRunResults(eTopRunRank.First, 10);
+		AwardManager.Instance.OnTopRunResults(eTopRunRank.Platinum, 12);
+		Assert.Equal(0.5f, Model("TopRunWeeks").Progress());
+		AwardManager.Instance.OnTopRunResults(eTopRunRank.First, 13);
+		Assert.Equal(AwardModel.eState.CollectPending, Model("TopRunWeeks").state);
+	}
+
+	[Fact]
 	public void DuringARunOnlyAForcedEvaluationSaves()
 	{
 		Start(null, Award("PokeFriends", "PokeFriendsXTimes", new[] { 5, 20, 50 }));

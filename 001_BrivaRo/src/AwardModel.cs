@@ -291,14 +291,14 @@ public class AwardModel
                 break;
             case eAwardConditionType.ReachRankXInYWeeks:
                 // counterB holds the last qualifying week, and 0 means there is none. A qualifying
-                // week that does not follow it restarts the streak at 0, not at 1.
+                // week that does not follow it restarts the streak at 1.
                 bool consecutive = (counterB == 0 || pWeek == counterB + 1);
                 if (pRank <= (eTopRunRank)data.conditions[level].paramX) 
                 {
                     if (consecutive)
                         counterA++;
                     else
-                        counterA = 0;
+                        counterA = 1;
                     counterB = pWeek;
                 }
                 else
@@ -323,7 +323,7 @@ public class AwardModel
             }
             else
             {
-                counterA = 0;
+                counterA = pRank <= data.conditions[level].paramX ? 1 : 0;
                 counterB = pThisWeekNumber;
             }
             isDirty = true;
