@@ -224,6 +224,13 @@ public class ResultsTests
 		Assert.Equal("100", Text("ManagedLabel LeaderboardsCoins"));
 		Assert.Equal(new[] { "1 Alice 12 runs Poke", "2 Carl 7 runs Poke", "3 Bob 4 runs Poke" }, Rows("Leaderboards", "CollectGrid"));
 
+		EngineHost.SetServerData("CollectFriendRaceCount", null);
+		Assert.True(EngineHost.Click("LBEntry_0/Collect"));
+		Assert.Equal(100, Setting("Currency_Coins"));
+		Assert.Equal("1 Alice 12 runs Poke", Rows("Leaderboards", "CollectGrid")[0]);
+		Assert.Equal("Could not reach the server. Check your connection and try again.", Text("ManagedLabel MessageText"));
+		Assert.True(EngineHost.Click("ManagedButton MessageOk"));
+		EngineHost.SetServerData("CollectFriendRaceCount", "{}");
 		Assert.True(EngineHost.Click("LBEntry_0/Collect"));
 		Assert.Equal("350", Text("ManagedLabel LeaderboardsCoins"));
 		Assert.Equal(350, Setting("Currency_Coins"));

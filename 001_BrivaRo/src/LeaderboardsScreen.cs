@@ -193,9 +193,13 @@ public class LeaderboardsScreen : LeaderboardBase<LeaderboardsScreen>
             Identifiers = new[] { friendRunCounter.User.Identifier },
             selnorelRequestCompleteCallback = (lReq) =>
             {
-                // Only logged: the coin award and UI update below run even when the request fails.
+                // A failed collect pays nothing and leaves the row to collect again.
                 if (lReq.selnorelError != null)
+                {
                     MoonBug.LogWarning("[Leaderboards]Error collecting from friend: " + lReq.selnorelError.message, false);
+                    SingletonUIPanel<Message>.Instance.DisplaySimpleMessage(LocalisationManager.Instance.GetLocalisation(LocalisationEnum.Error_Title.ToString()), LocalisationManager.Instance.GetLocalisation(LocalisationEnum.Error_Connectivity.ToString()), null);
+                    return;
+                }
 
 				// Fixed reward per collect; it does not depend on the friend's run count.
 				int lCoinGain = 250;
