@@ -430,9 +430,8 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
     public void SeeResults()
     {
-        // The week is stored before the request is sent, so the collect button stays hidden on the
-        // next refresh even if the request below fails.
-        SingletonMonoBehaviour<User>.Instance.SetSetting("TopRunWeek",_thisWeek);
+        // The week is stored only once the request below succeeds, so a failed one leaves the
+        // collect button for the next refresh.
         m_CollectButton.SetActive(false);
         m_remainBar.SetActive(true);
 
@@ -450,6 +449,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
             SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Wait", false);
 
+            SingletonMonoBehaviour<User>.Instance.SetSetting("TopRunWeek",_thisWeek);
             var response = lReq.fuzznetResponse as GetLastWeeksLeaderboardRankResponse;
             // The rank from the server is cast straight to the medal tier enum and passed on with
             // the stored week.
