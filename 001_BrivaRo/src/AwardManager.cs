@@ -67,9 +67,8 @@ public class AwardData
 			case eAwardConditionType.CollectXOfPickupY:
 				for (int i = 0; i < conditions.Length; i++) 
 				{
-					// paramZ is tested as an exact value here, while AwardModel treats it as a bit
-					// mask. A mask that combines FBPokeOther with other types is not detected.
-					if (conditions[i].paramZ == (int)eAwardCollectType.FBPokeOther)
+					// paramZ is a bit mask of collect types, as AwardModel reads it.
+					if ((conditions[i].paramZ & (int)eAwardCollectType.FBPokeOther) != 0)
 						return true;
 				}
 				return false;
