@@ -98,6 +98,15 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void AForcedCompletionToastsTheMission()
+	{
+		Start(null, kBoards, kJump, kRoll);
+		Active("Boards").ForceComplete();
+		EngineHost.RunFrames(1);
+		Assert.Contains("== panel Toast ==\n  | Use 3 skateboards\n  | 3/3", EngineHost.ScreenText().Replace("\r", ""));
+	}
+
+	[Fact]
 	public void TheBoardFlagCountsOnlyForNoCrashMissionsAndOnlyOnceStarted()
 	{
 		Start(null, kJump, kNoCrash, kRoll);

@@ -119,7 +119,7 @@ public class Mission
         // raises the notice and latches completion.
         m_Counter = GetScaledTarget();
 
-        if (!IsComplete())
+        if (!m_Complete)
         {
             CheckForCompletion();
         }
