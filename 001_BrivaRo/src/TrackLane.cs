@@ -145,8 +145,8 @@ public class TrackLane
 				// TF.
 				tf *= this.lane.Length / this.nextLane.Length;
 
-				// This interpolates the current lane's baked spline with the next lane's TF.
-				return this.laneBaked.Interpolate(tf + this.nextLaneStartingPosition);
+				// This interpolates the next lane's baked spline with the next lane's TF.
+				return ((ICurvyBaked) this.nextLane.owner.owner.GetCachedSpline(this.nextLane)).Interpolate(tf + this.nextLaneStartingPosition);
 			}
 			else
 			{
