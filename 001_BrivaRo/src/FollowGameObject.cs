@@ -11,6 +11,9 @@ public class FollowGameObject : MonoBehaviour {
 	}
 	
 	void Update () {
+        if (followGameObject == null) {
+            return;
+        }
         Vector3 heightVector = new Vector3( 0, height, 0 );
 
         // Direction from the target to this object, ignoring the height offset, so the follower
