@@ -311,10 +311,12 @@ public class Mission
         {
             m_Counter = 0.0f;
         }
-
-        // The stored value is the amount remaining, so the counter becomes target minus value;
-        // with a target of 10 and 3 stored, the counter is 7.
-        m_Counter = GetScaledTarget() - value;
+        else
+        {
+            // The stored value is the amount remaining, so the counter becomes target minus value;
+            // with a target of 10 and 3 stored, the counter is 7.
+            m_Counter = GetScaledTarget() - value;
+        }
         m_Complete = complete;
     }
 
