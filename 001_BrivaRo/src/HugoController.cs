@@ -2783,7 +2783,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			// Lean and roll only for a switch begun on the ground while not rising; in the air
 			// only the yaw applies, and none during a boost.
-			if (m_groundSwipe && m_JumpVelocity <= 0f)
+			if (m_groundSwipe && m_JumpVelocity <= m_GravityScale)
 			{
 				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * (float)m_CurrentLaneChangeDirection);
 			}
