@@ -4126,7 +4126,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return false;
 		}
-		if (m_RespawnDistanceUnscaled - SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled > 200f)
+		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > 200f)
 		{
 			return false;
 		}
