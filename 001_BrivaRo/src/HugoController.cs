@@ -4132,7 +4132,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		float num = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
 		// A point behind the start of the loaded track can no longer be reached.
-		if (m_RespawnDistanceScaled < num)
+		if (m_RespawnDistanceUnscaled < num)
 		{
 			return false;
 		}
