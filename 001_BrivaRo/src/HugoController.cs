@@ -2783,7 +2783,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			// Lean and roll only for a switch begun on the ground while not rising; in the air
 			// only the yaw applies, and none during a boost.
-			if (m_groundSwipe && m_JumpVelocity <= 0f)
+			if (m_groundSwipe && m_JumpVelocity <= m_GravityScale)
 			{
 				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * (float)m_CurrentLaneChangeDirection);
 			}
@@ -4126,13 +4126,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return false;
 		}
-		if (m_RespawnDistanceUnscaled - SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled > 200f)
+		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > 200f)
 		{
 			return false;
 		}
 		float num = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
 		// A point behind the start of the loaded track can no longer be reached.
-		if (m_RespawnDistanceScaled < num)
+		if (m_RespawnDistanceUnscaled < num)
 		{
 			return false;
 		}
