@@ -51,6 +51,21 @@ public class StartTests
 	}
 
 	[Fact]
+	public void FewerHintsThanHintPositionsKeepTheLastHintWithoutFailing()
+	{
+		TestHost.Start();
+		string lOverlay = Path.Combine(Path.GetTempPath(), "game-tests", "one-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(lOverlay, "Localisation"));
+		File.WriteAllText(Path.Combine(lOverlay, "Localisation", "English.txt"), "Hint_Prefix=Tip:\nHint_0=zero\n");
+		EngineHost.OverlayPath = lOverlay;
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(130);
+		Assert.Equal(GameController.State.MainMenu, GameController.Instance.state);
+		Assert.Equal("Tip: zero", HintShown());
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void SettingsSurviveARestart()
 	{
 		string lData = TestHost.Start();

@@ -65,10 +65,10 @@ public class LoadingPage : UIScreen
     
     void Update()
     {
-        for (int i = 0; i < hintPercentagePositions.Length; i++)
+        for (int i = 0; i < hintPercentagePositions.Length && i < hintIndexes.Length; i++)
         {
-            // Uses the first slot whose position has not yet been passed by the loading bar. This
-            // reads hintIndexes[i], so there must be at least as many hints as positions.
+            // Uses the first slot whose position has not yet been passed by the loading bar. Only
+            // the slots that have a hint are read; past them the last hint stays.
             if (hintPercentagePositions[i] >= UI.Instance.m_LoadingBar.value)
             {
                 bindedHint = string.Format("{0} {1}",LocalisationManager.Instance.GetLocalisation("Hint_Prefix"), LocalisationManager.Instance.GetLocalisation(HintId(hintIndexes[i])));
