@@ -71,6 +71,18 @@ public class OptimisationTests
 	}
 
 	[Fact]
+	public void InitWithSavedBitsAppliesTheirOptionsOutsideAClick()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		OptimisationManager.Instance.Init(1 << 1 | 1 << 4);
+		Assert.Equal(2, QualitySettings.GetQualityLevel());
+		Assert.Equal(DecorationLevel.Fastest, GameController.Instance.decorationLevel);
+		Assert.Equal(1 << 1 | 1 << 4, OptimisationManager.Instance.m_CurrentBits);
+	}
+
+	[Fact]
 	public void WithNoBloomOnTheMainCameraTheBloomButtonChangesNothing()
 	{
 		OpenPage();

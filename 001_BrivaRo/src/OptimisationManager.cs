@@ -94,13 +94,15 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
         //update UI
         if ((m_CurrentBits & 1 << lOptimisationControl.m_Bit) != 0)
         {
-            UIButton.current.transform.FindChild("Sprite Tick").gameObject.SetActive(false);
+            if (UIButton.current != null)
+                UIButton.current.transform.FindChild("Sprite Tick").gameObject.SetActive(false);
 
             return false;
         }
         else
         {
-            UIButton.current.transform.FindChild("Sprite Tick").gameObject.SetActive(true);
+            if (UIButton.current != null)
+                UIButton.current.transform.FindChild("Sprite Tick").gameObject.SetActive(true);
             
             return true;
         }
