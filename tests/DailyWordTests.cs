@@ -185,6 +185,16 @@ public class DailyWordTests
 	}
 
 	[Fact]
+	public void AnEligiblePlayerKeepsTheDayOneOfferTheDayAfterFirstPlay()
+	{
+		// First played at this clock time yesterday: until 19:55 today is the second day's window, then the offer's.
+		long lYesterday = (long)(DateTime.Now.AddDays(-1) - new DateTime(1970, 1, 1)).TotalMilliseconds;
+		Start(TestHost.Start(), null, "FirstPlayedDate", lYesterday.ToString(), "Day1IncentiveValid", "True");
+		bool lValid;
+		Assert.True(User.Instance.GetSetting("Day1IncentiveValid", out lValid) && lValid);
+	}
+
+	[Fact]
 	public void PauseSchedulesTheRemindersAndResumeCancelsTheSame()
 	{
 		Start(TestHost.Start());

@@ -152,7 +152,7 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
                 DateTime lStartDay3 = lEndDay2.AddSeconds(1);
                 DateTime lEndDay3 = new DateTime(lStartDay3.Year, lStartDay3.Month, lStartDay3.Day, 23,59,59); //25/12/2014 23:59:59
 
-                if(DateTime.Now >= lStartDay1 && DateTime.Now <= lEndDay1)
+                if(DateTime.Now >= lStartDay1 && DateTime.Now <= lEndDay2)
                 {
                     MoonBug.Log("Day 1 Offer - first install window");
                     SingletonMonoBehaviour<User>.Instance.SetSetting("Day1IncentiveValid", true);
