@@ -66,6 +66,21 @@ public class StartTests
 	}
 
 	[Fact]
+	public void ResManHasAFileThatOnlyAnEarlierThemeOfTheContextIndexesAsALoadFindsIt()
+	{
+		TestHost.Start();
+		ResMan lResMan = new ResMan();
+		ResMan.ThemeData lCore = new ResMan.ThemeData();
+		lCore.LoadFromString("1\ncat/dead.prefab");
+		lResMan.LoadThemeFromData("Core", lCore);
+		lResMan.LoadThemeFromData("Forest", new ResMan.ThemeData());
+		lResMan.PushThemeContext(new ResMan.Context("Core.Forest"));
+		GameObject lObject;
+		Assert.True(lResMan.TryLoadObject("cat/dead.prefab", out lObject));
+		Assert.True(lResMan.HasFile("cat/dead.prefab"));
+	}
+
+	[Fact]
 	public void SettingsSurviveARestart()
 	{
 		string lData = TestHost.Start();

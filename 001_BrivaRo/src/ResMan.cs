@@ -466,15 +466,15 @@ public class ResMan
 	{
 		Context themeContext = this.contextStack.Peek();
 		int offset = themeContext.count;
-		// Answers from the first loaded theme found scanning back from the end. Unloaded themes
-		// are skipped.
+		// True when any loaded theme indexes the path, scanning back from the end as a load does.
+		// Unloaded themes are skipped.
 		while(--offset >= 0)
 		{
 			string themeName = themeContext[offset];
 			ThemeView themeView = null;
-			if (this.loadedThemes.TryGetValue(themeName, out themeView))
+			if (this.loadedThemes.TryGetValue(themeName, out themeView) && themeView.HasFile (resManPath))
 			{
-				return themeView.HasFile (resManPath);
+				return true;
 			}
 		}
 		
