@@ -49,11 +49,11 @@ public class OptimisationTests
 		Assert.Equal(DecorationLevel.Fantastic, GameController.Instance.decorationLevel);
 
 		FastBloom lBloom = Camera.main.GetComponent<FastBloom>();
-		lBloom.enabled = false;
-		EngineHost.Click("Button03");
 		Assert.True(lBloom.enabled);
 		EngineHost.Click("Button03");
 		Assert.False(lBloom.enabled);
+		EngineHost.Click("Button03");
+		Assert.True(lBloom.enabled);
 
 		Assert.True(EngineHost.Click("ManagedButton OptimisationExit"));
 		Assert.False(Panel.activeSelf);

@@ -187,11 +187,11 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
         if (enabled == true)
         {
-            bloom.enabled = false;
+            bloom.enabled = true;
         }
         else
         {
-            bloom.enabled = true;
+            bloom.enabled = false;
         }
     }
 
