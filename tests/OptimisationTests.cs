@@ -49,11 +49,11 @@ public class OptimisationTests
 		Assert.Equal(DecorationLevel.Fantastic, GameController.Instance.decorationLevel);
 
 		FastBloom lBloom = Camera.main.GetComponent<FastBloom>();
-		lBloom.enabled = false;
-		EngineHost.Click("Button03");
 		Assert.True(lBloom.enabled);
 		EngineHost.Click("Button03");
 		Assert.False(lBloom.enabled);
+		EngineHost.Click("Button03");
+		Assert.True(lBloom.enabled);
 
 		Assert.True(EngineHost.Click("ManagedButton OptimisationExit"));
 		Assert.False(Panel.activeSelf);
@@ -68,6 +68,18 @@ public class OptimisationTests
 		EngineHost.RunFrames(1);
 		Assert.False(Tick("Button05"));
 		Assert.True(Tick("Button04"));
+	}
+
+	[Fact]
+	public void InitWithSavedBitsAppliesTheirOptionsOutsideAClick()
+	{
+		TestHost.Start();
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(1);
+		OptimisationManager.Instance.Init(1 << 1 | 1 << 4);
+		Assert.Equal(2, QualitySettings.GetQualityLevel());
+		Assert.Equal(DecorationLevel.Fastest, GameController.Instance.decorationLevel);
+		Assert.Equal(1 << 1 | 1 << 4, OptimisationManager.Instance.m_CurrentBits);
 	}
 
 	[Fact]

@@ -51,6 +51,36 @@ public class StartTests
 	}
 
 	[Fact]
+	public void FewerHintsThanHintPositionsKeepTheLastHintWithoutFailing()
+	{
+		TestHost.Start();
+		string lOverlay = Path.Combine(Path.GetTempPath(), "game-tests", "one-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(lOverlay, "Localisation"));
+		File.WriteAllText(Path.Combine(lOverlay, "Localisation", "English.txt"), "Hint_Prefix=Tip:\nHint_0=zero\n");
+		EngineHost.OverlayPath = lOverlay;
+		EngineHost.LoadView("Main");
+		EngineHost.RunFrames(130);
+		Assert.Equal(GameController.State.MainMenu, GameController.Instance.state);
+		Assert.Equal("Tip: zero", HintShown());
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ResManHasAFileThatOnlyAnEarlierThemeOfTheContextIndexesAsALoadFindsIt()
+	{
+		TestHost.Start();
+		ResMan lResMan = new ResMan();
+		ResMan.ThemeData lCore = new ResMan.ThemeData();
+		lCore.LoadFromString("1\ncat/dead.prefab");
+		lResMan.LoadThemeFromData("Core", lCore);
+		lResMan.LoadThemeFromData("Forest", new ResMan.ThemeData());
+		lResMan.PushThemeContext(new ResMan.Context("Core.Forest"));
+		GameObject lObject;
+		Assert.True(lResMan.TryLoadObject("cat/dead.prefab", out lObject));
+		Assert.True(lResMan.HasFile("cat/dead.prefab"));
+	}
+
+	[Fact]
 	public void SettingsSurviveARestart()
 	{
 		string lData = TestHost.Start();
