@@ -16,11 +16,12 @@ public class FriendChallengeTile : MonoBehaviour
 	UIButton m_ChallengeButton;
 
 	Texture2D m_StaticTempTexture;
-	static Texture2D m_LoadedProfilePic;
+	Texture2D m_LoadedProfilePic;
 
 	void OnDestroy()
 	{
 		StopAllCoroutines();
+		Destroy(m_LoadedProfilePic);
 	}
 
 	/// <summary>
@@ -91,7 +92,8 @@ public class FriendChallengeTile : MonoBehaviour
 		};
 		
 		// The coroutine is stopped in OnDestroy, so a tile destroyed mid-download never writes
-		// into a destroyed texture.
+		// into a destroyed texture, and here, so a reused tile never shows an earlier challenger.
+		StopAllCoroutines();
 		StartCoroutine(LoadSocialNetworkProfilePictureAsync(lChallenge.Challenger.ImageUrl, m_ProfilePicture));
 	}
 
@@ -112,8 +114,8 @@ public class FriendChallengeTile : MonoBehaviour
 			// into an RGB565 texture with no mipmaps, and then the temporary texture is destroyed.
 			m_StaticTempTexture = getImageWWW.textureNonReadable;
 			m_StaticTempTexture.name = "www_image_" + m_Challenge.Challenger.DisplayName;
-			// This field is static, so every tile overwrites the same reference. Each tile still
-			// keeps its own texture through its UITexture.
+			// Each tile keeps its own texture; an earlier one is destroyed when it is replaced.
+			Destroy(m_LoadedProfilePic);
 			m_LoadedProfilePic = new Texture2D(m_StaticTempTexture.width, m_StaticTempTexture.height, TextureFormat.RGB565, false);
 			m_LoadedProfilePic.name = "ProfilePic_" + m_Challenge.Challenger.DisplayName;
 			getImageWWW.LoadImageIntoTexture(m_LoadedProfilePic);
