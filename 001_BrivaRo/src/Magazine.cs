@@ -127,7 +127,7 @@ public class Magazine : UIScreen
 		}
 		
 		// Only releases the texture's GPU memory; the object stays referenced until the next
-		// render replaces it.
+		// render destroys and replaces it.
 		if (m_RenderTexture != null)
 		{
 			m_RenderTexture.Release();
@@ -330,7 +330,12 @@ public class Magazine : UIScreen
 			Destroy(m_CoverRender);
 		}
 
-        // A new texture is made on every render with a 16-bit depth buffer; OnDisable releases it.
+        // A new texture is made on every render with a 16-bit depth buffer, in place of the last
+        // one; OnDisable releases it.
+        if (m_RenderTexture != null)
+        {
+            Destroy(m_RenderTexture);
+        }
         m_RenderTexture = new RenderTexture(m_MaxRenderSize, m_MaxRenderSize, 16);
         m_RenderTexture.Create();
         
