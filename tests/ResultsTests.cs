@@ -237,6 +237,9 @@ public class ResultsTests
 		Assert.Equal("1 Alice 0 runs Poke", Rows("Leaderboards", "CollectGrid")[0]);
 		Assert.True(EngineHost.Click("LBEntry_1/Poke"));
 		Assert.Equal("2 Carl 7 runs", Rows("Leaderboards", "CollectGrid")[1]);
+		EngineHost.SetServerData("PokeFriend", null);
+		Assert.True(EngineHost.Click("LBEntry_2/Poke"));
+		Assert.Equal(0.2f, AwardManager.Instance.awardModels.Single(m => m.data.identifier == "PokeFriends").Progress());
 		Assert.Equal(new[] { "CollectFriendRaceCount f2", "PokeFriend f3" }, EngineHost.ServerPosts);
 		Assert.True(EngineHost.Click("ManagedButton Invite"));
 		Assert.Contains("Log: [Facebook] feed post \"Race me!\": Can you beat my run? Run, jump and grind your way to the top of the leaderboard. http://share.example/", EngineHost.Log);

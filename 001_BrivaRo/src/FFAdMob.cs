@@ -73,6 +73,12 @@ public class FFAdMob : MonoBehaviour, IAdProvider
 		AdMob.requestInterstital(appID, appID);
 	}
 
+	void OnDestroy()
+	{
+		AdMob.interstitialReceivedAdEvent -= onInterstitialReceived;
+		AdMob.interstitialFailedToReceiveAdEvent -= onInterstitialFailed;
+	}
+
 	void OnApplicationPause(bool lPaused)
 	{
 		if(!lPaused)

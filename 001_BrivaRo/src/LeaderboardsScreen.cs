@@ -384,6 +384,9 @@ public class LeaderboardsScreen : LeaderboardBase<LeaderboardsScreen>
         {
             selnorelRequestCompleteCallback = (lReq) =>
             {
+                // A failed poke counts for no award.
+                if (lReq.selnorelError != null)
+                    return;
                 AwardManager.Instance.OnPokedFriend();
                 MetricsManager.LogEvent("PokeFriend", false, true);
             }
