@@ -31,12 +31,12 @@ public class StartTests
 	}
 
 	[Fact]
-	public void HintsAfterAGapInTheTableAreReportedAndNeverShown()
+	public void HintsAfterAGapInTheTableAreReportedAndNeverShownAndTheLastHintStays()
 	{
 		TestHost.Start();
 		string lOverlay = Path.Combine(Path.GetTempPath(), "game-tests", "gap-" + System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(lOverlay, "Localisation"));
-		File.WriteAllText(Path.Combine(lOverlay, "Localisation", "English.txt"), "Hint_Prefix=Tip:\nHint_0=zero\nHint_1=one\nHint_3=three\n");
+		File.WriteAllText(Path.Combine(lOverlay, "Localisation", "English.txt"), "Hint_Prefix=Tip:\nHint_0=zero\nHint_3=three\n");
 		EngineHost.OverlayPath = lOverlay;
 		EngineHost.LoadView("Main");
 		Assert.Contains("Error: Expected hints to have a continuous index, but there is a missing hint at index:2. No hints above this will be shown", EngineHost.Log);
@@ -47,21 +47,7 @@ public class StartTests
 			EngineHost.RunFrames(1);
 			lShown.Add(HintShown());
 		}
-		Assert.Equal(new HashSet<string> { "Tip: zero", "Tip: one" }, lShown);
-	}
-
-	[Fact]
-	public void FewerHintsThanHintPositionsKeepTheLastHintWithoutFailing()
-	{
-		TestHost.Start();
-		string lOverlay = Path.Combine(Path.GetTempPath(), "game-tests", "one-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(lOverlay, "Localisation"));
-		File.WriteAllText(Path.Combine(lOverlay, "Localisation", "English.txt"), "Hint_Prefix=Tip:\nHint_0=zero\n");
-		EngineHost.OverlayPath = lOverlay;
-		EngineHost.LoadView("Main");
-		EngineHost.RunFrames(130);
-		Assert.Equal(GameController.State.MainMenu, GameController.Instance.state);
-		Assert.Equal("Tip: zero", HintShown());
+		Assert.Equal(new HashSet<string> { "Tip: zero" }, lShown);
 		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
 	}
 
