@@ -6,7 +6,7 @@ public class UIRotation : MonoBehaviour
 	public Transform	m_Transform;
 	public Vector3		m_Speed	= Vector3.zero;
 	private Vector3		m_Rot	= Vector3.zero;
-	private float		m_ScreedDelta;
+	private float		m_ScreenDelta;
 
 	#endregion
 	
@@ -20,7 +20,7 @@ public class UIRotation : MonoBehaviour
 		}
 	
 		// Drag speed scales with screen width, so a 1080 px screen gives 108.
-		m_ScreedDelta	= Screen.width * 0.1f;
+		m_ScreenDelta	= Screen.width * 0.1f;
 	}
 	
 	void OnDrag ()
@@ -29,7 +29,7 @@ public class UIRotation : MonoBehaviour
 		
 		// Unscaled time keeps the drag turning while Time.timeScale is zero. The axis is negated,
 		// so rotation runs against the pointer's X movement.
-		m_Rot	+= ( m_Speed * m_ScreedDelta * Time.unscaledDeltaTime * -Input.GetAxis("Mouse X"));
+		m_Rot	+= ( m_Speed * m_ScreenDelta * Time.unscaledDeltaTime * -Input.GetAxis("Mouse X"));
 		
 		m_Transform.localRotation = Quaternion.Euler(m_Rot);
 	}
