@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class UICloudDrifter : MonoBehaviour {
 private Vector3		m_Position = Vector3.zero;
-private Transform	n_Transform;
+private Transform	m_Transform;
 private bool		m_Direction;
 private float		m_Speed = 3f;
 private float		m_MaxX;
@@ -14,9 +14,9 @@ private float		m_MaxX;
 	// Use this for initialization
 	void Start () {
 	
-		n_Transform	= transform;
+		m_Transform	= transform;
 		
-		m_Position	= n_Transform.localPosition;
+		m_Position	= m_Transform.localPosition;
 	
 		// The int overload excludes the maximum, so speed is a whole number from 25 to 49.
 		m_Speed		= Random.Range(25, 50);
@@ -45,6 +45,6 @@ private float		m_MaxX;
 			}
 		}
 		
-		n_Transform.localPosition = m_Position;
+		m_Transform.localPosition = m_Position;
 	}
 }
