@@ -12,7 +12,7 @@ public class GenericMover : MonoBehaviour
 	public float			_movementTime;
 	public AnimationCurve	_movementCurve;
 	
-	private float			_angle;
+	private float			_distance;
 	private float			_timer;
 	private Vector3			_positionRoot;
 	
@@ -38,8 +38,8 @@ public class GenericMover : MonoBehaviour
 		float _time	= _movementCurve.Evaluate(_timer / _movementTime);
 
 		// With lower 1, upper 3 and curve 0.5, the offset is 2 times the axis.
-		_angle = _lowerDistance + (_preCalculatedDistance * _time);
-		_t_position	= _positionRoot + (_angle * _axis);
+		_distance = _lowerDistance + (_preCalculatedDistance * _time);
+		_t_position	= _positionRoot + (_distance * _axis);
 
 		transform.localPosition = _t_position;
 	}
