@@ -37,7 +37,7 @@ public class CameraBehaviour : MonoBehaviour
 	/// Set to shake the view briefly; it clears itself when the shake is over.
 	/// </summary>
 	[HideInInspector]
-	public bool CamersShake = false;
+	public bool CameraShake = false;
 
 	private float m_ShakeTimer = 0f;
 
@@ -73,13 +73,13 @@ public class CameraBehaviour : MonoBehaviour
 		m_Transform.localPosition = position;
 		m_Transform.localRotation = rotation;
 
-		if (CamersShake)
+		if (CameraShake)
 		{
 			m_Transform.localPosition += new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * m_ShakeSize;
 			m_ShakeTimer += Time.deltaTime;
 			if (m_ShakeTimer >= m_ShakeTime)
 			{
-				CamersShake = false;
+				CameraShake = false;
 				m_ShakeTimer = 0f;
 			}
 		}

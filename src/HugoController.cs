@@ -2881,7 +2881,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 								m_LaneSwitchingProgress = SwitchLaneSpeed - m_LaneSwitchingProgress;
 								if (!EngageScylla(m_RaycastHit.collider))
 								{
-									SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CamersShake = true;
+									SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CameraShake = true;
 									// An empty animation name is still played outside the tutorial
 									// when no respawn point is usable.
 									if (!string.IsNullOrEmpty(text) || (!m_TutorialState && !HasRespawnPoint()))
@@ -3637,7 +3637,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					}
 					PlayAnimationQueued("Cycle");
 					m_AudioLaneBounce.PlayClip();
-					SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CamersShake = true;
+					SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CameraShake = true;
 					// Speed loss grows as the switch progresses. Example: halfway through, the
 					// velocity is multiplied by 1.4 - 0.5 = 0.9.
 					m_DrivingVelocity *= (1.4f - 1f / SwitchLaneSpeed * m_LaneSwitchingProgress);
