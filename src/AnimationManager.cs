@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AnimationManager : MonoBehaviour
 {
-	public enum ePLayType
+	public enum ePlayType
 	{
 		Instant,
 		CrossFade,
@@ -76,7 +76,7 @@ public class AnimationManager : MonoBehaviour
 
 	public void PlayAnimationInstant(string pName)
 	{
-		PlayAnimation(ePLayType.Instant, pName);
+		PlayAnimation(ePlayType.Instant, pName);
 	}
 
 	/// <summary>
@@ -88,10 +88,10 @@ public class AnimationManager : MonoBehaviour
 		{
 			m_Animation.Stop(pName);
 		}
-		PlayAnimation(ePLayType.CrossFade, pName);
+		PlayAnimation(ePlayType.CrossFade, pName);
 	}
 
-	public void PlayAnimation(ePLayType pType, string pName)
+	public void PlayAnimation(ePlayType pType, string pName)
 	{
 		if (!AnimationExists(pName))
 		{
@@ -99,13 +99,13 @@ public class AnimationManager : MonoBehaviour
 		}
 		switch (pType)
 		{
-		case ePLayType.Instant:
+		case ePlayType.Instant:
 			m_Animation.Play(pName);
 			break;
-		case ePLayType.CrossFade:
+		case ePlayType.CrossFade:
 			m_Animation.CrossFade(pName);
 			break;
-		case ePLayType.CrossFadeQueue:
+		case ePlayType.CrossFadeQueue:
 			m_Animation.CrossFadeQueued(pName);
 			break;
 		}

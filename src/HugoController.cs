@@ -4245,7 +4245,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	public void PlayAnimationQueued(string lName)
 	{
-		m_HugoAnimationManager.PlayAnimation(AnimationManager.ePLayType.CrossFadeQueue, AnimationName(lName));
+		m_HugoAnimationManager.PlayAnimation(AnimationManager.ePlayType.CrossFadeQueue, AnimationName(lName));
 	}
 
 	public AnimationState GetAnimationState(string lName)
