@@ -15,7 +15,7 @@ public class CutsceneManager : SingletonMonoBehaviour<CutsceneManager>
 	public Camera m_SubCutsceneCamera;
 
 	/// <summary>
-	/// The point the cutscene camera looks at, moved in its plane by CameraCenterFlocalPosition.
+	/// The point the cutscene camera looks at, moved in its plane by CameraCenterFocalPosition.
 	/// </summary>
 	public Transform m_CameraCenter;
 
@@ -41,7 +41,7 @@ public class CutsceneManager : SingletonMonoBehaviour<CutsceneManager>
 		get { return m_SubCutsceneCamera; }
 	}
 
-	public Vector2 CameraCenterFlocalPosition
+	public Vector2 CameraCenterFocalPosition
 	{
 		set { m_CameraCenter.localPosition = new Vector3(value.x, value.y, m_CameraCenter.localPosition.z); }
 	}

@@ -247,7 +247,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         SingletonMonoBehaviour<CutsceneManager>.Instance.CutsceneCameraGameObject = true;
         // A fixed depth of 15 sets where the cutscene camera draws relative to other cameras.
         SingletonMonoBehaviour<CutsceneManager>.Instance.CutsceneCamera.depth = 15;
-        SingletonMonoBehaviour<CutsceneManager>.Instance.CameraCenterFlocalPosition = m_CameraFocalPostion;
+        SingletonMonoBehaviour<CutsceneManager>.Instance.CameraCenterFocalPosition = m_CameraFocalPostion;
         
         ChangeCharacter();
     }

@@ -133,7 +133,7 @@ public class UICharacter : UIScreen
 			SingletonMonoBehaviour<CutsceneManager>.Instance.StopCutscene();
 			SingletonMonoBehaviour<CutsceneManager>.Instance.CutsceneCameraGameObject = true;
 			SingletonMonoBehaviour<CutsceneManager>.Instance.CutsceneCamera.depth = 15;
-			SingletonMonoBehaviour<CutsceneManager>.Instance.CameraCenterFlocalPosition = m_FocalPostion;
+			SingletonMonoBehaviour<CutsceneManager>.Instance.CameraCenterFocalPosition = m_FocalPostion;
 
 			//carousal
 			m_CenterOnChild = m_ItemGrid.GetComponent<UICenterOnChild>();
