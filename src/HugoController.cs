@@ -3912,13 +3912,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					m_SkateboardPickupHandler.AddTime(0.1f);
 				}
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("WatchYourHead", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_DuckObsticle", 1));
-				SingletonMonoBehaviour<OutfitPowerManager>.Instance.DuckJunmpPower();
+				SingletonMonoBehaviour<OutfitPowerManager>.Instance.DuckJumpPower();
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_duckSmallObstacles, 1);
 			}
 			break;
 		case "Trigger_JumpDetection":
 			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("LookBeforeYouLeap", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_JumpObsticle", 1));
-			SingletonMonoBehaviour<OutfitPowerManager>.Instance.DuckJunmpPower();
+			SingletonMonoBehaviour<OutfitPowerManager>.Instance.DuckJumpPower();
 			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_jumpSmallObstacles, 1);
 			break;
 		case "Trigger_Boss":

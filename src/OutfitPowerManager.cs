@@ -177,7 +177,7 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 		}
 	}
 
-	public void DuckJunmpPower()
+	public void DuckJumpPower()
 	{
 		if(this.m_CurrentPowers.ContainsKey(eOutfitPower.PointsDuckJump))
 			m_HUDEndlessPage.SpawnSubScore(this.m_CurrentPowers[eOutfitPower.PointsDuckJump].m_Value);
