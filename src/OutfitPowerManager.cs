@@ -141,22 +141,22 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 	/// </summary>
 	public float PickupPower(ePickups lPickup)
 	{
-		eOutfitPower lpower = eOutfitPower.None;
+		eOutfitPower lPower = eOutfitPower.None;
 		switch (lPickup)
 		{
-			case ePickups.Magnet: lpower = eOutfitPower.MagnetTimer; break;
-			case ePickups.DoubleJump:	lpower = eOutfitPower.DoubleJumpTimer; break;
-			case ePickups.ScoreMultiplier: lpower = eOutfitPower.ScoreMultiplierTimer; break;
+			case ePickups.Magnet: lPower = eOutfitPower.MagnetTimer; break;
+			case ePickups.DoubleJump:	lPower = eOutfitPower.DoubleJumpTimer; break;
+			case ePickups.ScoreMultiplier: lPower = eOutfitPower.ScoreMultiplierTimer; break;
 			// Coin and score multipliers both read the score multiplier power.
-			case ePickups.CoinMultiplier: lpower = eOutfitPower.ScoreMultiplierTimer; break;
-			case ePickups.Rocket:	lpower = eOutfitPower.WingSuitTimer; break;
-			case ePickups.Skateboard: lpower = eOutfitPower.SkateboardTimer; break;
+			case ePickups.CoinMultiplier: lPower = eOutfitPower.ScoreMultiplierTimer; break;
+			case ePickups.Rocket:	lPower = eOutfitPower.WingSuitTimer; break;
+			case ePickups.Skateboard: lPower = eOutfitPower.SkateboardTimer; break;
 			default:	break;
 		}
 
 		// eOutfitPower.None is compared as 0 here, so unmapped pickups fall through to 1.
-		if(lpower !=0 && this.m_CurrentPowers.ContainsKey(lpower))
-			return (this.m_CurrentPowers[lpower].m_Value * 0.01f) + 1.0f;
+		if(lPower !=0 && this.m_CurrentPowers.ContainsKey(lPower))
+			return (this.m_CurrentPowers[lPower].m_Value * 0.01f) + 1.0f;
 
 		return 1.0f;
 	}
@@ -225,7 +225,7 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 
 		string lId = string.Empty;
 		SkateboardPower lPower = null;
-		int iCount = 0;
+		int lPowerCount = 0;
 		for(int i = 0 ; i < 3 ; i++)
 		{
 			lId = string.Format("{0}_Upgrade{1}", lName, i.ToString());
@@ -238,7 +238,7 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 					lPower = GetSkateboardPower(lId);
 					if(lPower != null)
 					{
-						iCount++;
+						lPowerCount++;
 						// Add throws if two upgrade levels share a power type.
 						m_CurrentSkateboardPower.Add(lPower.m_PowerType, lPower);
 					}
@@ -247,7 +247,7 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 		}
 
 		// True only when at least two upgrade levels gave a power.
-		if(iCount > 1)
+		if(lPowerCount > 1)
 			return true;
 
 		return false;
