@@ -45,7 +45,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
             if(currentBit != 0)
             {
-                OptimisationControl control = FindMe(i);
+                OptimisationControl control = FindControl(i);
 
                 if(control != null)
                     control.m_EventDelegate.Execute();
@@ -60,7 +60,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
     /// </summary>
     /// <param name="lMethodName"></param>
     /// <returns></returns>
-    OptimisationControl FindMe(string lMethodName)
+    OptimisationControl FindControl(string lMethodName)
     {
         for (int i = 0; i < m_ControlList.Count; ++i)
         {
@@ -73,7 +73,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
         return null;
     }
 
-    OptimisationControl FindMe(int lBit)
+    OptimisationControl FindControl(int lBit)
     {
         for (int i = 0; i < m_ControlList.Count; ++i)
         {
@@ -149,14 +149,14 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
     //Hugo Shadow
     public void CallbackHugoShadow()
     {
-        bool enabled = Toggle(FindMe("CallbackHugoShadow"));
+        bool enabled = Toggle(FindControl("CallbackHugoShadow"));
 
         HugoController.Instance.HugoShadow(enabled);
     }
 
     public void CallbackWorldShadow()
     {
-        bool enabled = Toggle(FindMe("CallbackWorldShadow"));
+        bool enabled = Toggle(FindControl("CallbackWorldShadow"));
 
         if(enabled == true)
         {
@@ -170,7 +170,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
     public void CallbackCameraParticles()
     {
-        Toggle(FindMe("CallbackCameraParticles"));
+        Toggle(FindControl("CallbackCameraParticles"));
     }
 
     public void CallbackBloom()
@@ -183,7 +183,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
         if (bloom == null)
             return;
 
-        bool enabled = Toggle(FindMe("CallbackBloom"));
+        bool enabled = Toggle(FindControl("CallbackBloom"));
 
         if (enabled == true)
         {
@@ -197,7 +197,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
     public void CallbackDecorations()
     {
-        bool decorationFlag = Toggle(FindMe("CallbackDecorations"));
+        bool decorationFlag = Toggle(FindControl("CallbackDecorations"));
 
         DecorationLevel level = DecorationLevel.Fastest;
 
@@ -211,7 +211,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
     public void CallbackGlobalParticles()
     {
-        bool enabled = Toggle(FindMe("CallbackGlobalParticles"));
+        bool enabled = Toggle(FindControl("CallbackGlobalParticles"));
 
         m_GlobalParticleToggle = enabled;
     }
