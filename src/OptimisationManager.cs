@@ -127,7 +127,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
 
         for(int i = 0; i < childCount; ++i)
         {
-            optimisationButtonObject = (GameObject)Instantiate(m_ButtonPrefab);
+            optimisationButtonObject = Instantiate(m_ButtonPrefab);
             optimisationButtonObject.name = string.Format("Button{0}", i.ToString("d2"));
             optimisationButtonObject.GetComponent<UIButton>().onClick = new List<EventDelegate>() { m_ControlList[i].m_EventDelegate };
             optimisationButtonObject.transform.FindChild("Label").GetComponent<UILabel>().text = m_ControlList[i].m_ButtonName;
