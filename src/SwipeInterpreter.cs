@@ -94,10 +94,10 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 	{
     	switch(touch.phase) 
 		{
-	    	case TouchPhase.Began: 	ProcessSwipe(SwipeState.Begin, (Vector3) touch.position); break;
-	    	case TouchPhase.Moved: 	ProcessSwipe(SwipeState.Moving, (Vector3) touch.position); break;
-	    	case TouchPhase.Ended: 	ProcessSwipe(SwipeState.End, (Vector3) touch.position); break;
-	    	case TouchPhase.Canceled: ProcessSwipe(SwipeState.Cancel, (Vector3) touch.position); break;
+	    	case TouchPhase.Began: 	ProcessSwipe(SwipeState.Begin, touch.position); break;
+	    	case TouchPhase.Moved: 	ProcessSwipe(SwipeState.Moving, touch.position); break;
+	    	case TouchPhase.Ended: 	ProcessSwipe(SwipeState.End, touch.position); break;
+	    	case TouchPhase.Canceled: ProcessSwipe(SwipeState.Cancel, touch.position); break;
     	}
 	}
 	
