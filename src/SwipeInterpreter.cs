@@ -15,7 +15,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 	public float m_SwipeDelta_16_9 = 0.6f;
     
     private bool m_IsDown = false;
-    private Vector3 m_NspDownAt = Vector3.zero;
+    private Vector3 m_DownAt = Vector3.zero;
     private bool m_Detected = false;
     private float m_SwipeMinDist = 40f;
     private InputController m_InputController = null;
@@ -211,7 +211,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 		                    m_TapTime = Time.timeSinceLevelLoad;
 		                }
                         // Reports where the press began, not where it ended.
-                        InputController.m_TapPosition = m_NspDownAt;
+                        InputController.m_TapPosition = m_DownAt;
 		            }
 		        }
 		
@@ -231,7 +231,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 	private void StartPoint(Vector3 position) 
 	{
         m_IsDown = true;
-        m_NspDownAt = position;
+        m_DownAt = position;
     }
 
 	
@@ -240,10 +240,10 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 	/// </summary>
     private bool ProcessPoint(Vector3 position) 
 	{
-        float dist = Vector2.Distance(position, m_NspDownAt);
+        float dist = Vector2.Distance(position, m_DownAt);
         if (dist > m_SwipeMinDist) 
 		{
-            Vector2 direction = position - m_NspDownAt;
+            Vector2 direction = position - m_DownAt;
             direction.Normalize();
 			
 			// Horizontal wins when the vertical component is within ±m_Aspect; with 0.6, a 45°
@@ -276,10 +276,10 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 	/// </summary>
     private bool ProcessPointSquare(Vector3 position) 
 	{
-        float dist = Vector2.Distance(position, m_NspDownAt);
+        float dist = Vector2.Distance(position, m_DownAt);
         if (dist > m_SwipeMinDist * 2f) 
 		{
-            Vector2 direction = position - m_NspDownAt;
+            Vector2 direction = position - m_DownAt;
             direction.Normalize();
 
             float ang = 0.25f;
@@ -314,7 +314,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 
         m_Detected = false;
         m_IsDown = false;
-        m_NspDownAt = Vector3.zero;
+        m_DownAt = Vector3.zero;
         m_TapTime = 0f;
     }
 }
