@@ -72,10 +72,10 @@ public class LetterPickupBounce : MonoBehaviour
 	}
 	
 	
-	internal void SetLetter(char v)
+	internal void SetLetter(char pLetter)
 	{
-		m_foreground.text = v.ToString();
-		m_background.text = v.ToString();
+		m_foreground.text = pLetter.ToString();
+		m_background.text = pLetter.ToString();
 		
 	}	
 }
