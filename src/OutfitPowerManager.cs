@@ -255,7 +255,7 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 
 	public GameObject SkateboardTrail()
 	{
-		if(this.m_CurrentSkateboardPower.ContainsKey((eSkateboardPower.TrailEffect)))
+		if(this.m_CurrentSkateboardPower.ContainsKey(eSkateboardPower.TrailEffect))
 		{
 			return this.m_CurrentSkateboardPower[eSkateboardPower.TrailEffect].m_Particles;
 		}
