@@ -1168,8 +1168,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			// The score pickup doubles the stored value plus the session boost. Example: stored 3,
 			// boost 1, pickup on gives (3 + 1) * 2 = 8.
-			int num = (!m_scoreMultiplierPickupActive) ? 1 : 2;
-			return (m_currentScoreMultiplier + m_sessionScoreBoost) * num;
+			int lPickupMultiplier = (!m_scoreMultiplierPickupActive) ? 1 : 2;
+			return (m_currentScoreMultiplier + m_sessionScoreBoost) * lPickupMultiplier;
 		}
 	}
 
@@ -1202,8 +1202,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				SingletonMonoBehaviour<User>.Instance.SetSetting("ScoreMultiplier", value);
 				m_currentScoreMultiplier = value;
 				UILabel label = SingletonMonoBehaviour<UI>.Instance.GetLabel("ManagedLabel ScoreMultiplier");
-				int num = (!m_scoreMultiplierPickupActive) ? 1 : 2;
-				label.text = "x" + ((m_currentScoreMultiplier + m_sessionScoreBoost) * num);
+				int lPickupMultiplier = (!m_scoreMultiplierPickupActive) ? 1 : 2;
+				label.text = "x" + ((m_currentScoreMultiplier + m_sessionScoreBoost) * lPickupMultiplier);
 			}
 		}
 	}
@@ -1645,19 +1645,19 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					m_HugoAnimationManager.Stop();
 					if (m_BufferedLaneSwitch < 0)
 					{
-						AnimationManager.AnimationGrouping animationGrouping = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchL"));
-						if (animationGrouping != null)
+						AnimationManager.AnimationGrouping lSwitchLeftGroup = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchL"));
+						if (lSwitchLeftGroup != null)
 						{
-							animationGrouping.SetAnimGroupSpeed(1f + NormalisedSpeed);
+							lSwitchLeftGroup.SetAnimGroupSpeed(1f + NormalisedSpeed);
 							PlayAnimationInstant("SwitchL");
 						}
 					}
 					else
 					{
-						AnimationManager.AnimationGrouping animationGrouping2 = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchR"));
-						if (animationGrouping2 != null)
+						AnimationManager.AnimationGrouping lSwitchRightGroup = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchR"));
+						if (lSwitchRightGroup != null)
 						{
-							animationGrouping2.SetAnimGroupSpeed(1f + NormalisedSpeed);
+							lSwitchRightGroup.SetAnimGroupSpeed(1f + NormalisedSpeed);
 							PlayAnimationInstant("SwitchR");
 						}
 					}
@@ -1782,9 +1782,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// Example: tilt 0.5 gives x = 0.5 * 4 = 2 and a height of the floor curve at 0.5 times
 		// 3.5. The roll mirrors on the other side by the sign of the tilt.
 		lTilt = Mathf.Clamp(lTilt, 0f - m_PipeTiltMax, m_PipeTiltMax);
-		float num = m_Pipefloor.Evaluate(lTilt);
+		float lFloorHeight = m_Pipefloor.Evaluate(lTilt);
 		lPos.x = lTilt * m_PipeWidth;
-		lPos.y = num * m_PipeHeight;
+		lPos.y = lFloorHeight * m_PipeHeight;
 		lRot = Quaternion.Euler(0f, 0f, Mathf.Sign(lTilt) * (m_PipefloorAngle.Evaluate(lTilt) * m_PipeAngle));
 	}
 
