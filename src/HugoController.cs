@@ -1794,40 +1794,40 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	/// </summary>
 	public void CalculateStartBoostDistances(float pTotalStartBoostTime, out float pLength)
 	{
-		float pDistanceTaken;
-		float pTimeTaken;
+		float lDistanceToPeak;
+		float lTimeToPeak;
 		// Steps at 30 Hz so the prediction follows the same per-frame ramp as UpdateDriving.
-		CalculateDistanceToTargetVelocity(m_DrivingVelocity, m_BoostStartPeakVelocity, m_BoostStartAcceleration, 1f / 30f, out pDistanceTaken, out pTimeTaken);
-		float pDistanceTaken2;
-		float pTimeTaken2;
-		CalculateDistanceToTargetVelocity(m_BoostStartPeakVelocity, m_BoostStartBaseVelocity, m_BoostStartDeceleration, 1f / 30f, out pDistanceTaken2, out pTimeTaken2);
-		float num = pTotalStartBoostTime - pTimeTaken - pTimeTaken2;
-		float num2 = num * m_BoostStartBaseVelocity;
-		pLength = pDistanceTaken + pDistanceTaken2 + num2;
-		float num3 = DistanceUnscaled + pDistanceTaken;
-		float num4 = num3 + pDistanceTaken2;
-		float num5 = num4 + num2;
-		MoonBug.Log("[StartBoost] StartBoost Total Distance atPeak " + num3.ToString("f2") + " atBase: " + num4.ToString("f2") + " atEnd: " + num5.ToString("f2"));
+		CalculateDistanceToTargetVelocity(m_DrivingVelocity, m_BoostStartPeakVelocity, m_BoostStartAcceleration, 1f / 30f, out lDistanceToPeak, out lTimeToPeak);
+		float lDistanceToBase;
+		float lTimeToBase;
+		CalculateDistanceToTargetVelocity(m_BoostStartPeakVelocity, m_BoostStartBaseVelocity, m_BoostStartDeceleration, 1f / 30f, out lDistanceToBase, out lTimeToBase);
+		float lCruiseTime = pTotalStartBoostTime - lTimeToPeak - lTimeToBase;
+		float lCruiseDistance = lCruiseTime * m_BoostStartBaseVelocity;
+		pLength = lDistanceToPeak + lDistanceToBase + lCruiseDistance;
+		float lDistanceAtPeak = DistanceUnscaled + lDistanceToPeak;
+		float lDistanceAtBase = lDistanceAtPeak + lDistanceToBase;
+		float lDistanceAtEnd = lDistanceAtBase + lCruiseDistance;
+		MoonBug.Log("[StartBoost] StartBoost Total Distance atPeak " + lDistanceAtPeak.ToString("f2") + " atBase: " + lDistanceAtBase.ToString("f2") + " atEnd: " + lDistanceAtEnd.ToString("f2"));
 	}
 
 	public void CalculateSkyCoinDistances(float pSkyCoinTotalTime, float pBufferStartTime, out float pDistanceStart, out float pLength)
 	{
-		float num = m_RocketBoostSpeed;
-		float pDistanceTaken;
-		float pTimeTaken;
-		float acceleration = (!(m_DrivingVelocity < num)) ? m_DecelerationBoost : m_AccelerationBoost;
-		CalculateDistanceToTargetVelocity(m_DrivingVelocity, num, acceleration, 1f / 30f, out pDistanceTaken, out pTimeTaken);
+		float lBoostSpeed = m_RocketBoostSpeed;
+		float lDistanceTaken;
+		float lTimeTaken;
+		float lAcceleration = (!(m_DrivingVelocity < lBoostSpeed)) ? m_DecelerationBoost : m_AccelerationBoost;
+		CalculateDistanceToTargetVelocity(m_DrivingVelocity, lBoostSpeed, lAcceleration, 1f / 30f, out lDistanceTaken, out lTimeTaken);
 		// The climb into the sky lasts at least m_BoostIntroTime. Time left over after reaching
 		// speed is spent at the boost speed.
-		if (m_BoostIntroTime > pTimeTaken)
+		if (m_BoostIntroTime > lTimeTaken)
 		{
-			float num2 = m_BoostIntroTime - pTimeTaken;
-			pTimeTaken = m_BoostIntroTime;
-			pDistanceTaken += num2 * num;
+			float lExtraIntroTime = m_BoostIntroTime - lTimeTaken;
+			lTimeTaken = m_BoostIntroTime;
+			lDistanceTaken += lExtraIntroTime * lBoostSpeed;
 		}
-		pDistanceStart = DistanceUnscaled + pDistanceTaken + pBufferStartTime * num;
-		float num3 = pSkyCoinTotalTime - (pTimeTaken + pBufferStartTime);
-		pLength = num3 * num;
+		pDistanceStart = DistanceUnscaled + lDistanceTaken + pBufferStartTime * lBoostSpeed;
+		float lCruiseTime = pSkyCoinTotalTime - (lTimeTaken + pBufferStartTime);
+		pLength = lCruiseTime * lBoostSpeed;
 	}
 
 	public static void CalculateDistanceToTargetVelocity(float pStartVelocity, float pTargetVelocity, float pAcceleration, float pTimestep, out float pDistanceTaken, out float pTimeTaken)
@@ -1838,51 +1838,51 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			throw new Exception("Expected acceleration to always be positive, even if TargetVelocity is less than start velocity.");
 		}
-		float num = pStartVelocity;
-		float num2 = 0f;
+		float lVelocity = pStartVelocity;
+		float lDistance = 0f;
 		pTimeTaken = 0f;
 		if (pTargetVelocity > pStartVelocity)
 		{
-			while (num < pTargetVelocity)
+			while (lVelocity < pTargetVelocity)
 			{
 				// Example: 30 to 60 at 60/s with 1/30 s steps adds 2 per step, giving 15 steps and
 				// 0.5 s. The last step is scaled by the fraction needed to land exactly on the
 				// target.
-				float num3 = pTimestep * pAcceleration;
-				if (num + num3 < pTargetVelocity)
+				float lVelocityStep = pTimestep * pAcceleration;
+				if (lVelocity + lVelocityStep < pTargetVelocity)
 				{
-					num += num3;
+					lVelocity += lVelocityStep;
 					// Distance is taken at the end-of-step velocity, so it slightly overestimates
 					// a continuous ramp.
-					num2 += pTimestep * num;
+					lDistance += pTimestep * lVelocity;
 					pTimeTaken += pTimestep;
 					continue;
 				}
-				float num4 = (pTargetVelocity - num) / num3;
-				num = pTargetVelocity;
-				num2 += num4 * pTimestep * num;
-				pTimeTaken += num4 * pTimestep;
+				float lStepFraction = (pTargetVelocity - lVelocity) / lVelocityStep;
+				lVelocity = pTargetVelocity;
+				lDistance += lStepFraction * pTimestep * lVelocity;
+				pTimeTaken += lStepFraction * pTimestep;
 			}
 		}
 		else
 		{
-			while (num > pTargetVelocity)
+			while (lVelocity > pTargetVelocity)
 			{
-				float num3 = pTimestep * pAcceleration;
-				if (num - num3 > pTargetVelocity)
+				float lVelocityStep = pTimestep * pAcceleration;
+				if (lVelocity - lVelocityStep > pTargetVelocity)
 				{
-					num -= num3;
-					num2 += pTimestep * num;
+					lVelocity -= lVelocityStep;
+					lDistance += pTimestep * lVelocity;
 					pTimeTaken += pTimestep;
 					continue;
 				}
-				float num5 = (num - pTargetVelocity) / num3;
-				num = pTargetVelocity;
-				num2 += num5 * pTimestep * num;
-				pTimeTaken += num5 * pTimestep;
+				float lStepFraction = (lVelocity - pTargetVelocity) / lVelocityStep;
+				lVelocity = pTargetVelocity;
+				lDistance += lStepFraction * pTimestep * lVelocity;
+				pTimeTaken += lStepFraction * pTimestep;
 			}
 		}
-		pDistanceTaken = num2;
+		pDistanceTaken = lDistance;
 	}
 
 	public List<Vector3> CalculateApproxLocalJumpPositions(float lTimeStep, float lForwardsVelocity, JumpPathData.eJumpType lJumpType, bool lCalcExactFloorIntersect, out float lMaxY)
