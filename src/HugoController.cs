@@ -1889,62 +1889,62 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	{
 		// Mirrors the integration in UpdateMotion. Jump velocity decays by gravity times drag, and
 		// gravity is also subtracted from the position every step.
-		float num = 9.8f * m_Mass;
-		List<Vector3> list = new List<Vector3>(60);
-		float num2 = 0f;
-		float num3 = m_JumpForce;
+		float lGravity = 9.8f * m_Mass;
+		List<Vector3> lPositions = new List<Vector3>(60);
+		float lHeight = 0f;
+		float lJumpVelocity = m_JumpForce;
 		lMaxY = 0f;
-		float num4 = 0f;
+		float lForwardDistance = 0f;
 		if (lJumpType == JumpPathData.eJumpType.NormalJump)
 		{
 			// Samples until the height goes below zero. The first point below zero is not added
 			// here.
-			while (num2 >= 0f)
+			while (lHeight >= 0f)
 			{
-				list.Add(new Vector3(0f, num2, num4));
-				num2 += num3 * lTimeStep;
-				num3 -= num * m_Drag * lTimeStep;
-				num2 -= num * lTimeStep;
-				num4 += lTimeStep * lForwardsVelocity;
-				if (lMaxY < num2)
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				lHeight += lJumpVelocity * lTimeStep;
+				lJumpVelocity -= lGravity * m_Drag * lTimeStep;
+				lHeight -= lGravity * lTimeStep;
+				lForwardDistance += lTimeStep * lForwardsVelocity;
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
 		else if (lJumpType == JumpPathData.eJumpType.BoostJump)
 		{
-			PickupManager instance = SingletonMonoBehaviour<PickupManager>.Instance;
-			Pickup pickup = instance.FindPickupFromTag("Pickup_CoinJump");
-			float upgradedDuration = instance.GetUpgradedDuration(pickup);
+			PickupManager lPickupManager = SingletonMonoBehaviour<PickupManager>.Instance;
+			Pickup lCoinJumpPickup = lPickupManager.FindPickupFromTag("Pickup_CoinJump");
+			float lDuration = lPickupManager.GetUpgradedDuration(lCoinJumpPickup);
 			// The loop runs from 0 to n inclusive, so n + 1 points are produced with both arc ends
 			// included.
-			int num5 = Mathf.CeilToInt(upgradedDuration / lTimeStep);
-			for (float num6 = 0f; num6 <= (float)num5; num6 += 1f)
+			int lSteps = Mathf.CeilToInt(lDuration / lTimeStep);
+			for (float lStep = 0f; lStep <= lSteps; lStep += 1f)
 			{
-				float x = num6 / (float)num5;
-				num2 = m_CoinJumpArc.Evaluate(x) * m_CoinJumpHeight;
-				num4 = x * upgradedDuration * lForwardsVelocity;
-				list.Add(new Vector3(0f, num2, num4));
-				if (lMaxY < num2)
+				float lProgress = lStep / lSteps;
+				lHeight = m_CoinJumpArc.Evaluate(lProgress) * m_CoinJumpHeight;
+				lForwardDistance = lProgress * lDuration * lForwardsVelocity;
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
 		else
 		{
-			float time = m_SkyCoinsJumpArc[m_SkyCoinsJumpArc.length - 1].time;
-			int num7 = Mathf.CeilToInt(m_SkyCoinsJumpDuration / lTimeStep);
-			for (float num8 = 0f; num8 <= (float)num7; num8 += 1f)
+			float lArcEndTime = m_SkyCoinsJumpArc[m_SkyCoinsJumpArc.length - 1].time;
+			int lSteps = Mathf.CeilToInt(m_SkyCoinsJumpDuration / lTimeStep);
+			for (float lStep = 0f; lStep <= lSteps; lStep += 1f)
 			{
-				float time2 = num8 / (float)num7;
-				num2 = m_SkyCoinsJumpArc.Evaluate(time * time2) * m_SkyCoinsJumpHeight;
-				num4 = time2 * m_SkyCoinsJumpDuration * lForwardsVelocity;
-				list.Add(new Vector3(0f, num2, num4));
-				if (lMaxY < num2)
+				float lProgress = lStep / lSteps;
+				lHeight = m_SkyCoinsJumpArc.Evaluate(lArcEndTime * lProgress) * m_SkyCoinsJumpHeight;
+				lForwardDistance = lProgress * m_SkyCoinsJumpDuration * lForwardsVelocity;
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
@@ -1952,15 +1952,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// find the z where the height is exactly 0.
 		if (lCalcExactFloorIntersect && lJumpType == JumpPathData.eJumpType.NormalJump)
 		{
-			float y = list[list.Count - 1].y;
-			float num9 = num2;
-			float num10 = 0f - y / (num9 - y);
-			float z = list[list.Count - 1].z;
-			float num11 = num4;
-			num4 = z + num10 * (num11 - z);
-			list.Add(new Vector3(0f, 0f, num4));
+			float lLastHeight = lPositions[lPositions.Count - 1].y;
+			float lFraction = -lLastHeight / (lHeight - lLastHeight);
+			float lLastForwardDistance = lPositions[lPositions.Count - 1].z;
+			lForwardDistance = lLastForwardDistance + lFraction * (lForwardDistance - lLastForwardDistance);
+			lPositions.Add(new Vector3(0f, 0f, lForwardDistance));
 		}
-		return list;
+		return lPositions;
 	}
 
 	private void UpdateMotion()
