@@ -2050,11 +2050,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			else if (m_CoinJumpState)
 			{
-				PickupManager.PickupHandler activePickupHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
-				float num3 = m_CoinJumpStartY + m_CoinJumpArc.Evaluate((activePickupHandler.Duration - activePickupHandler.TimeLeft) / activePickupHandler.Duration) * m_CoinJumpHeight;
+				PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+				float lArcHeight = m_CoinJumpStartY + m_CoinJumpArc.Evaluate((lCoinJumpHandler.Duration - lCoinJumpHandler.TimeLeft) / lCoinJumpHandler.Duration) * m_CoinJumpHeight;
 				// Blends into the arc over the first 10% of the pickup's duration, so a coin jump
 				// does not snap from the current height.
-				m_HugoPos.y = Mathf.Lerp(m_HugoPos.y, num3, Mathf.Min(1f, (activePickupHandler.Duration - activePickupHandler.TimeLeft) / (activePickupHandler.Duration * 0.1f)));
+				m_HugoPos.y = Mathf.Lerp(m_HugoPos.y, lArcHeight, Mathf.Min(1f, (lCoinJumpHandler.Duration - lCoinJumpHandler.TimeLeft) / (lCoinJumpHandler.Duration * 0.1f)));
 			}
 			else
 			{
@@ -2146,7 +2146,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_tFloorHit = false;
 			if (m_RaycastHitList.Length > 0 || m_HugoPos.y <= 0.001f)
 			{
-				Collider collider = null;
+				Collider lFloorCollider = null;
 				m_tFloorOffset = 100f;
 				for (int i = 0; i < m_RaycastHitList.Length; i++)
 				{
@@ -2162,26 +2162,26 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_tFloorHit)
 				{
 					m_tFloorOffset = m_RaycastHit.point.y - m_InterpolatedLanePosition.y;
-					collider = m_RaycastHit.collider;
-					if (AnimationPrefix == eAnimationPrefix.Board && collider != null && !collider.CompareTag("ObstacleGrindRail"))
+					lFloorCollider = m_RaycastHit.collider;
+					if (AnimationPrefix == eAnimationPrefix.Board && lFloorCollider != null && !lFloorCollider.CompareTag("ObstacleGrindRail"))
 					{
-						float num4 = collider.transform.localRotation.eulerAngles.x;
+						float lFloorPitch = lFloorCollider.transform.localRotation.eulerAngles.x;
 						// Snaps near-zero floor pitch to exact 0 so tiny angle noise does not
 						// restart the tilt blend.
-						if (Mathf.Approximately(num4, 0f))
+						if (Mathf.Approximately(lFloorPitch, 0f))
 						{
-							num4 = 0f;
+							lFloorPitch = 0f;
 						}
-						if (!Mathf.Approximately(num4, m_HugoRotDestinationNew))
+						if (!Mathf.Approximately(lFloorPitch, m_HugoRotDestinationNew))
 						{
 							m_HugoRotDestinationOld = WrapAngle(m_HugoRotDestinationNew);
-							m_HugoRotDestinationNew = WrapAngle(num4);
+							m_HugoRotDestinationNew = WrapAngle(lFloorPitch);
 							m_HugoRotDestinationTime = 1f;
 						}
 					}
-					if (collider.gameObject.layer != 10 && !m_LastCollider.Contains(collider.GetHashCode()))
+					if (lFloorCollider.gameObject.layer != 10 && !m_LastCollider.Contains(lFloorCollider.GetHashCode()))
 					{
-						m_LastCollider.Add(collider.GetHashCode());
+						m_LastCollider.Add(lFloorCollider.GetHashCode());
 					}
 				}
 				else
@@ -2201,7 +2201,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				{
 					if (m_JumpVelocity > m_GravityScale)
 					{
-						if (m_tFloorHit && m_OnGround && collider != null)
+						if (m_tFloorHit && m_OnGround && lFloorCollider != null)
 						{
 							m_JumpVelocity += m_GravityScale * m_Drag * Time.deltaTime;
 						}
@@ -2216,7 +2216,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				// land.
 				if (m_JumpVelocity <= m_GravityScale)
 				{
-					if (m_tFloorHit && collider != null && collider.CompareTag("ObstacleGrindRail"))
+					if (m_tFloorHit && lFloorCollider != null && lFloorCollider.CompareTag("ObstacleGrindRail"))
 					{
 						switch (AnimationPrefix)
 						{
@@ -2485,9 +2485,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		else
 		{
-			PickupManager.PickupHandler activePickupHandler2 = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+			PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
 			m_CameraHeight = m_CoinJumpStartY;
-			if (activePickupHandler2.TimeLeft <= 0f)
+			if (lCoinJumpHandler.TimeLeft <= 0f)
 			{
 				m_CameraHeight = m_HugoPos.y;
 				m_CameraDrag = false;
