@@ -2579,53 +2579,53 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void CheckCollisions(RaycastHit[] lColliderList)
+	private void CheckCollisions(RaycastHit[] lHitList)
 	{
-		if (lColliderList == null)
+		if (lHitList == null)
 		{
 			return;
 		}
-		int num = 0;
+		int i = 0;
 		// One layer-10 hit anywhere in this frame's set turns off obstacle handling for layers 8
 		// and 11 in OnTriggerEnterInternal.
-		for (num = 0; num < lColliderList.Length; num++)
+		for (i = 0; i < lHitList.Length; i++)
 		{
-			if (lColliderList[num].collider.gameObject.layer == 10)
+			if (lHitList[i].collider.gameObject.layer == 10)
 			{
 				m_TrackCollision = true;
 				break;
 			}
 		}
-		int num2 = 0;
-		for (num = 0; num < lColliderList.Length; num++)
+		int lColliderId = 0;
+		for (i = 0; i < lHitList.Length; i++)
 		{
-			num2 = lColliderList[num].collider.GetInstanceID();
-			if (!m_LastCollider.Contains(num2))
+			lColliderId = lHitList[i].collider.GetInstanceID();
+			if (!m_LastCollider.Contains(lColliderId))
 			{
-				if (!m_NewCollider.Contains(num2))
+				if (!m_NewCollider.Contains(lColliderId))
 				{
-					OnTriggerEnterInternal(lColliderList[num].collider);
-					m_NewCollider.Add(num2);
+					OnTriggerEnterInternal(lHitList[i].collider);
+					m_NewCollider.Add(lColliderId);
 				}
 			}
-			else if (!m_NewCollider.Contains(num2))
+			else if (!m_NewCollider.Contains(lColliderId))
 			{
-				m_NewCollider.Add(num2);
+				m_NewCollider.Add(lColliderId);
 			}
 		}
 	}
 
 	private void UpdateCollisionRangeActivator()
 	{
-		int num = 0;
+		int i = 0;
 		m_RaycastOffset1 = Vector3.zero;
 		m_RaycastOffset1.z = 1f;
 		// Probes one unit ahead and notifies everything it touches every frame; receivers must
 		// tolerate repeated calls.
 		m_RaycastHitList = Physics.SphereCastAll(m_HugoTransform.position + m_tHugoRotation * m_RaycastOffset1, 0.5f, m_HugoTransform.rotation * Vector3.forward, 1f, 98304);
-		for (num = 0; num < m_RaycastHitList.Length; num++)
+		for (i = 0; i < m_RaycastHitList.Length; i++)
 		{
-			m_RaycastHitList[num].collider.SendMessage("OnTriggerEnter", null);
+			m_RaycastHitList[i].collider.SendMessage("OnTriggerEnter", null);
 		}
 	}
 
@@ -2743,13 +2743,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// Only whole units are scored. Storing the integer part of the distance keeps the
 			// fraction for the next frame. Example: 10.7 to 12.3 scores 1, and the old distance
 			// becomes 12.
-			int num = (int)(m_Distance - m_OldDistance);
-			SingletonMonoBehaviour<UI>.Instance.AddScoreMultiplier(num * m_DistanceScoreMultiplier);
+			int lWholeUnits = (int)(m_Distance - m_OldDistance);
+			SingletonMonoBehaviour<UI>.Instance.AddScoreMultiplier(lWholeUnits * m_DistanceScoreMultiplier);
 			if (m_SkateboardState && m_GrindState && m_BoostState == eBoostState.None)
 			{
-				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_grindDistance, num);
+				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_grindDistance, lWholeUnits);
 			}
-			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_noCoinsDistance, num);
+			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_noCoinsDistance, lWholeUnits);
 			// Shown when a scoring frame crosses a multiple of 500, which a boost's several units a
 			// frame may pass over.
 			if ((int)m_Distance / 500 > (int)m_OldDistance / 500)
@@ -2791,7 +2791,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			if (Physics.SphereCast(m_CurrentLanePosition + m_HugoTransform.localPosition + m_LaneChangePosition, m_LaneChangeRadius, m_LaneSwipeDirection, out m_RaycastHit, m_LaneChangeLength, 2304))
 			{
-				string text = string.Empty;
+				string lAnimation = string.Empty;
 				m_tLaneSwipeBounce = false;
 				if (!m_CancelLaneChange)
 				{
@@ -2803,7 +2803,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							if (m_InterpolatedLanePosition.x - m_LaneChangeSize < m_RaycastHit.point.x)
 							{
 								m_tLaneSwipeBounce = true;
-								text = "WallRideCycleL";
+								lAnimation = "WallRideCycleL";
 								m_InterpolatedLanePosition.x = m_RaycastHit.point.x + m_LaneChangeSize;
 								m_HugoAnimationTransform.localPosition = new Vector3(-0.3f, 0f, 0f);
 								// Progress is rescaled to the share of the lane width actually
@@ -2814,7 +2814,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 						else if (m_InterpolatedLanePosition.x + m_LaneChangeSize > m_RaycastHit.point.x)
 						{
 							m_tLaneSwipeBounce = true;
-							text = "WallRideCycleR";
+							lAnimation = "WallRideCycleR";
 							m_InterpolatedLanePosition.x = m_RaycastHit.point.x - m_LaneChangeSize;
 							m_HugoAnimationTransform.localPosition = new Vector3(0.3f, 0f, 0f);
 							m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_CurrentLanePosition.x - m_NextLanePosition.x) * Mathf.Abs(m_CurrentLanePosition.x - m_InterpolatedLanePosition.x);
@@ -2827,7 +2827,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							{
 								GrindStateChange(m_RaycastHit.collider);
 							}
-							PlayAnimationInstant(text);
+							PlayAnimationInstant(lAnimation);
 							// Inverted because the switch is then reversed and counts back up from
 							// this point.
 							m_LaneSwitchingProgress = SwitchLaneSpeed - m_LaneSwitchingProgress;
@@ -2849,11 +2849,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 									// the position to the wall.
 									if (m_InterpolatedLanePosition.x - m_LaneChangeSize - m_RaycastHit.point.x > 0.2f)
 									{
-										text = "GlanceL";
+										lAnimation = "GlanceL";
 									}
 									else
 									{
-										text = "BounceL";
+										lAnimation = "BounceL";
 									}
 									m_InterpolatedLanePosition.x = m_RaycastHit.point.x + m_LaneChangeSize;
 									m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_NextLanePosition.x - m_CurrentLanePosition.x) * Mathf.Abs(m_InterpolatedLanePosition.x - m_CurrentLanePosition.x);
@@ -2864,11 +2864,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							{
 								if (m_RaycastHit.point.x - (m_InterpolatedLanePosition.x + m_LaneChangeSize) > 0.2f)
 								{
-									text = "GlanceR";
+									lAnimation = "GlanceR";
 								}
 								else
 								{
-									text = "BounceR";
+									lAnimation = "BounceR";
 								}
 								m_InterpolatedLanePosition.x = m_RaycastHit.point.x - m_LaneChangeSize;
 								m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_CurrentLanePosition.x - m_NextLanePosition.x) * Mathf.Abs(m_CurrentLanePosition.x - m_InterpolatedLanePosition.x);
@@ -2882,9 +2882,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 									SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CamersShake = true;
 									// An empty animation name is still played outside the tutorial
 									// when no respawn point is usable.
-									if (!string.IsNullOrEmpty(text) || (!m_TutorialState && !HasRespawnPoint()))
+									if (!string.IsNullOrEmpty(lAnimation) || (!m_TutorialState && !HasRespawnPoint()))
 									{
-										PlayAnimationInstant(text);
+										PlayAnimationInstant(lAnimation);
 										PlayAnimationQueued("Cycle");
 										m_AudioLaneBounce.PlayClip();
 									}
@@ -2911,11 +2911,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		if (m_BoostState == eBoostState.RocketBoost && m_SkyCoinJumpState)
 		{
-			float num = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate(m_SkyCoinJumpTimer * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
-			float num2 = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate((m_SkyCoinJumpTimer + Time.deltaTime) * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
+			float lHeight = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate(m_SkyCoinJumpTimer * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
+			float lNextHeight = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate((m_SkyCoinJumpTimer + Time.deltaTime) * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
 			// The wingsuit points along its motion: next-frame height difference over forward
 			// travel.
-			m_HugoLaneSwitchOrientation = Quaternion.LookRotation(new Vector3(0f, num2 - num, m_CurrentVelocity * Time.deltaTime), Vector3.up);
+			m_HugoLaneSwitchOrientation = Quaternion.LookRotation(new Vector3(0f, lNextHeight - lHeight, m_CurrentVelocity * Time.deltaTime), Vector3.up);
 		}
 		else
 		{
