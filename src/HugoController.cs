@@ -2992,10 +2992,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			GrindComboSessionMax = Mathf.Max(GrindComboSessionMax, m_GrindRailCombo);
 			SingletonMonoBehaviour<MissionManager>.Instance.SetGrindCombo(m_GrindRailCombo);
 			// Effect scale is capped at combo 5: size 0.55, rate 120, scale 2.
-			int num = Mathf.Clamp(m_GrindRailCombo, 0, 5);
-			m_GrindEffect.startSize = 0.3f + (float)num * 0.05f;
-			m_GrindEffect.emissionRate = 20 + num * 20;
-			m_GrindEffect.transform.localScale = Vector3.one * ((float)num * 0.2f + 1f);
+			int lEffectLevel = Mathf.Clamp(m_GrindRailCombo, 0, 5);
+			m_GrindEffect.startSize = 0.3f + (float)lEffectLevel * 0.05f;
+			m_GrindEffect.emissionRate = 20 + lEffectLevel * 20;
+			m_GrindEffect.transform.localScale = Vector3.one * ((float)lEffectLevel * 0.2f + 1f);
 			if (m_GrindRailCombo >= 1)
 			{
 				m_AudioMultiplierIncrement.PlayClip();
@@ -3485,9 +3485,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_JumpVelocity = m_GravityScale;
 		m_SlammingState = false;
 		m_Boost_StartHeight = m_HugoTransform.localPosition.y;
-		Camera component = SingletonMonoBehaviour<UI>.Instance.m_MainCameraGO.GetComponent<Camera>();
-		component.cullingMask &= -1048577;
-		component.cullingMask &= -33554433;
+		Camera lMainCamera = SingletonMonoBehaviour<UI>.Instance.m_MainCameraGO.GetComponent<Camera>();
+		lMainCamera.cullingMask &= -1048577;
+		lMainCamera.cullingMask &= -33554433;
 		SingletonMonoBehaviour<PickupManager>.Instance.PausePickup(ePickups.Skateboard, m_BoostState != eBoostState.None);
 		SingletonMonoBehaviour<PickupManager>.Instance.PausePickup(ePickups.DoubleJump, m_BoostState != eBoostState.None);
 		if (m_BoostState != eBoostState.None)
@@ -3503,11 +3503,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				PlayAnimationInstant("TakeOff");
 				PlayAnimationQueued("Cycle");
 			}
-			component.cullingMask |= 33554432;
+			lMainCamera.cullingMask |= 33554432;
 		}
 		else
 		{
-			component.cullingMask |= 1048576;
+			lMainCamera.cullingMask |= 1048576;
 			if (m_SkateboardState)
 			{
 				AnimationPrefix = eAnimationPrefix.Board;
