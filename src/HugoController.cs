@@ -3606,8 +3606,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return;
 		}
-		GameObject gameObject = lCollider.gameObject;
-		switch (gameObject.layer)
+		switch (lCollider.gameObject.layer)
 		{
 		case 16:
 			break;
@@ -3684,15 +3683,15 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		Time.timeScale = 1f;
 		// Clears lane items from the runner out to the distance covered at current speed during
 		// the recovery time.
-		float num = CurrentVelocity * m_SkateboardRecoveryTime;
-		SingletonMonoBehaviour<GameController>.Instance.endlessController.DestroyLaneItems(num, float.MaxValue, 0f, TrackNodeLayerMgr.DestroyType.SkateboardCollision, TrackLayer.RangeType.Partial);
+		float lClearDistance = CurrentVelocity * m_SkateboardRecoveryTime;
+		SingletonMonoBehaviour<GameController>.Instance.endlessController.DestroyLaneItems(lClearDistance, float.MaxValue, 0f, TrackNodeLayerMgr.DestroyType.SkateboardCollision, TrackLayer.RangeType.Partial);
 	}
 
 	public void ObstacleHit(string lTag, Collider lGo)
 	{
-		// flag: forward the trigger to the obstacle so it can react. flag2: show the crack panel.
-		bool flag = false;
-		bool flag2 = false;
+		// Whether the obstacle is sent the trigger so it can react, and whether the crack panel shows.
+		bool lNotifyObstacle = false;
+		bool lShowCrack = false;
 		m_DamageState = eDamageState.None;
 		if (m_BoostState != eBoostState.None)
 		{
@@ -3701,7 +3700,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// While boosting, only passable obstacles react, and nothing can cause damage.
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			}
 		}
@@ -3715,7 +3714,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleExplode":
 			case "ObstacleBearTrap":
 			case "ObstacleGrindRail":
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			default:
 				StartHugoRecovery();
@@ -3724,13 +3723,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		else if (m_SkateboardState)
 		{
-			flag2 = true;
+			lShowCrack = true;
 			switch (lTag)
 			{
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
-				flag = true;
-				flag2 = false;
+				lNotifyObstacle = true;
+				lShowCrack = false;
 				break;
 			case "Obstacle":
 			case "ObstacleGrind":
@@ -3738,7 +3737,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleBearTrap":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_softHitObstacle, 1);
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_tripOver, 1);
-				flag = true;
+				lNotifyObstacle = true;
 				SkateboardHit();
 				break;
 			case "ObstacleGrindRail":
@@ -3774,14 +3773,14 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Juggernaut", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Hidden", 1));
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			case "ObstacleGrindRail":
 				break;
 			case "ObstacleGrind":
 				m_DamageState = eDamageState.Generic;
-				flag = true;
-				flag2 = true;
+				lNotifyObstacle = true;
+				lShowCrack = true;
 				break;
 			case "ObstacleCroco":
 				m_DamageState = eDamageState.Generic;
@@ -3791,8 +3790,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			default:
 				if (m_DebugInvincible)
 				{
-					flag = true;
-					flag2 = true;
+					lNotifyObstacle = true;
+					lShowCrack = true;
 					break;
 				}
 				if (m_BoostState == eBoostState.None)
@@ -3802,11 +3801,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				break;
 			}
 		}
-		if (flag2)
+		if (lShowCrack)
 		{
 			SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Crack", true);
 		}
-		if (flag && lGo != null)
+		if (lNotifyObstacle && lGo != null)
 		{
 			lGo.BroadcastMessage("OnTriggerEnter", lGo, SendMessageOptions.DontRequireReceiver);
 		}
@@ -3819,24 +3818,24 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			m_DamageCollider = lGo;
 			TrackSystemHelper.TryGetCutsceneType(lGo, out m_DamageCollisionCutsceneType);
-			TrackObjectCollision componentInParent = lGo.GetComponentInParent<TrackObjectCollision>();
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			if (componentInParent != null)
+			TrackObjectCollision lTrackObject = lGo.GetComponentInParent<TrackObjectCollision>();
+			Dictionary<string, object> lParameters = new Dictionary<string, object>();
+			if (lTrackObject != null)
 			{
-				if (string.IsNullOrEmpty(componentInParent.metricDeathName))
+				if (string.IsNullOrEmpty(lTrackObject.metricDeathName))
 				{
-					Debug.LogError("Expected metricDeathName this to have been setup already for: " + componentInParent.name, componentInParent.gameObject);
+					Debug.LogError("Expected metricDeathName this to have been setup already for: " + lTrackObject.name, lTrackObject.gameObject);
 				}
-				dictionary.Add("CollisionObject", componentInParent.metricDeathName);
+				lParameters.Add("CollisionObject", lTrackObject.metricDeathName);
 			}
 			else
 			{
-				dictionary.Add("Collider", lTag);
+				lParameters.Add("Collider", lTag);
 			}
-			dictionary.Add("Distance", Distance.ToString("f0"));
-			dictionary.Add("DistanceUnscaled", DistanceUnscaled.ToString("f0"));
-			dictionary.Add("DrivingVelocity", DrivingVelocity.ToString("f1"));
-			BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", dictionary);
+			lParameters.Add("Distance", Distance.ToString("f0"));
+			lParameters.Add("DistanceUnscaled", DistanceUnscaled.ToString("f0"));
+			lParameters.Add("DrivingVelocity", DrivingVelocity.ToString("f1"));
+			BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", lParameters);
 			SetState(eState.Damaged);
 		}
 	}
