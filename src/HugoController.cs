@@ -4028,9 +4028,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		MoonBug.Log("ForceEarlyLaneSwitch " + direction);
 		if (m_CurrentLaneChangeDirection != direction)
 		{
-			Vector3 currentLanePosition = m_CurrentLanePosition;
+			Vector3 lPreviousLanePosition = m_CurrentLanePosition;
 			m_CurrentLanePosition = m_NextLanePosition;
-			m_NextLanePosition = currentLanePosition;
+			m_NextLanePosition = lPreviousLanePosition;
 			m_LaneSwitchingProgress = SwitchLaneSpeed - m_LaneSwitchingProgress;
 		}
 		else
@@ -4101,8 +4101,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_RespawnDistanceScaled = Distance;
 		if (lCollider != null)
 		{
-			RespawnTriggerTrackView component = lCollider.GetComponent<RespawnTriggerTrackView>();
-			m_RespawnPoint = component.GetRespawnPoint();
+			RespawnTriggerTrackView lRespawnTrigger = lCollider.GetComponent<RespawnTriggerTrackView>();
+			m_RespawnPoint = lRespawnTrigger.GetRespawnPoint();
 		}
 		else
 		{
@@ -4127,9 +4127,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return false;
 		}
-		float num = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
+		float lTrackStartDistance = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
 		// A point behind the start of the loaded track can no longer be reached.
-		if (m_RespawnDistanceUnscaled < num)
+		if (m_RespawnDistanceUnscaled < lTrackStartDistance)
 		{
 			return false;
 		}
@@ -4272,20 +4272,20 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private string AnimationName(string lName)
 	{
-		string text = string.Format("{0}_{1}", AnimationPrefix.ToString(), lName);
+		string lAnimationName = string.Format("{0}_{1}", AnimationPrefix.ToString(), lName);
 		switch (AnimationPrefix)
 		{
 		case eAnimationPrefix.RailOnFoot:
 		case eAnimationPrefix.SpringBoots:
 			// RailOnFoot and SpringBoots fall back to the OnFoot animation when they have no clip
 			// of their own.
-			if (!m_HugoAnimationManager.AnimationExists(text))
+			if (!m_HugoAnimationManager.AnimationExists(lAnimationName))
 			{
-				text = string.Format("{0}_{1}", eAnimationPrefix.OnFoot.ToString(), lName);
+				lAnimationName = string.Format("{0}_{1}", eAnimationPrefix.OnFoot.ToString(), lName);
 			}
 			break;
 		}
-		return text;
+		return lAnimationName;
 	}
 
 	private void PickupCallback_Skateboard(bool lState)
@@ -4415,12 +4415,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_BufferedDucking = false;
 			m_SlammingState = false;
 			m_CameraDrag = true;
-			PickupManager.PickupHandler activePickupHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+			PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
 			// A coin jump starts one unit below its pickup object. Without one it starts at the
 			// current height.
-			if (activePickupHandler.ParentObject != null)
+			if (lCoinJumpHandler.ParentObject != null)
 			{
-				m_CoinJumpStartY = activePickupHandler.ParentObject.m_Transform.position.y - 1f;
+				m_CoinJumpStartY = lCoinJumpHandler.ParentObject.m_Transform.position.y - 1f;
 			}
 			else
 			{
@@ -4511,8 +4511,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return;
 		}
-		Vector3 lVec = m_HugoPos;
-		lVec.x = m_InterpolatedLanePosition.x;
+		Vector3 lEmitterPosition = m_HugoPos;
+		lEmitterPosition.x = m_InterpolatedLanePosition.x;
 		if (lActive)
 		{
 			if (AnimationPrefix != eAnimationPrefix.Board && AnimationPrefix != eAnimationPrefix.Grind)
@@ -4520,14 +4520,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				return;
 			}
 			m_BobShadow.SetActive(false);
-			ParticleSystem[] teleportEmitterStart = m_TeleportEmitterStart;
-			foreach (ParticleSystem particleSystem in teleportEmitterStart)
+			foreach (ParticleSystem lEmitter in m_TeleportEmitterStart)
 			{
-				if (particleSystem != null && !particleSystem.isPlaying)
+				if (lEmitter != null && !lEmitter.isPlaying)
 				{
-					particleSystem.Stop();
-					particleSystem.transform.localPosition = lVec;
-					particleSystem.Play();
+					lEmitter.Stop();
+					lEmitter.transform.localPosition = lEmitterPosition;
+					lEmitter.Play();
 					if (m_AudioTeleport != null)
 					{
 						m_AudioTeleport.PlayClip();
@@ -4543,14 +4542,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		CancelInvoke("TeleportStartInvoke");
 		if (!m_HugoTransform.gameObject.activeSelf)
 		{
-			ParticleSystem[] teleportEmitterEnd = m_TeleportEmitterEnd;
-			foreach (ParticleSystem particleSystem2 in teleportEmitterEnd)
+			foreach (ParticleSystem lEmitter in m_TeleportEmitterEnd)
 			{
-				if (particleSystem2 != null && !particleSystem2.isPlaying)
+				if (lEmitter != null && !lEmitter.isPlaying)
 				{
-					particleSystem2.Stop();
-					particleSystem2.transform.localPosition = lVec;
-					particleSystem2.Play();
+					lEmitter.Stop();
+					lEmitter.transform.localPosition = lEmitterPosition;
+					lEmitter.Play();
 					break;
 				}
 			}
@@ -4655,20 +4653,20 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	public void DrawJumpCurveGizmo(float lForwardVelocity, JumpPathData.eJumpType lJumpType, float lTimeStep)
 	{
 		float lMaxY;
-		List<Vector3> list = CalculateApproxLocalJumpPositions(lTimeStep, lForwardVelocity, lJumpType, true, out lMaxY);
+		List<Vector3> lPositions = CalculateApproxLocalJumpPositions(lTimeStep, lForwardVelocity, lJumpType, true, out lMaxY);
 		Gizmos.matrix = base.transform.localToWorldMatrix;
-		for (int i = 1; i < list.Count; i++)
+		for (int i = 1; i < lPositions.Count; i++)
 		{
-			Gizmos.DrawLine(list[i - 1], list[i]);
+			Gizmos.DrawLine(lPositions[i - 1], lPositions[i]);
 		}
 	}
 
 	public void CreateDebugCubeAtDistance(float pDistance, bool pUnscaledDistances)
 	{
-		float z = m_HugoTransform.position.z + (pDistance - (float)((!pUnscaledDistances) ? Distance : DistanceUnscaled));
-		Transform transform = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
-		transform.position = new Vector3(0f, 0f, z);
-		transform.localScale = new Vector3(0.5f, 20f, 0.5f);
+		float lZ = m_HugoTransform.position.z + (pDistance - (float)((!pUnscaledDistances) ? Distance : DistanceUnscaled));
+		Transform lCube = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
+		lCube.position = new Vector3(0f, 0f, lZ);
+		lCube.localScale = new Vector3(0.5f, 20f, 0.5f);
 	}
 
 	public void AddTokens(int lCount, bool lCheckForUnlocks)
