@@ -1781,7 +1781,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		lPos = Vector3.zero;
 		// Example: tilt 0.5 gives x = 0.5 * 4 = 2 and a height of the floor curve at 0.5 times
 		// 3.5. The roll mirrors on the other side by the sign of the tilt.
-		lTilt = Mathf.Clamp(lTilt, 0f - m_PipeTiltMax, m_PipeTiltMax);
+		lTilt = Mathf.Clamp(lTilt, -m_PipeTiltMax, m_PipeTiltMax);
 		float lFloorHeight = m_Pipefloor.Evaluate(lTilt);
 		lPos.x = lTilt * m_PipeWidth;
 		lPos.y = lFloorHeight * m_PipeHeight;
@@ -1968,7 +1968,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.Stopped:
 			break;
 		case eState.Skateboard:
-			m_tInputTilt = Mathf.Clamp(m_InputController.m_Tilt * 2f, 0f - m_PipeTiltMax, m_PipeTiltMax);
+			m_tInputTilt = Mathf.Clamp(m_InputController.m_Tilt * 2f, -m_PipeTiltMax, m_PipeTiltMax);
 			if (m_SkateboardState)
 			{
 				// Leans the body by the difference between the current and wanted tilt, around the
@@ -1978,11 +1978,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_Tilt = Mathf.Lerp(m_Tilt, m_tInputTilt, m_PipeTiltSpeed);
 			if (m_SkateboardState)
 			{
-				m_Tilt = Mathf.Clamp(m_Tilt, 0f - m_PipeTiltMax, m_PipeTiltMax);
+				m_Tilt = Mathf.Clamp(m_Tilt, -m_PipeTiltMax, m_PipeTiltMax);
 			}
 			else
 			{
-				m_Tilt = Mathf.Clamp(m_Tilt, 0f - m_PipeTiltSlideMax, m_PipeTiltSlideMax);
+				m_Tilt = Mathf.Clamp(m_Tilt, -m_PipeTiltSlideMax, m_PipeTiltSlideMax);
 			}
 			PipeCurve(m_Tilt, out m_HugoPos, out m_HugoRot);
 			if (AnimationPrefix == eAnimationPrefix.Sliding)
