@@ -1065,7 +1065,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		get
 		{
 			// Example: grind distance 12.5, base multiplier 2 and combo 3 give (int)25 * 3 = 75.
-			return (int)(m_GrindDistance * (float)m_GrindDistanceBaseMultiplier) * m_GrindRailCombo;
+			return (int)(m_GrindDistance * m_GrindDistanceBaseMultiplier) * m_GrindRailCombo;
 		}
 	}
 
@@ -2783,11 +2783,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// only the yaw applies, and none during a boost.
 			if (m_groundSwipe && m_JumpVelocity <= m_GravityScale)
 			{
-				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * (float)m_CurrentLaneChangeDirection);
+				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * m_CurrentLaneChangeDirection);
 			}
 			else if (m_BoostState == eBoostState.None)
 			{
-				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, 0f);
+				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * m_CurrentLaneChangeDirection, 0f);
 			}
 			if (Physics.SphereCast(m_CurrentLanePosition + m_HugoTransform.localPosition + m_LaneChangePosition, m_LaneChangeRadius, m_LaneSwipeDirection, out m_RaycastHit, m_LaneChangeLength, 2304))
 			{
@@ -2993,9 +2993,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			SingletonMonoBehaviour<MissionManager>.Instance.SetGrindCombo(m_GrindRailCombo);
 			// Effect scale is capped at combo 5: size 0.55, rate 120, scale 2.
 			int lEffectLevel = Mathf.Clamp(m_GrindRailCombo, 0, 5);
-			m_GrindEffect.startSize = 0.3f + (float)lEffectLevel * 0.05f;
+			m_GrindEffect.startSize = 0.3f + lEffectLevel * 0.05f;
 			m_GrindEffect.emissionRate = 20 + lEffectLevel * 20;
-			m_GrindEffect.transform.localScale = Vector3.one * ((float)lEffectLevel * 0.2f + 1f);
+			m_GrindEffect.transform.localScale = Vector3.one * (lEffectLevel * 0.2f + 1f);
 			if (m_GrindRailCombo >= 1)
 			{
 				m_AudioMultiplierIncrement.PlayClip();
@@ -4663,7 +4663,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	public void CreateDebugCubeAtDistance(float pDistance, bool pUnscaledDistances)
 	{
-		float lZ = m_HugoTransform.position.z + (pDistance - (float)((!pUnscaledDistances) ? Distance : DistanceUnscaled));
+		float lZ = m_HugoTransform.position.z + (pDistance - ((!pUnscaledDistances) ? Distance : DistanceUnscaled));
 		Transform lCube = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
 		lCube.position = new Vector3(0f, 0f, lZ);
 		lCube.localScale = new Vector3(0.5f, 20f, 0.5f);
