@@ -75,13 +75,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	public delegate void BasicCallback();
 
 	/// <summary>
-	/// This name does not appear in HasRespawnPoint, which writes the same 200 as a literal; change
-	/// both together.
+	/// How far, in unscaled distance, the runner may get past a respawn point before HasRespawnPoint
+	/// stops offering it.
 	/// </summary>
 	public const float kMaxRespawnDistanceUnscaled = 200f;
 
 	/// <summary>
-	/// Start rebuilds m_GravityScale from the literal 9.8 rather than from this constant.
+	/// Start multiplies this by m_Mass to get m_GravityScale.
 	/// </summary>
 	public const float m_Gravity = 9.8f;
 
@@ -1292,7 +1292,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		SingletonMonoBehaviour<LetterPickupManager>.Instance.GetWordFromServer();
 		SingletonMonoBehaviour<MissionManager>.Instance.GetFromServer();
 		// Resting jump velocity used throughout; see m_GravityScale.
-		m_GravityScale = 9.8f * m_Mass;
+		m_GravityScale = m_Gravity * m_Mass;
 	}
 
 	public void ResetCamera()
@@ -1889,7 +1889,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	{
 		// Mirrors the integration in UpdateMotion. Jump velocity decays by gravity times drag, and
 		// gravity is also subtracted from the position every step.
-		float lGravity = 9.8f * m_Mass;
+		float lGravity = m_Gravity * m_Mass;
 		List<Vector3> lPositions = new List<Vector3>(60);
 		float lHeight = 0f;
 		float lJumpVelocity = m_JumpForce;
@@ -4123,7 +4123,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return false;
 		}
-		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > 200f)
+		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > kMaxRespawnDistanceUnscaled)
 		{
 			return false;
 		}
