@@ -425,7 +425,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private float m_StartBoost_CurrentAcceleration;
 
-	private float m_StartBoost_CurrentDecceleration;
+	private float m_StartBoost_CurrentDeceleration;
 
 	private float m_Distance;
 
@@ -571,7 +571,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private float m_CurrentAnimationTime;
 
-	private BasicCallback m_CurrentAnimatinoCallback;
+	private BasicCallback m_CurrentAnimationCallback;
 
 	private float m_AnimationTime;
 
@@ -611,7 +611,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private eAnimationPrefix m_AnimationPrefix = eAnimationPrefix.OnFoot;
 
-	private bool m_Decending;
+	private bool m_Descending;
 
 	private string m_CameraName = string.Empty;
 
@@ -898,7 +898,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private bool GetDuckingState
+	private bool IsDucking
 	{
 		get
 		{
@@ -1518,7 +1518,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// Obstacle casts run after all Update movement, using this frame's final position.
 		if (Time.timeScale > 0f && GameRunning)
 		{
-			UpdateCollisionObsticle();
+			UpdateCollisionObstacle();
 			UpdateCollisionRangeActivator();
 			m_OldHugoTransform = m_HugoTransform.position;
 		}
@@ -1591,7 +1591,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				{
 					m_BufferedJumping = false;
 				}
-				else if (!m_Decending)
+				else if (!m_Descending)
 				{
 					m_BufferedJumping = false;
 				}
@@ -1640,7 +1640,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				// The switch animation only replaces grounded locomotion or a duck; jumps, hits
 				// and slams keep playing while the body still slides across.
-				if (!m_ShockedState && (!GetDuckingState || IsAnimationOfTypePlaying("Duck")) && (m_OnGround || AnimationPrefix == eAnimationPrefix.Wingsuit) && (!m_HugoAnimationManager.IsPlayingAnyAnim() || IsAnimationOfTypePlaying("Cycle") || IsAnimationOfTypePlaying("GlanceL") || IsAnimationOfTypePlaying("GlanceR") || IsAnimationOfTypePlaying("SwitchL") || IsAnimationOfTypePlaying("SwitchR") || IsAnimationOfTypePlaying("Duck") || IsAnimationPlaying("JumpDescending_Out")))
+				if (!m_ShockedState && (!IsDucking || IsAnimationOfTypePlaying("Duck")) && (m_OnGround || AnimationPrefix == eAnimationPrefix.Wingsuit) && (!m_HugoAnimationManager.IsPlayingAnyAnim() || IsAnimationOfTypePlaying("Cycle") || IsAnimationOfTypePlaying("GlanceL") || IsAnimationOfTypePlaying("GlanceR") || IsAnimationOfTypePlaying("SwitchL") || IsAnimationOfTypePlaying("SwitchR") || IsAnimationOfTypePlaying("Duck") || IsAnimationPlaying("JumpDescending_Out")))
 				{
 					m_HugoAnimationManager.Stop();
 					if (m_BufferedLaneSwitch < 0)
@@ -1702,7 +1702,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_WallGrindState)
 				{
 					SetWallGrindState(false);
-					m_Decending = false;
+					m_Descending = false;
 					m_JumpVelocity = m_WallRideSwipeJumpForce;
 					m_WallGrindSwap = true;
 				}
@@ -2019,7 +2019,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.SkateboardStart:
 		case eState.Tricks:
 		case eState.Boss:
-			if (GetDuckingState)
+			if (IsDucking)
 			{
 				UpdateDucking();
 			}
@@ -2386,16 +2386,16 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					{
 						m_JumpVelocity = m_GravityScale;
 					}
-					if (!m_Decending && !m_WallGrindState && !m_HugoAnimationManager.IsPlayingTypeOf(AnimationName("JumpDescending")) && m_BoostState == eBoostState.None)
+					if (!m_Descending && !m_WallGrindState && !m_HugoAnimationManager.IsPlayingTypeOf(AnimationName("JumpDescending")) && m_BoostState == eBoostState.None)
 					{
 						PlayAnimation("JumpDescending");
 					}
-					m_Decending = true;
+					m_Descending = true;
 				}
 				if (m_OnGround)
 				{
 					GrindEffect(false);
-					if (m_Decending)
+					if (m_Descending)
 					{
 						// Coyote time: a jump is still accepted for m_JumpGraceTime after walking
 						// off a ledge.
@@ -2429,10 +2429,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				m_AnimationTime = m_CurrentAnimationTime;
 				// The callback is cleared after one call, so it fires only once even though this
 				// branch runs every frame after the end.
-				if (m_CurrentAnimatinoCallback != null)
+				if (m_CurrentAnimationCallback != null)
 				{
-					m_CurrentAnimatinoCallback();
-					m_CurrentAnimatinoCallback = null;
+					m_CurrentAnimationCallback();
+					m_CurrentAnimationCallback = null;
 				}
 			}
 			else
@@ -2543,7 +2543,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		return lMax;
 	}
 
-	private void UpdateCollisionObsticle()
+	private void UpdateCollisionObstacle()
 	{
 		m_tHugoRotation = m_HugoTransform.rotation;
 		if (m_ControlState == eControlState.Invert)
@@ -2554,7 +2554,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		m_tFlags = 150784;
 		// A ducking runner uses a shorter capsule, so it can pass under high obstacles.
-		if (!GetDuckingState)
+		if (!IsDucking)
 		{
 			m_RaycastHitList = Physics.CapsuleCastAll(m_HugoTransform.position + m_tHugoRotation * m_CC_RootPos, m_HugoTransform.position + m_tHugoRotation * m_CC_StandPos, m_CC_Radius, Vector3.forward, m_CC_Distance, m_tFlags);
 		}
@@ -2667,7 +2667,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				else if (m_DrivingVelocity > m_StartBoost_TargetVelocity)
 				{
-					m_DrivingVelocity -= m_StartBoost_CurrentDecceleration * Time.deltaTime;
+					m_DrivingVelocity -= m_StartBoost_CurrentDeceleration * Time.deltaTime;
 					if (m_DrivingVelocity < m_StartBoost_TargetVelocity)
 					{
 						MoonBug.Log(string.Format("[StartBoost]  BaseVelocity reached at: {0} (Unscaled)", DistanceUnscaled));
@@ -3111,7 +3111,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.Stopped:
 			m_DrivingVelocity = 0f;
 			m_SlammingState = false;
-			GetDuckingState = false;
+			IsDucking = false;
 			SingletonMonoBehaviour<PickupManager>.Instance.PausePickups(true);
 			m_SkateboardEffect.Stop();
 			MovementAudioStop();
@@ -3147,7 +3147,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_WallGrindState)
 				{
 					SetWallGrindState(false);
-					m_Decending = false;
+					m_Descending = false;
 					m_JumpVelocity = m_JumpForce;
 				}
 				else
@@ -3165,8 +3165,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					{
 						SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_jump, 1);
 						PlayAnimationInstant("JumpAscending");
-						m_Decending = false;
-						GetDuckingState = false;
+						m_Descending = false;
+						IsDucking = false;
 						if (SingletonMonoBehaviour<PickupManager>.Instance.DoubleJump || (m_SkateboardState && SingletonMonoBehaviour<OutfitPowerManager>.Instance.SkateboardPowerActive(eSkateboardPower.JumpHeight)))
 						{
 							m_JumpVelocity = m_DoubleJumpForce;
@@ -3222,10 +3222,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			if (!m_SlammingState && m_OnGround)
 			{
 				m_JumpVelocity = m_SwipeJumpForce;
-				if (GetDuckingState)
+				if (IsDucking)
 				{
 					PlayAnimationInstant("Cycle");
-					GetDuckingState = false;
+					IsDucking = false;
 				}
 				return true;
 			}
@@ -3318,7 +3318,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void LooseSkateboard(bool lState)
+	private void LoseSkateboard(bool lState)
 	{
 		if (lState)
 		{
@@ -3339,11 +3339,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private void DuckingState(bool lState)
 	{
-		if (GetDuckingState == lState)
+		if (IsDucking == lState)
 		{
 			return;
 		}
-		GetDuckingState = lState;
+		IsDucking = lState;
 		if (!lState)
 		{
 			if (!m_DuckingEnd)
@@ -3421,7 +3421,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			AnimationPrefix = eAnimationPrefix.Sliding;
 			PlayAnimation("Cycle");
-			GetDuckingState = true;
+			IsDucking = true;
 		}
 		else
 		{
@@ -3430,7 +3430,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				AnimationPrefix = eAnimationPrefix.OnFoot;
 				PlayAnimation("Cycle");
 			}
-			GetDuckingState = false;
+			IsDucking = false;
 		}
 		if (lTransition)
 		{
@@ -3473,7 +3473,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				// PickupCallback_BoostStart.
 				m_StartBoost_TargetVelocity = m_BoostStartVelocity;
 				m_StartBoost_CurrentAcceleration = m_AccelerationBoost;
-				m_StartBoost_CurrentDecceleration = m_DecelerationBoost;
+				m_StartBoost_CurrentDeceleration = m_DecelerationBoost;
 			}
 			SetCameraState("FollowBoost");
 			m_CoinJumpState = false;
@@ -3656,12 +3656,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				else
 				{
-					TriggeObstacle(lCollider);
+					TriggerObstacle(lCollider);
 				}
 			}
 			break;
 		case 14:
-			TriggeEffect(lCollider);
+			TriggerEffect(lCollider);
 			break;
 		case 17:
 			TriggerRespawn(lCollider);
@@ -3669,7 +3669,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void TriggeObstacle(Collider lCollider)
+	private void TriggerObstacle(Collider lCollider)
 	{
 		// Hits are ignored during the recovery window.
 		if (m_State != eState.Damaged && !m_CoinJumpState && m_RecoveryTime <= 0.0001f)
@@ -3842,7 +3842,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private void SkateboardHit()
 	{
-		LooseSkateboard(false);
+		LoseSkateboard(false);
 		PlayAnimationInstant("Hit");
 		AnimationPrefix = eAnimationPrefix.OnFoot;
 		PlayAnimationQueued("Cycle");
@@ -3874,7 +3874,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Smokescreen", false);
 	}
 
-	private void TriggeEffect(Collider lCollider)
+	private void TriggerEffect(Collider lCollider)
 	{
 		switch (lCollider.tag)
 		{
@@ -3896,7 +3896,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			PipeLaneTrigger(lCollider.name);
 			break;
 		case "Trigger_DuckDetection":
-			if (GetDuckingState)
+			if (IsDucking)
 			{
 				// Touching a duck detector late in a duck adds 0.1 s, so the duck lasts through
 				// the obstacle.
@@ -3933,7 +3933,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// Names are matched by prefix, because spawned copies get a "(Clone)" suffix.
 			if (lCollider.name.StartsWith("Tutorial_SkateboardEnd"))
 			{
-				LooseSkateboard(true);
+				LoseSkateboard(true);
 			}
 			else if (lCollider.name.StartsWith("Tutorial_End"))
 			{
@@ -4383,7 +4383,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			SetBoostState(lState ? eBoostState.StartBoost : eBoostState.None);
 			m_StartBoost_TargetVelocity = m_BoostStartPeakVelocity;
 			m_StartBoost_CurrentAcceleration = m_BoostStartAcceleration;
-			m_StartBoost_CurrentDecceleration = m_BoostStartDeceleration;
+			m_StartBoost_CurrentDeceleration = m_BoostStartDeceleration;
 			this.InvokeFF("StartSkyCoinsParticles", 1f, new object[] { lState });
 			if (m_BoostState == eBoostState.None)
 			{
@@ -4499,7 +4499,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	{
 		m_CurrentAnimationCurve = lCurve;
 		m_CurrentAnimationTime = lTime;
-		m_CurrentAnimatinoCallback = lCallback;
+		m_CurrentAnimationCallback = lCallback;
 		SetState(eState.Animation);
 	}
 
@@ -4620,7 +4620,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				else
 				{
 					StopScyllaChase();
-					LooseSkateboard(false);
+					LoseSkateboard(false);
 				}
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_softHitObstacle, 1);
 			}
