@@ -924,7 +924,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	public float ManualTimeNomralised
+	public float ManualTimeNormalised
 	{
 		get
 		{
@@ -988,7 +988,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	public float OverrideVelocty
+	public float OverrideVelocity
 	{
 		get
 		{
@@ -1255,12 +1255,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_sessionScoreBoost += inc;
 	}
 
-	public void ResetSessionScoreMultipler()
+	public void ResetSessionScoreMultiplier()
 	{
 		m_sessionScoreBoost = 0;
 	}
 
-	public Collider DefaultTutorialCollier
+	public Collider DefaultTutorialCollider
 	{
 		get
 		{
@@ -1433,7 +1433,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_GrindManualState)
 				{
 					m_ManualTimer -= Time.deltaTime;
-					UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNomralised);
+					UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNormalised);
 					if (m_ManualTimer < 0f)
 					{
 						GrindStateEnd(false);
@@ -2252,7 +2252,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 								{
 									m_ManualTimer = ManualTime;
 								}
-								UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNomralised);
+								UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNormalised);
 								GrindEffect(true);
 							}
 							break;
@@ -3687,7 +3687,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		SingletonMonoBehaviour<GameController>.Instance.endlessController.DestroyLaneItems(lClearDistance, float.MaxValue, 0f, TrackNodeLayerMgr.DestroyType.SkateboardCollision, TrackLayer.RangeType.Partial);
 	}
 
-	public void ObstacleHit(string lTag, Collider lGo)
+	public void ObstacleHit(string lTag, Collider lCollider)
 	{
 		// Whether the obstacle is sent the trigger so it can react, and whether the crack panel shows.
 		bool lNotifyObstacle = false;
@@ -3805,9 +3805,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Crack", true);
 		}
-		if (lNotifyObstacle && lGo != null)
+		if (lNotifyObstacle && lCollider != null)
 		{
-			lGo.BroadcastMessage("OnTriggerEnter", lGo, SendMessageOptions.DontRequireReceiver);
+			lCollider.BroadcastMessage("OnTriggerEnter", lCollider, SendMessageOptions.DontRequireReceiver);
 		}
 		if (m_DebugInvincible)
 		{
@@ -3816,9 +3816,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// Any damage state ends the run, after logging where and how it happened.
 		if (m_DamageState != eDamageState.None)
 		{
-			m_DamageCollider = lGo;
-			TrackSystemHelper.TryGetCutsceneType(lGo, out m_DamageCollisionCutsceneType);
-			TrackObjectCollision lTrackObject = lGo.GetComponentInParent<TrackObjectCollision>();
+			m_DamageCollider = lCollider;
+			TrackSystemHelper.TryGetCutsceneType(lCollider, out m_DamageCollisionCutsceneType);
+			TrackObjectCollision lTrackObject = lCollider.GetComponentInParent<TrackObjectCollision>();
 			Dictionary<string, object> lParameters = new Dictionary<string, object>();
 			if (lTrackObject != null)
 			{
@@ -3863,7 +3863,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		Invoke("EndHugoRecovery", 2f);
 	}
 
-	public void CancelHugoRecorvery()
+	public void CancelHugoRecovery()
 	{
 		CancelInvoke("EndHugoRecovery");
 		m_HideItemsTime = float.MaxValue;
