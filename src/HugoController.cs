@@ -75,13 +75,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	public delegate void BasicCallback();
 
 	/// <summary>
-	/// This name does not appear in HasRespawnPoint, which writes the same 200 as a literal; change
-	/// both together.
+	/// How far, in unscaled distance, the runner may get past a respawn point before HasRespawnPoint
+	/// stops offering it.
 	/// </summary>
 	public const float kMaxRespawnDistanceUnscaled = 200f;
 
 	/// <summary>
-	/// Start rebuilds m_GravityScale from the literal 9.8 rather than from this constant.
+	/// Start multiplies this by m_Mass to get m_GravityScale.
 	/// </summary>
 	public const float m_Gravity = 9.8f;
 
@@ -425,7 +425,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private float m_StartBoost_CurrentAcceleration;
 
-	private float m_StartBoost_CurrentDecceleration;
+	private float m_StartBoost_CurrentDeceleration;
 
 	private float m_Distance;
 
@@ -571,7 +571,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private float m_CurrentAnimationTime;
 
-	private BasicCallback m_CurrentAnimatinoCallback;
+	private BasicCallback m_CurrentAnimationCallback;
 
 	private float m_AnimationTime;
 
@@ -611,7 +611,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private eAnimationPrefix m_AnimationPrefix = eAnimationPrefix.OnFoot;
 
-	private bool m_Decending;
+	private bool m_Descending;
 
 	private string m_CameraName = string.Empty;
 
@@ -898,7 +898,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private bool GetDuckingState
+	private bool IsDucking
 	{
 		get
 		{
@@ -924,7 +924,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	public float ManualTimeNomralised
+	public float ManualTimeNormalised
 	{
 		get
 		{
@@ -988,7 +988,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	public float OverrideVelocty
+	public float OverrideVelocity
 	{
 		get
 		{
@@ -1065,7 +1065,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		get
 		{
 			// Example: grind distance 12.5, base multiplier 2 and combo 3 give (int)25 * 3 = 75.
-			return (int)(m_GrindDistance * (float)m_GrindDistanceBaseMultiplier) * m_GrindRailCombo;
+			return (int)(m_GrindDistance * m_GrindDistanceBaseMultiplier) * m_GrindRailCombo;
 		}
 	}
 
@@ -1168,8 +1168,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			// The score pickup doubles the stored value plus the session boost. Example: stored 3,
 			// boost 1, pickup on gives (3 + 1) * 2 = 8.
-			int num = (!m_scoreMultiplierPickupActive) ? 1 : 2;
-			return (m_currentScoreMultiplier + m_sessionScoreBoost) * num;
+			int lPickupMultiplier = (!m_scoreMultiplierPickupActive) ? 1 : 2;
+			return (m_currentScoreMultiplier + m_sessionScoreBoost) * lPickupMultiplier;
 		}
 	}
 
@@ -1202,8 +1202,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				SingletonMonoBehaviour<User>.Instance.SetSetting("ScoreMultiplier", value);
 				m_currentScoreMultiplier = value;
 				UILabel label = SingletonMonoBehaviour<UI>.Instance.GetLabel("ManagedLabel ScoreMultiplier");
-				int num = (!m_scoreMultiplierPickupActive) ? 1 : 2;
-				label.text = "x" + ((m_currentScoreMultiplier + m_sessionScoreBoost) * num);
+				int lPickupMultiplier = (!m_scoreMultiplierPickupActive) ? 1 : 2;
+				label.text = "x" + ((m_currentScoreMultiplier + m_sessionScoreBoost) * lPickupMultiplier);
 			}
 		}
 	}
@@ -1255,12 +1255,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_sessionScoreBoost += inc;
 	}
 
-	public void ResetSessionScoreMultipler()
+	public void ResetSessionScoreMultiplier()
 	{
 		m_sessionScoreBoost = 0;
 	}
 
-	public Collider DefaultTutorialCollier
+	public Collider DefaultTutorialCollider
 	{
 		get
 		{
@@ -1292,7 +1292,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		SingletonMonoBehaviour<LetterPickupManager>.Instance.GetWordFromServer();
 		SingletonMonoBehaviour<MissionManager>.Instance.GetFromServer();
 		// Resting jump velocity used throughout; see m_GravityScale.
-		m_GravityScale = 9.8f * m_Mass;
+		m_GravityScale = m_Gravity * m_Mass;
 	}
 
 	public void ResetCamera()
@@ -1433,7 +1433,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_GrindManualState)
 				{
 					m_ManualTimer -= Time.deltaTime;
-					UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNomralised);
+					UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNormalised);
 					if (m_ManualTimer < 0f)
 					{
 						GrindStateEnd(false);
@@ -1518,7 +1518,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// Obstacle casts run after all Update movement, using this frame's final position.
 		if (Time.timeScale > 0f && GameRunning)
 		{
-			UpdateCollisionObsticle();
+			UpdateCollisionObstacle();
 			UpdateCollisionRangeActivator();
 			m_OldHugoTransform = m_HugoTransform.position;
 		}
@@ -1591,7 +1591,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				{
 					m_BufferedJumping = false;
 				}
-				else if (!m_Decending)
+				else if (!m_Descending)
 				{
 					m_BufferedJumping = false;
 				}
@@ -1640,24 +1640,24 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				// The switch animation only replaces grounded locomotion or a duck; jumps, hits
 				// and slams keep playing while the body still slides across.
-				if (!m_ShockedState && (!GetDuckingState || IsAnimationOfTypePlaying("Duck")) && (m_OnGround || AnimationPrefix == eAnimationPrefix.Wingsuit) && (!m_HugoAnimationManager.IsPlayingAnyAnim() || IsAnimationOfTypePlaying("Cycle") || IsAnimationOfTypePlaying("GlanceL") || IsAnimationOfTypePlaying("GlanceR") || IsAnimationOfTypePlaying("SwitchL") || IsAnimationOfTypePlaying("SwitchR") || IsAnimationOfTypePlaying("Duck") || IsAnimationPlaying("JumpDescending_Out")))
+				if (!m_ShockedState && (!IsDucking || IsAnimationOfTypePlaying("Duck")) && (m_OnGround || AnimationPrefix == eAnimationPrefix.Wingsuit) && (!m_HugoAnimationManager.IsPlayingAnyAnim() || IsAnimationOfTypePlaying("Cycle") || IsAnimationOfTypePlaying("GlanceL") || IsAnimationOfTypePlaying("GlanceR") || IsAnimationOfTypePlaying("SwitchL") || IsAnimationOfTypePlaying("SwitchR") || IsAnimationOfTypePlaying("Duck") || IsAnimationPlaying("JumpDescending_Out")))
 				{
 					m_HugoAnimationManager.Stop();
 					if (m_BufferedLaneSwitch < 0)
 					{
-						AnimationManager.AnimationGrouping animationGrouping = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchL"));
-						if (animationGrouping != null)
+						AnimationManager.AnimationGrouping lSwitchLeftGroup = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchL"));
+						if (lSwitchLeftGroup != null)
 						{
-							animationGrouping.SetAnimGroupSpeed(1f + NormalisedSpeed);
+							lSwitchLeftGroup.SetAnimGroupSpeed(1f + NormalisedSpeed);
 							PlayAnimationInstant("SwitchL");
 						}
 					}
 					else
 					{
-						AnimationManager.AnimationGrouping animationGrouping2 = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchR"));
-						if (animationGrouping2 != null)
+						AnimationManager.AnimationGrouping lSwitchRightGroup = m_HugoAnimationManager.FindAnimation(AnimationName("SwitchR"));
+						if (lSwitchRightGroup != null)
 						{
-							animationGrouping2.SetAnimGroupSpeed(1f + NormalisedSpeed);
+							lSwitchRightGroup.SetAnimGroupSpeed(1f + NormalisedSpeed);
 							PlayAnimationInstant("SwitchR");
 						}
 					}
@@ -1702,7 +1702,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_WallGrindState)
 				{
 					SetWallGrindState(false);
-					m_Decending = false;
+					m_Descending = false;
 					m_JumpVelocity = m_WallRideSwipeJumpForce;
 					m_WallGrindSwap = true;
 				}
@@ -1781,10 +1781,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		lPos = Vector3.zero;
 		// Example: tilt 0.5 gives x = 0.5 * 4 = 2 and a height of the floor curve at 0.5 times
 		// 3.5. The roll mirrors on the other side by the sign of the tilt.
-		lTilt = Mathf.Clamp(lTilt, 0f - m_PipeTiltMax, m_PipeTiltMax);
-		float num = m_Pipefloor.Evaluate(lTilt);
+		lTilt = Mathf.Clamp(lTilt, -m_PipeTiltMax, m_PipeTiltMax);
+		float lFloorHeight = m_Pipefloor.Evaluate(lTilt);
 		lPos.x = lTilt * m_PipeWidth;
-		lPos.y = num * m_PipeHeight;
+		lPos.y = lFloorHeight * m_PipeHeight;
 		lRot = Quaternion.Euler(0f, 0f, Mathf.Sign(lTilt) * (m_PipefloorAngle.Evaluate(lTilt) * m_PipeAngle));
 	}
 
@@ -1794,40 +1794,40 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	/// </summary>
 	public void CalculateStartBoostDistances(float pTotalStartBoostTime, out float pLength)
 	{
-		float pDistanceTaken;
-		float pTimeTaken;
+		float lDistanceToPeak;
+		float lTimeToPeak;
 		// Steps at 30 Hz so the prediction follows the same per-frame ramp as UpdateDriving.
-		CalculateDistanceToTargetVelocity(m_DrivingVelocity, m_BoostStartPeakVelocity, m_BoostStartAcceleration, 1f / 30f, out pDistanceTaken, out pTimeTaken);
-		float pDistanceTaken2;
-		float pTimeTaken2;
-		CalculateDistanceToTargetVelocity(m_BoostStartPeakVelocity, m_BoostStartBaseVelocity, m_BoostStartDeceleration, 1f / 30f, out pDistanceTaken2, out pTimeTaken2);
-		float num = pTotalStartBoostTime - pTimeTaken - pTimeTaken2;
-		float num2 = num * m_BoostStartBaseVelocity;
-		pLength = pDistanceTaken + pDistanceTaken2 + num2;
-		float num3 = DistanceUnscaled + pDistanceTaken;
-		float num4 = num3 + pDistanceTaken2;
-		float num5 = num4 + num2;
-		MoonBug.Log("[StartBoost] StartBoost Total Distance atPeak " + num3.ToString("f2") + " atBase: " + num4.ToString("f2") + " atEnd: " + num5.ToString("f2"));
+		CalculateDistanceToTargetVelocity(m_DrivingVelocity, m_BoostStartPeakVelocity, m_BoostStartAcceleration, 1f / 30f, out lDistanceToPeak, out lTimeToPeak);
+		float lDistanceToBase;
+		float lTimeToBase;
+		CalculateDistanceToTargetVelocity(m_BoostStartPeakVelocity, m_BoostStartBaseVelocity, m_BoostStartDeceleration, 1f / 30f, out lDistanceToBase, out lTimeToBase);
+		float lCruiseTime = pTotalStartBoostTime - lTimeToPeak - lTimeToBase;
+		float lCruiseDistance = lCruiseTime * m_BoostStartBaseVelocity;
+		pLength = lDistanceToPeak + lDistanceToBase + lCruiseDistance;
+		float lDistanceAtPeak = DistanceUnscaled + lDistanceToPeak;
+		float lDistanceAtBase = lDistanceAtPeak + lDistanceToBase;
+		float lDistanceAtEnd = lDistanceAtBase + lCruiseDistance;
+		MoonBug.Log("[StartBoost] StartBoost Total Distance atPeak " + lDistanceAtPeak.ToString("f2") + " atBase: " + lDistanceAtBase.ToString("f2") + " atEnd: " + lDistanceAtEnd.ToString("f2"));
 	}
 
 	public void CalculateSkyCoinDistances(float pSkyCoinTotalTime, float pBufferStartTime, out float pDistanceStart, out float pLength)
 	{
-		float num = m_RocketBoostSpeed;
-		float pDistanceTaken;
-		float pTimeTaken;
-		float acceleration = (!(m_DrivingVelocity < num)) ? m_DecelerationBoost : m_AccelerationBoost;
-		CalculateDistanceToTargetVelocity(m_DrivingVelocity, num, acceleration, 1f / 30f, out pDistanceTaken, out pTimeTaken);
+		float lBoostSpeed = m_RocketBoostSpeed;
+		float lDistanceTaken;
+		float lTimeTaken;
+		float lAcceleration = (!(m_DrivingVelocity < lBoostSpeed)) ? m_DecelerationBoost : m_AccelerationBoost;
+		CalculateDistanceToTargetVelocity(m_DrivingVelocity, lBoostSpeed, lAcceleration, 1f / 30f, out lDistanceTaken, out lTimeTaken);
 		// The climb into the sky lasts at least m_BoostIntroTime. Time left over after reaching
 		// speed is spent at the boost speed.
-		if (m_BoostIntroTime > pTimeTaken)
+		if (m_BoostIntroTime > lTimeTaken)
 		{
-			float num2 = m_BoostIntroTime - pTimeTaken;
-			pTimeTaken = m_BoostIntroTime;
-			pDistanceTaken += num2 * num;
+			float lExtraIntroTime = m_BoostIntroTime - lTimeTaken;
+			lTimeTaken = m_BoostIntroTime;
+			lDistanceTaken += lExtraIntroTime * lBoostSpeed;
 		}
-		pDistanceStart = DistanceUnscaled + pDistanceTaken + pBufferStartTime * num;
-		float num3 = pSkyCoinTotalTime - (pTimeTaken + pBufferStartTime);
-		pLength = num3 * num;
+		pDistanceStart = DistanceUnscaled + lDistanceTaken + pBufferStartTime * lBoostSpeed;
+		float lCruiseTime = pSkyCoinTotalTime - (lTimeTaken + pBufferStartTime);
+		pLength = lCruiseTime * lBoostSpeed;
 	}
 
 	public static void CalculateDistanceToTargetVelocity(float pStartVelocity, float pTargetVelocity, float pAcceleration, float pTimestep, out float pDistanceTaken, out float pTimeTaken)
@@ -1838,113 +1838,113 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			throw new Exception("Expected acceleration to always be positive, even if TargetVelocity is less than start velocity.");
 		}
-		float num = pStartVelocity;
-		float num2 = 0f;
+		float lVelocity = pStartVelocity;
+		float lDistance = 0f;
 		pTimeTaken = 0f;
 		if (pTargetVelocity > pStartVelocity)
 		{
-			while (num < pTargetVelocity)
+			while (lVelocity < pTargetVelocity)
 			{
 				// Example: 30 to 60 at 60/s with 1/30 s steps adds 2 per step, giving 15 steps and
 				// 0.5 s. The last step is scaled by the fraction needed to land exactly on the
 				// target.
-				float num3 = pTimestep * pAcceleration;
-				if (num + num3 < pTargetVelocity)
+				float lVelocityStep = pTimestep * pAcceleration;
+				if (lVelocity + lVelocityStep < pTargetVelocity)
 				{
-					num += num3;
+					lVelocity += lVelocityStep;
 					// Distance is taken at the end-of-step velocity, so it slightly overestimates
 					// a continuous ramp.
-					num2 += pTimestep * num;
+					lDistance += pTimestep * lVelocity;
 					pTimeTaken += pTimestep;
 					continue;
 				}
-				float num4 = (pTargetVelocity - num) / num3;
-				num = pTargetVelocity;
-				num2 += num4 * pTimestep * num;
-				pTimeTaken += num4 * pTimestep;
+				float lStepFraction = (pTargetVelocity - lVelocity) / lVelocityStep;
+				lVelocity = pTargetVelocity;
+				lDistance += lStepFraction * pTimestep * lVelocity;
+				pTimeTaken += lStepFraction * pTimestep;
 			}
 		}
 		else
 		{
-			while (num > pTargetVelocity)
+			while (lVelocity > pTargetVelocity)
 			{
-				float num3 = pTimestep * pAcceleration;
-				if (num - num3 > pTargetVelocity)
+				float lVelocityStep = pTimestep * pAcceleration;
+				if (lVelocity - lVelocityStep > pTargetVelocity)
 				{
-					num -= num3;
-					num2 += pTimestep * num;
+					lVelocity -= lVelocityStep;
+					lDistance += pTimestep * lVelocity;
 					pTimeTaken += pTimestep;
 					continue;
 				}
-				float num5 = (num - pTargetVelocity) / num3;
-				num = pTargetVelocity;
-				num2 += num5 * pTimestep * num;
-				pTimeTaken += num5 * pTimestep;
+				float lStepFraction = (lVelocity - pTargetVelocity) / lVelocityStep;
+				lVelocity = pTargetVelocity;
+				lDistance += lStepFraction * pTimestep * lVelocity;
+				pTimeTaken += lStepFraction * pTimestep;
 			}
 		}
-		pDistanceTaken = num2;
+		pDistanceTaken = lDistance;
 	}
 
 	public List<Vector3> CalculateApproxLocalJumpPositions(float lTimeStep, float lForwardsVelocity, JumpPathData.eJumpType lJumpType, bool lCalcExactFloorIntersect, out float lMaxY)
 	{
 		// Mirrors the integration in UpdateMotion. Jump velocity decays by gravity times drag, and
 		// gravity is also subtracted from the position every step.
-		float num = 9.8f * m_Mass;
-		List<Vector3> list = new List<Vector3>(60);
-		float num2 = 0f;
-		float num3 = m_JumpForce;
+		float lGravity = m_Gravity * m_Mass;
+		List<Vector3> lPositions = new List<Vector3>(60);
+		float lHeight = 0f;
+		float lJumpVelocity = m_JumpForce;
 		lMaxY = 0f;
-		float num4 = 0f;
+		float lForwardDistance = 0f;
 		if (lJumpType == JumpPathData.eJumpType.NormalJump)
 		{
 			// Samples until the height goes below zero. The first point below zero is not added
 			// here.
-			while (num2 >= 0f)
+			while (lHeight >= 0f)
 			{
-				list.Add(new Vector3(0f, num2, num4));
-				num2 += num3 * lTimeStep;
-				num3 -= num * m_Drag * lTimeStep;
-				num2 -= num * lTimeStep;
-				num4 += lTimeStep * lForwardsVelocity;
-				if (lMaxY < num2)
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				lHeight += lJumpVelocity * lTimeStep;
+				lJumpVelocity -= lGravity * m_Drag * lTimeStep;
+				lHeight -= lGravity * lTimeStep;
+				lForwardDistance += lTimeStep * lForwardsVelocity;
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
 		else if (lJumpType == JumpPathData.eJumpType.BoostJump)
 		{
-			PickupManager instance = SingletonMonoBehaviour<PickupManager>.Instance;
-			Pickup pickup = instance.FindPickupFromTag("Pickup_CoinJump");
-			float upgradedDuration = instance.GetUpgradedDuration(pickup);
+			PickupManager lPickupManager = SingletonMonoBehaviour<PickupManager>.Instance;
+			Pickup lCoinJumpPickup = lPickupManager.FindPickupFromTag("Pickup_CoinJump");
+			float lDuration = lPickupManager.GetUpgradedDuration(lCoinJumpPickup);
 			// The loop runs from 0 to n inclusive, so n + 1 points are produced with both arc ends
 			// included.
-			int num5 = Mathf.CeilToInt(upgradedDuration / lTimeStep);
-			for (float num6 = 0f; num6 <= (float)num5; num6 += 1f)
+			int lSteps = Mathf.CeilToInt(lDuration / lTimeStep);
+			for (float lStep = 0f; lStep <= lSteps; lStep += 1f)
 			{
-				float x = num6 / (float)num5;
-				num2 = m_CoinJumpArc.Evaluate(x) * m_CoinJumpHeight;
-				num4 = x * upgradedDuration * lForwardsVelocity;
-				list.Add(new Vector3(0f, num2, num4));
-				if (lMaxY < num2)
+				float lProgress = lStep / lSteps;
+				lHeight = m_CoinJumpArc.Evaluate(lProgress) * m_CoinJumpHeight;
+				lForwardDistance = lProgress * lDuration * lForwardsVelocity;
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
 		else
 		{
-			float time = m_SkyCoinsJumpArc[m_SkyCoinsJumpArc.length - 1].time;
-			int num7 = Mathf.CeilToInt(m_SkyCoinsJumpDuration / lTimeStep);
-			for (float num8 = 0f; num8 <= (float)num7; num8 += 1f)
+			float lArcEndTime = m_SkyCoinsJumpArc[m_SkyCoinsJumpArc.length - 1].time;
+			int lSteps = Mathf.CeilToInt(m_SkyCoinsJumpDuration / lTimeStep);
+			for (float lStep = 0f; lStep <= lSteps; lStep += 1f)
 			{
-				float time2 = num8 / (float)num7;
-				num2 = m_SkyCoinsJumpArc.Evaluate(time * time2) * m_SkyCoinsJumpHeight;
-				num4 = time2 * m_SkyCoinsJumpDuration * lForwardsVelocity;
-				list.Add(new Vector3(0f, num2, num4));
-				if (lMaxY < num2)
+				float lProgress = lStep / lSteps;
+				lHeight = m_SkyCoinsJumpArc.Evaluate(lArcEndTime * lProgress) * m_SkyCoinsJumpHeight;
+				lForwardDistance = lProgress * m_SkyCoinsJumpDuration * lForwardsVelocity;
+				lPositions.Add(new Vector3(0f, lHeight, lForwardDistance));
+				if (lMaxY < lHeight)
 				{
-					lMaxY = num2;
+					lMaxY = lHeight;
 				}
 			}
 		}
@@ -1952,15 +1952,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// find the z where the height is exactly 0.
 		if (lCalcExactFloorIntersect && lJumpType == JumpPathData.eJumpType.NormalJump)
 		{
-			float y = list[list.Count - 1].y;
-			float num9 = num2;
-			float num10 = 0f - y / (num9 - y);
-			float z = list[list.Count - 1].z;
-			float num11 = num4;
-			num4 = z + num10 * (num11 - z);
-			list.Add(new Vector3(0f, 0f, num4));
+			float lLastHeight = lPositions[lPositions.Count - 1].y;
+			float lFraction = -lLastHeight / (lHeight - lLastHeight);
+			float lLastForwardDistance = lPositions[lPositions.Count - 1].z;
+			lForwardDistance = lLastForwardDistance + lFraction * (lForwardDistance - lLastForwardDistance);
+			lPositions.Add(new Vector3(0f, 0f, lForwardDistance));
 		}
-		return list;
+		return lPositions;
 	}
 
 	private void UpdateMotion()
@@ -1970,7 +1968,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.Stopped:
 			break;
 		case eState.Skateboard:
-			m_tInputTilt = Mathf.Clamp(m_InputController.m_Tilt * 2f, 0f - m_PipeTiltMax, m_PipeTiltMax);
+			m_tInputTilt = Mathf.Clamp(m_InputController.m_Tilt * 2f, -m_PipeTiltMax, m_PipeTiltMax);
 			if (m_SkateboardState)
 			{
 				// Leans the body by the difference between the current and wanted tilt, around the
@@ -1980,11 +1978,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_Tilt = Mathf.Lerp(m_Tilt, m_tInputTilt, m_PipeTiltSpeed);
 			if (m_SkateboardState)
 			{
-				m_Tilt = Mathf.Clamp(m_Tilt, 0f - m_PipeTiltMax, m_PipeTiltMax);
+				m_Tilt = Mathf.Clamp(m_Tilt, -m_PipeTiltMax, m_PipeTiltMax);
 			}
 			else
 			{
-				m_Tilt = Mathf.Clamp(m_Tilt, 0f - m_PipeTiltSlideMax, m_PipeTiltSlideMax);
+				m_Tilt = Mathf.Clamp(m_Tilt, -m_PipeTiltSlideMax, m_PipeTiltSlideMax);
 			}
 			PipeCurve(m_Tilt, out m_HugoPos, out m_HugoRot);
 			if (AnimationPrefix == eAnimationPrefix.Sliding)
@@ -2021,7 +2019,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.SkateboardStart:
 		case eState.Tricks:
 		case eState.Boss:
-			if (GetDuckingState)
+			if (IsDucking)
 			{
 				UpdateDucking();
 			}
@@ -2052,11 +2050,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			}
 			else if (m_CoinJumpState)
 			{
-				PickupManager.PickupHandler activePickupHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
-				float num3 = m_CoinJumpStartY + m_CoinJumpArc.Evaluate((activePickupHandler.Duration - activePickupHandler.TimeLeft) / activePickupHandler.Duration) * m_CoinJumpHeight;
+				PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+				float lArcHeight = m_CoinJumpStartY + m_CoinJumpArc.Evaluate((lCoinJumpHandler.Duration - lCoinJumpHandler.TimeLeft) / lCoinJumpHandler.Duration) * m_CoinJumpHeight;
 				// Blends into the arc over the first 10% of the pickup's duration, so a coin jump
 				// does not snap from the current height.
-				m_HugoPos.y = Mathf.Lerp(m_HugoPos.y, num3, Mathf.Min(1f, (activePickupHandler.Duration - activePickupHandler.TimeLeft) / (activePickupHandler.Duration * 0.1f)));
+				m_HugoPos.y = Mathf.Lerp(m_HugoPos.y, lArcHeight, Mathf.Min(1f, (lCoinJumpHandler.Duration - lCoinJumpHandler.TimeLeft) / (lCoinJumpHandler.Duration * 0.1f)));
 			}
 			else
 			{
@@ -2148,7 +2146,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_tFloorHit = false;
 			if (m_RaycastHitList.Length > 0 || m_HugoPos.y <= 0.001f)
 			{
-				Collider collider = null;
+				Collider lFloorCollider = null;
 				m_tFloorOffset = 100f;
 				for (int i = 0; i < m_RaycastHitList.Length; i++)
 				{
@@ -2164,26 +2162,26 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_tFloorHit)
 				{
 					m_tFloorOffset = m_RaycastHit.point.y - m_InterpolatedLanePosition.y;
-					collider = m_RaycastHit.collider;
-					if (AnimationPrefix == eAnimationPrefix.Board && collider != null && !collider.CompareTag("ObstacleGrindRail"))
+					lFloorCollider = m_RaycastHit.collider;
+					if (AnimationPrefix == eAnimationPrefix.Board && lFloorCollider != null && !lFloorCollider.CompareTag("ObstacleGrindRail"))
 					{
-						float num4 = collider.transform.localRotation.eulerAngles.x;
+						float lFloorPitch = lFloorCollider.transform.localRotation.eulerAngles.x;
 						// Snaps near-zero floor pitch to exact 0 so tiny angle noise does not
 						// restart the tilt blend.
-						if (Mathf.Approximately(num4, 0f))
+						if (Mathf.Approximately(lFloorPitch, 0f))
 						{
-							num4 = 0f;
+							lFloorPitch = 0f;
 						}
-						if (!Mathf.Approximately(num4, m_HugoRotDestinationNew))
+						if (!Mathf.Approximately(lFloorPitch, m_HugoRotDestinationNew))
 						{
 							m_HugoRotDestinationOld = WrapAngle(m_HugoRotDestinationNew);
-							m_HugoRotDestinationNew = WrapAngle(num4);
+							m_HugoRotDestinationNew = WrapAngle(lFloorPitch);
 							m_HugoRotDestinationTime = 1f;
 						}
 					}
-					if (collider.gameObject.layer != 10 && !m_LastCollider.Contains(collider.GetHashCode()))
+					if (lFloorCollider.gameObject.layer != 10 && !m_LastCollider.Contains(lFloorCollider.GetHashCode()))
 					{
-						m_LastCollider.Add(collider.GetHashCode());
+						m_LastCollider.Add(lFloorCollider.GetHashCode());
 					}
 				}
 				else
@@ -2203,7 +2201,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				{
 					if (m_JumpVelocity > m_GravityScale)
 					{
-						if (m_tFloorHit && m_OnGround && collider != null)
+						if (m_tFloorHit && m_OnGround && lFloorCollider != null)
 						{
 							m_JumpVelocity += m_GravityScale * m_Drag * Time.deltaTime;
 						}
@@ -2218,7 +2216,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				// land.
 				if (m_JumpVelocity <= m_GravityScale)
 				{
-					if (m_tFloorHit && collider != null && collider.CompareTag("ObstacleGrindRail"))
+					if (m_tFloorHit && lFloorCollider != null && lFloorCollider.CompareTag("ObstacleGrindRail"))
 					{
 						switch (AnimationPrefix)
 						{
@@ -2254,7 +2252,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 								{
 									m_ManualTimer = ManualTime;
 								}
-								UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNomralised);
+								UISingletonScreen<HUDEndlessPage>.Instance.GrindManualProgress(ManualTimeNormalised);
 								GrindEffect(true);
 							}
 							break;
@@ -2388,16 +2386,16 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					{
 						m_JumpVelocity = m_GravityScale;
 					}
-					if (!m_Decending && !m_WallGrindState && !m_HugoAnimationManager.IsPlayingTypeOf(AnimationName("JumpDescending")) && m_BoostState == eBoostState.None)
+					if (!m_Descending && !m_WallGrindState && !m_HugoAnimationManager.IsPlayingTypeOf(AnimationName("JumpDescending")) && m_BoostState == eBoostState.None)
 					{
 						PlayAnimation("JumpDescending");
 					}
-					m_Decending = true;
+					m_Descending = true;
 				}
 				if (m_OnGround)
 				{
 					GrindEffect(false);
-					if (m_Decending)
+					if (m_Descending)
 					{
 						// Coyote time: a jump is still accepted for m_JumpGraceTime after walking
 						// off a ledge.
@@ -2431,10 +2429,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				m_AnimationTime = m_CurrentAnimationTime;
 				// The callback is cleared after one call, so it fires only once even though this
 				// branch runs every frame after the end.
-				if (m_CurrentAnimatinoCallback != null)
+				if (m_CurrentAnimationCallback != null)
 				{
-					m_CurrentAnimatinoCallback();
-					m_CurrentAnimatinoCallback = null;
+					m_CurrentAnimationCallback();
+					m_CurrentAnimationCallback = null;
 				}
 			}
 			else
@@ -2487,9 +2485,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		else
 		{
-			PickupManager.PickupHandler activePickupHandler2 = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+			PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
 			m_CameraHeight = m_CoinJumpStartY;
-			if (activePickupHandler2.TimeLeft <= 0f)
+			if (lCoinJumpHandler.TimeLeft <= 0f)
 			{
 				m_CameraHeight = m_HugoPos.y;
 				m_CameraDrag = false;
@@ -2545,7 +2543,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		return lMax;
 	}
 
-	private void UpdateCollisionObsticle()
+	private void UpdateCollisionObstacle()
 	{
 		m_tHugoRotation = m_HugoTransform.rotation;
 		if (m_ControlState == eControlState.Invert)
@@ -2556,7 +2554,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		m_tFlags = 150784;
 		// A ducking runner uses a shorter capsule, so it can pass under high obstacles.
-		if (!GetDuckingState)
+		if (!IsDucking)
 		{
 			m_RaycastHitList = Physics.CapsuleCastAll(m_HugoTransform.position + m_tHugoRotation * m_CC_RootPos, m_HugoTransform.position + m_tHugoRotation * m_CC_StandPos, m_CC_Radius, Vector3.forward, m_CC_Distance, m_tFlags);
 		}
@@ -2581,53 +2579,53 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void CheckCollisions(RaycastHit[] lColliderList)
+	private void CheckCollisions(RaycastHit[] lHitList)
 	{
-		if (lColliderList == null)
+		if (lHitList == null)
 		{
 			return;
 		}
-		int num = 0;
+		int i = 0;
 		// One layer-10 hit anywhere in this frame's set turns off obstacle handling for layers 8
 		// and 11 in OnTriggerEnterInternal.
-		for (num = 0; num < lColliderList.Length; num++)
+		for (i = 0; i < lHitList.Length; i++)
 		{
-			if (lColliderList[num].collider.gameObject.layer == 10)
+			if (lHitList[i].collider.gameObject.layer == 10)
 			{
 				m_TrackCollision = true;
 				break;
 			}
 		}
-		int num2 = 0;
-		for (num = 0; num < lColliderList.Length; num++)
+		int lColliderId = 0;
+		for (i = 0; i < lHitList.Length; i++)
 		{
-			num2 = lColliderList[num].collider.GetInstanceID();
-			if (!m_LastCollider.Contains(num2))
+			lColliderId = lHitList[i].collider.GetInstanceID();
+			if (!m_LastCollider.Contains(lColliderId))
 			{
-				if (!m_NewCollider.Contains(num2))
+				if (!m_NewCollider.Contains(lColliderId))
 				{
-					OnTriggerEnterInternal(lColliderList[num].collider);
-					m_NewCollider.Add(num2);
+					OnTriggerEnterInternal(lHitList[i].collider);
+					m_NewCollider.Add(lColliderId);
 				}
 			}
-			else if (!m_NewCollider.Contains(num2))
+			else if (!m_NewCollider.Contains(lColliderId))
 			{
-				m_NewCollider.Add(num2);
+				m_NewCollider.Add(lColliderId);
 			}
 		}
 	}
 
 	private void UpdateCollisionRangeActivator()
 	{
-		int num = 0;
+		int i = 0;
 		m_RaycastOffset1 = Vector3.zero;
 		m_RaycastOffset1.z = 1f;
 		// Probes one unit ahead and notifies everything it touches every frame; receivers must
 		// tolerate repeated calls.
 		m_RaycastHitList = Physics.SphereCastAll(m_HugoTransform.position + m_tHugoRotation * m_RaycastOffset1, 0.5f, m_HugoTransform.rotation * Vector3.forward, 1f, 98304);
-		for (num = 0; num < m_RaycastHitList.Length; num++)
+		for (i = 0; i < m_RaycastHitList.Length; i++)
 		{
-			m_RaycastHitList[num].collider.SendMessage("OnTriggerEnter", null);
+			m_RaycastHitList[i].collider.SendMessage("OnTriggerEnter", null);
 		}
 	}
 
@@ -2669,7 +2667,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				else if (m_DrivingVelocity > m_StartBoost_TargetVelocity)
 				{
-					m_DrivingVelocity -= m_StartBoost_CurrentDecceleration * Time.deltaTime;
+					m_DrivingVelocity -= m_StartBoost_CurrentDeceleration * Time.deltaTime;
 					if (m_DrivingVelocity < m_StartBoost_TargetVelocity)
 					{
 						MoonBug.Log(string.Format("[StartBoost]  BaseVelocity reached at: {0} (Unscaled)", DistanceUnscaled));
@@ -2745,13 +2743,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// Only whole units are scored. Storing the integer part of the distance keeps the
 			// fraction for the next frame. Example: 10.7 to 12.3 scores 1, and the old distance
 			// becomes 12.
-			int num = (int)(m_Distance - m_OldDistance);
-			SingletonMonoBehaviour<UI>.Instance.AddScoreMultiplier(num * m_DistanceScoreMultiplier);
+			int lWholeUnits = (int)(m_Distance - m_OldDistance);
+			SingletonMonoBehaviour<UI>.Instance.AddScoreMultiplier(lWholeUnits * m_DistanceScoreMultiplier);
 			if (m_SkateboardState && m_GrindState && m_BoostState == eBoostState.None)
 			{
-				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_grindDistance, num);
+				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_grindDistance, lWholeUnits);
 			}
-			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_noCoinsDistance, num);
+			SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_noCoinsDistance, lWholeUnits);
 			// Shown when a scoring frame crosses a multiple of 500, which a boost's several units a
 			// frame may pass over.
 			if ((int)m_Distance / 500 > (int)m_OldDistance / 500)
@@ -2785,15 +2783,15 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// only the yaw applies, and none during a boost.
 			if (m_groundSwipe && m_JumpVelocity <= m_GravityScale)
 			{
-				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * (float)m_CurrentLaneChangeDirection);
+				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * m_CurrentLaneChangeDirection, m_LaneChangeZRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeZRotationMax * m_CurrentLaneChangeDirection);
 			}
 			else if (m_BoostState == eBoostState.None)
 			{
-				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * (float)m_CurrentLaneChangeDirection, 0f);
+				m_HugoLaneSwitchOrientation = Quaternion.Euler(0f, m_LaneChangeYRotationCurve.Evaluate(lDistanceCurve) * m_LaneChangeYRotationMax * m_CurrentLaneChangeDirection, 0f);
 			}
 			if (Physics.SphereCast(m_CurrentLanePosition + m_HugoTransform.localPosition + m_LaneChangePosition, m_LaneChangeRadius, m_LaneSwipeDirection, out m_RaycastHit, m_LaneChangeLength, 2304))
 			{
-				string text = string.Empty;
+				string lAnimation = string.Empty;
 				m_tLaneSwipeBounce = false;
 				if (!m_CancelLaneChange)
 				{
@@ -2805,7 +2803,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							if (m_InterpolatedLanePosition.x - m_LaneChangeSize < m_RaycastHit.point.x)
 							{
 								m_tLaneSwipeBounce = true;
-								text = "WallRideCycleL";
+								lAnimation = "WallRideCycleL";
 								m_InterpolatedLanePosition.x = m_RaycastHit.point.x + m_LaneChangeSize;
 								m_HugoAnimationTransform.localPosition = new Vector3(-0.3f, 0f, 0f);
 								// Progress is rescaled to the share of the lane width actually
@@ -2816,7 +2814,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 						else if (m_InterpolatedLanePosition.x + m_LaneChangeSize > m_RaycastHit.point.x)
 						{
 							m_tLaneSwipeBounce = true;
-							text = "WallRideCycleR";
+							lAnimation = "WallRideCycleR";
 							m_InterpolatedLanePosition.x = m_RaycastHit.point.x - m_LaneChangeSize;
 							m_HugoAnimationTransform.localPosition = new Vector3(0.3f, 0f, 0f);
 							m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_CurrentLanePosition.x - m_NextLanePosition.x) * Mathf.Abs(m_CurrentLanePosition.x - m_InterpolatedLanePosition.x);
@@ -2829,7 +2827,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							{
 								GrindStateChange(m_RaycastHit.collider);
 							}
-							PlayAnimationInstant(text);
+							PlayAnimationInstant(lAnimation);
 							// Inverted because the switch is then reversed and counts back up from
 							// this point.
 							m_LaneSwitchingProgress = SwitchLaneSpeed - m_LaneSwitchingProgress;
@@ -2851,11 +2849,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 									// the position to the wall.
 									if (m_InterpolatedLanePosition.x - m_LaneChangeSize - m_RaycastHit.point.x > 0.2f)
 									{
-										text = "GlanceL";
+										lAnimation = "GlanceL";
 									}
 									else
 									{
-										text = "BounceL";
+										lAnimation = "BounceL";
 									}
 									m_InterpolatedLanePosition.x = m_RaycastHit.point.x + m_LaneChangeSize;
 									m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_NextLanePosition.x - m_CurrentLanePosition.x) * Mathf.Abs(m_InterpolatedLanePosition.x - m_CurrentLanePosition.x);
@@ -2866,11 +2864,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							{
 								if (m_RaycastHit.point.x - (m_InterpolatedLanePosition.x + m_LaneChangeSize) > 0.2f)
 								{
-									text = "GlanceR";
+									lAnimation = "GlanceR";
 								}
 								else
 								{
-									text = "BounceR";
+									lAnimation = "BounceR";
 								}
 								m_InterpolatedLanePosition.x = m_RaycastHit.point.x - m_LaneChangeSize;
 								m_LaneSwitchingProgress = SwitchLaneSpeed / Mathf.Abs(m_CurrentLanePosition.x - m_NextLanePosition.x) * Mathf.Abs(m_CurrentLanePosition.x - m_InterpolatedLanePosition.x);
@@ -2884,9 +2882,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 									SingletonMonoBehaviour<CameraController>.Instance.CurrentBehaviour.CameraShake = true;
 									// An empty animation name is still played outside the tutorial
 									// when no respawn point is usable.
-									if (!string.IsNullOrEmpty(text) || (!m_TutorialState && !HasRespawnPoint()))
+									if (!string.IsNullOrEmpty(lAnimation) || (!m_TutorialState && !HasRespawnPoint()))
 									{
-										PlayAnimationInstant(text);
+										PlayAnimationInstant(lAnimation);
 										PlayAnimationQueued("Cycle");
 										m_AudioLaneBounce.PlayClip();
 									}
@@ -2913,11 +2911,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		if (m_BoostState == eBoostState.RocketBoost && m_SkyCoinJumpState)
 		{
-			float num = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate(m_SkyCoinJumpTimer * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
-			float num2 = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate((m_SkyCoinJumpTimer + Time.deltaTime) * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
+			float lHeight = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate(m_SkyCoinJumpTimer * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
+			float lNextHeight = m_SkyCoins_Height + m_SkyCoinsJumpArc.Evaluate((m_SkyCoinJumpTimer + Time.deltaTime) * SkyCoinJumpTimeScale) * m_SkyCoinsJumpHeight;
 			// The wingsuit points along its motion: next-frame height difference over forward
 			// travel.
-			m_HugoLaneSwitchOrientation = Quaternion.LookRotation(new Vector3(0f, num2 - num, m_CurrentVelocity * Time.deltaTime), Vector3.up);
+			m_HugoLaneSwitchOrientation = Quaternion.LookRotation(new Vector3(0f, lNextHeight - lHeight, m_CurrentVelocity * Time.deltaTime), Vector3.up);
 		}
 		else
 		{
@@ -2994,10 +2992,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			GrindComboSessionMax = Mathf.Max(GrindComboSessionMax, m_GrindRailCombo);
 			SingletonMonoBehaviour<MissionManager>.Instance.SetGrindCombo(m_GrindRailCombo);
 			// Effect scale is capped at combo 5: size 0.55, rate 120, scale 2.
-			int num = Mathf.Clamp(m_GrindRailCombo, 0, 5);
-			m_GrindEffect.startSize = 0.3f + (float)num * 0.05f;
-			m_GrindEffect.emissionRate = 20 + num * 20;
-			m_GrindEffect.transform.localScale = Vector3.one * ((float)num * 0.2f + 1f);
+			int lEffectLevel = Mathf.Clamp(m_GrindRailCombo, 0, 5);
+			m_GrindEffect.startSize = 0.3f + lEffectLevel * 0.05f;
+			m_GrindEffect.emissionRate = 20 + lEffectLevel * 20;
+			m_GrindEffect.transform.localScale = Vector3.one * (lEffectLevel * 0.2f + 1f);
 			if (m_GrindRailCombo >= 1)
 			{
 				m_AudioMultiplierIncrement.PlayClip();
@@ -3113,7 +3111,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		case eState.Stopped:
 			m_DrivingVelocity = 0f;
 			m_SlammingState = false;
-			GetDuckingState = false;
+			IsDucking = false;
 			SingletonMonoBehaviour<PickupManager>.Instance.PausePickups(true);
 			m_SkateboardEffect.Stop();
 			MovementAudioStop();
@@ -3149,7 +3147,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				if (m_WallGrindState)
 				{
 					SetWallGrindState(false);
-					m_Decending = false;
+					m_Descending = false;
 					m_JumpVelocity = m_JumpForce;
 				}
 				else
@@ -3167,8 +3165,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 					{
 						SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_jump, 1);
 						PlayAnimationInstant("JumpAscending");
-						m_Decending = false;
-						GetDuckingState = false;
+						m_Descending = false;
+						IsDucking = false;
 						if (SingletonMonoBehaviour<PickupManager>.Instance.DoubleJump || (m_SkateboardState && SingletonMonoBehaviour<OutfitPowerManager>.Instance.SkateboardPowerActive(eSkateboardPower.JumpHeight)))
 						{
 							m_JumpVelocity = m_DoubleJumpForce;
@@ -3224,10 +3222,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			if (!m_SlammingState && m_OnGround)
 			{
 				m_JumpVelocity = m_SwipeJumpForce;
-				if (GetDuckingState)
+				if (IsDucking)
 				{
 					PlayAnimationInstant("Cycle");
-					GetDuckingState = false;
+					IsDucking = false;
 				}
 				return true;
 			}
@@ -3320,7 +3318,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void LooseSkateboard(bool lState)
+	private void LoseSkateboard(bool lState)
 	{
 		if (lState)
 		{
@@ -3341,11 +3339,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private void DuckingState(bool lState)
 	{
-		if (GetDuckingState == lState)
+		if (IsDucking == lState)
 		{
 			return;
 		}
-		GetDuckingState = lState;
+		IsDucking = lState;
 		if (!lState)
 		{
 			if (!m_DuckingEnd)
@@ -3423,7 +3421,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			AnimationPrefix = eAnimationPrefix.Sliding;
 			PlayAnimation("Cycle");
-			GetDuckingState = true;
+			IsDucking = true;
 		}
 		else
 		{
@@ -3432,7 +3430,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				AnimationPrefix = eAnimationPrefix.OnFoot;
 				PlayAnimation("Cycle");
 			}
-			GetDuckingState = false;
+			IsDucking = false;
 		}
 		if (lTransition)
 		{
@@ -3475,7 +3473,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				// PickupCallback_BoostStart.
 				m_StartBoost_TargetVelocity = m_BoostStartVelocity;
 				m_StartBoost_CurrentAcceleration = m_AccelerationBoost;
-				m_StartBoost_CurrentDecceleration = m_DecelerationBoost;
+				m_StartBoost_CurrentDeceleration = m_DecelerationBoost;
 			}
 			SetCameraState("FollowBoost");
 			m_CoinJumpState = false;
@@ -3487,9 +3485,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_JumpVelocity = m_GravityScale;
 		m_SlammingState = false;
 		m_Boost_StartHeight = m_HugoTransform.localPosition.y;
-		Camera component = SingletonMonoBehaviour<UI>.Instance.m_MainCameraGO.GetComponent<Camera>();
-		component.cullingMask &= -1048577;
-		component.cullingMask &= -33554433;
+		Camera lMainCamera = SingletonMonoBehaviour<UI>.Instance.m_MainCameraGO.GetComponent<Camera>();
+		lMainCamera.cullingMask &= -1048577;
+		lMainCamera.cullingMask &= -33554433;
 		SingletonMonoBehaviour<PickupManager>.Instance.PausePickup(ePickups.Skateboard, m_BoostState != eBoostState.None);
 		SingletonMonoBehaviour<PickupManager>.Instance.PausePickup(ePickups.DoubleJump, m_BoostState != eBoostState.None);
 		if (m_BoostState != eBoostState.None)
@@ -3505,11 +3503,11 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				PlayAnimationInstant("TakeOff");
 				PlayAnimationQueued("Cycle");
 			}
-			component.cullingMask |= 33554432;
+			lMainCamera.cullingMask |= 33554432;
 		}
 		else
 		{
-			component.cullingMask |= 1048576;
+			lMainCamera.cullingMask |= 1048576;
 			if (m_SkateboardState)
 			{
 				AnimationPrefix = eAnimationPrefix.Board;
@@ -3608,8 +3606,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return;
 		}
-		GameObject gameObject = lCollider.gameObject;
-		switch (gameObject.layer)
+		switch (lCollider.gameObject.layer)
 		{
 		case 16:
 			break;
@@ -3659,12 +3656,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				}
 				else
 				{
-					TriggeObstacle(lCollider);
+					TriggerObstacle(lCollider);
 				}
 			}
 			break;
 		case 14:
-			TriggeEffect(lCollider);
+			TriggerEffect(lCollider);
 			break;
 		case 17:
 			TriggerRespawn(lCollider);
@@ -3672,7 +3669,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 	}
 
-	private void TriggeObstacle(Collider lCollider)
+	private void TriggerObstacle(Collider lCollider)
 	{
 		// Hits are ignored during the recovery window.
 		if (m_State != eState.Damaged && !m_CoinJumpState && m_RecoveryTime <= 0.0001f)
@@ -3686,15 +3683,15 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		Time.timeScale = 1f;
 		// Clears lane items from the runner out to the distance covered at current speed during
 		// the recovery time.
-		float num = CurrentVelocity * m_SkateboardRecoveryTime;
-		SingletonMonoBehaviour<GameController>.Instance.endlessController.DestroyLaneItems(num, float.MaxValue, 0f, TrackNodeLayerMgr.DestroyType.SkateboardCollision, TrackLayer.RangeType.Partial);
+		float lClearDistance = CurrentVelocity * m_SkateboardRecoveryTime;
+		SingletonMonoBehaviour<GameController>.Instance.endlessController.DestroyLaneItems(lClearDistance, float.MaxValue, 0f, TrackNodeLayerMgr.DestroyType.SkateboardCollision, TrackLayer.RangeType.Partial);
 	}
 
-	public void ObstacleHit(string lTag, Collider lGo)
+	public void ObstacleHit(string lTag, Collider lCollider)
 	{
-		// flag: forward the trigger to the obstacle so it can react. flag2: show the crack panel.
-		bool flag = false;
-		bool flag2 = false;
+		// Whether the obstacle is sent the trigger so it can react, and whether the crack panel shows.
+		bool lNotifyObstacle = false;
+		bool lShowCrack = false;
 		m_DamageState = eDamageState.None;
 		if (m_BoostState != eBoostState.None)
 		{
@@ -3703,7 +3700,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// While boosting, only passable obstacles react, and nothing can cause damage.
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			}
 		}
@@ -3717,7 +3714,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleExplode":
 			case "ObstacleBearTrap":
 			case "ObstacleGrindRail":
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			default:
 				StartHugoRecovery();
@@ -3726,13 +3723,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		}
 		else if (m_SkateboardState)
 		{
-			flag2 = true;
+			lShowCrack = true;
 			switch (lTag)
 			{
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
-				flag = true;
-				flag2 = false;
+				lNotifyObstacle = true;
+				lShowCrack = false;
 				break;
 			case "Obstacle":
 			case "ObstacleGrind":
@@ -3740,7 +3737,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleBearTrap":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_softHitObstacle, 1);
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_tripOver, 1);
-				flag = true;
+				lNotifyObstacle = true;
 				SkateboardHit();
 				break;
 			case "ObstacleGrindRail":
@@ -3776,14 +3773,14 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			case "ObstacleNoKill":
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_findHiddenRoutes, 1);
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Juggernaut", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Hidden", 1));
-				flag = true;
+				lNotifyObstacle = true;
 				break;
 			case "ObstacleGrindRail":
 				break;
 			case "ObstacleGrind":
 				m_DamageState = eDamageState.Generic;
-				flag = true;
-				flag2 = true;
+				lNotifyObstacle = true;
+				lShowCrack = true;
 				break;
 			case "ObstacleCroco":
 				m_DamageState = eDamageState.Generic;
@@ -3793,8 +3790,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			default:
 				if (m_DebugInvincible)
 				{
-					flag = true;
-					flag2 = true;
+					lNotifyObstacle = true;
+					lShowCrack = true;
 					break;
 				}
 				if (m_BoostState == eBoostState.None)
@@ -3804,13 +3801,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				break;
 			}
 		}
-		if (flag2)
+		if (lShowCrack)
 		{
 			SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Crack", true);
 		}
-		if (flag && lGo != null)
+		if (lNotifyObstacle && lCollider != null)
 		{
-			lGo.BroadcastMessage("OnTriggerEnter", lGo, SendMessageOptions.DontRequireReceiver);
+			lCollider.BroadcastMessage("OnTriggerEnter", lCollider, SendMessageOptions.DontRequireReceiver);
 		}
 		if (m_DebugInvincible)
 		{
@@ -3819,33 +3816,33 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		// Any damage state ends the run, after logging where and how it happened.
 		if (m_DamageState != eDamageState.None)
 		{
-			m_DamageCollider = lGo;
-			TrackSystemHelper.TryGetCutsceneType(lGo, out m_DamageCollisionCutsceneType);
-			TrackObjectCollision componentInParent = lGo.GetComponentInParent<TrackObjectCollision>();
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			if (componentInParent != null)
+			m_DamageCollider = lCollider;
+			TrackSystemHelper.TryGetCutsceneType(lCollider, out m_DamageCollisionCutsceneType);
+			TrackObjectCollision lTrackObject = lCollider.GetComponentInParent<TrackObjectCollision>();
+			Dictionary<string, object> lParameters = new Dictionary<string, object>();
+			if (lTrackObject != null)
 			{
-				if (string.IsNullOrEmpty(componentInParent.metricDeathName))
+				if (string.IsNullOrEmpty(lTrackObject.metricDeathName))
 				{
-					Debug.LogError("Expected metricDeathName this to have been setup already for: " + componentInParent.name, componentInParent.gameObject);
+					Debug.LogError("Expected metricDeathName this to have been setup already for: " + lTrackObject.name, lTrackObject.gameObject);
 				}
-				dictionary.Add("CollisionObject", componentInParent.metricDeathName);
+				lParameters.Add("CollisionObject", lTrackObject.metricDeathName);
 			}
 			else
 			{
-				dictionary.Add("Collider", lTag);
+				lParameters.Add("Collider", lTag);
 			}
-			dictionary.Add("Distance", Distance.ToString("f0"));
-			dictionary.Add("DistanceUnscaled", DistanceUnscaled.ToString("f0"));
-			dictionary.Add("DrivingVelocity", DrivingVelocity.ToString("f1"));
-			BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", dictionary);
+			lParameters.Add("Distance", Distance.ToString("f0"));
+			lParameters.Add("DistanceUnscaled", DistanceUnscaled.ToString("f0"));
+			lParameters.Add("DrivingVelocity", DrivingVelocity.ToString("f1"));
+			BrivaRo.Metrics.MetricsManager.LogEvent("GamePlay", "Death", lParameters);
 			SetState(eState.Damaged);
 		}
 	}
 
 	private void SkateboardHit()
 	{
-		LooseSkateboard(false);
+		LoseSkateboard(false);
 		PlayAnimationInstant("Hit");
 		AnimationPrefix = eAnimationPrefix.OnFoot;
 		PlayAnimationQueued("Cycle");
@@ -3866,7 +3863,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		Invoke("EndHugoRecovery", 2f);
 	}
 
-	public void CancelHugoRecorvery()
+	public void CancelHugoRecovery()
 	{
 		CancelInvoke("EndHugoRecovery");
 		m_HideItemsTime = float.MaxValue;
@@ -3877,7 +3874,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		SingletonMonoBehaviour<UI>.Instance.DisplayPanel("Smokescreen", false);
 	}
 
-	private void TriggeEffect(Collider lCollider)
+	private void TriggerEffect(Collider lCollider)
 	{
 		switch (lCollider.tag)
 		{
@@ -3899,7 +3896,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			PipeLaneTrigger(lCollider.name);
 			break;
 		case "Trigger_DuckDetection":
-			if (GetDuckingState)
+			if (IsDucking)
 			{
 				// Touching a duck detector late in a duck adds 0.1 s, so the duck lasts through
 				// the obstacle.
@@ -3936,7 +3933,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			// Names are matched by prefix, because spawned copies get a "(Clone)" suffix.
 			if (lCollider.name.StartsWith("Tutorial_SkateboardEnd"))
 			{
-				LooseSkateboard(true);
+				LoseSkateboard(true);
 			}
 			else if (lCollider.name.StartsWith("Tutorial_End"))
 			{
@@ -4031,9 +4028,9 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		MoonBug.Log("ForceEarlyLaneSwitch " + direction);
 		if (m_CurrentLaneChangeDirection != direction)
 		{
-			Vector3 currentLanePosition = m_CurrentLanePosition;
+			Vector3 lPreviousLanePosition = m_CurrentLanePosition;
 			m_CurrentLanePosition = m_NextLanePosition;
-			m_NextLanePosition = currentLanePosition;
+			m_NextLanePosition = lPreviousLanePosition;
 			m_LaneSwitchingProgress = SwitchLaneSpeed - m_LaneSwitchingProgress;
 		}
 		else
@@ -4104,8 +4101,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		m_RespawnDistanceScaled = Distance;
 		if (lCollider != null)
 		{
-			RespawnTriggerTrackView component = lCollider.GetComponent<RespawnTriggerTrackView>();
-			m_RespawnPoint = component.GetRespawnPoint();
+			RespawnTriggerTrackView lRespawnTrigger = lCollider.GetComponent<RespawnTriggerTrackView>();
+			m_RespawnPoint = lRespawnTrigger.GetRespawnPoint();
 		}
 		else
 		{
@@ -4126,13 +4123,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return false;
 		}
-		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > 200f)
+		if (SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - m_RespawnDistanceUnscaled > kMaxRespawnDistanceUnscaled)
 		{
 			return false;
 		}
-		float num = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
+		float lTrackStartDistance = SingletonMonoBehaviour<HugoController>.Instance.DistanceUnscaled - SingletonMonoBehaviour<GameController>.Instance.endlessController.FindLengthFromHugoToStartOfActiveTracks();
 		// A point behind the start of the loaded track can no longer be reached.
-		if (m_RespawnDistanceUnscaled < num)
+		if (m_RespawnDistanceUnscaled < lTrackStartDistance)
 		{
 			return false;
 		}
@@ -4275,20 +4272,20 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 
 	private string AnimationName(string lName)
 	{
-		string text = string.Format("{0}_{1}", AnimationPrefix.ToString(), lName);
+		string lAnimationName = string.Format("{0}_{1}", AnimationPrefix.ToString(), lName);
 		switch (AnimationPrefix)
 		{
 		case eAnimationPrefix.RailOnFoot:
 		case eAnimationPrefix.SpringBoots:
 			// RailOnFoot and SpringBoots fall back to the OnFoot animation when they have no clip
 			// of their own.
-			if (!m_HugoAnimationManager.AnimationExists(text))
+			if (!m_HugoAnimationManager.AnimationExists(lAnimationName))
 			{
-				text = string.Format("{0}_{1}", eAnimationPrefix.OnFoot.ToString(), lName);
+				lAnimationName = string.Format("{0}_{1}", eAnimationPrefix.OnFoot.ToString(), lName);
 			}
 			break;
 		}
-		return text;
+		return lAnimationName;
 	}
 
 	private void PickupCallback_Skateboard(bool lState)
@@ -4386,7 +4383,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			SetBoostState(lState ? eBoostState.StartBoost : eBoostState.None);
 			m_StartBoost_TargetVelocity = m_BoostStartPeakVelocity;
 			m_StartBoost_CurrentAcceleration = m_BoostStartAcceleration;
-			m_StartBoost_CurrentDecceleration = m_BoostStartDeceleration;
+			m_StartBoost_CurrentDeceleration = m_BoostStartDeceleration;
 			this.InvokeFF("StartSkyCoinsParticles", 1f, new object[] { lState });
 			if (m_BoostState == eBoostState.None)
 			{
@@ -4418,12 +4415,12 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			m_BufferedDucking = false;
 			m_SlammingState = false;
 			m_CameraDrag = true;
-			PickupManager.PickupHandler activePickupHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
+			PickupManager.PickupHandler lCoinJumpHandler = SingletonMonoBehaviour<PickupManager>.Instance.GetActivePickupHandler(ePickups.CoinJump);
 			// A coin jump starts one unit below its pickup object. Without one it starts at the
 			// current height.
-			if (activePickupHandler.ParentObject != null)
+			if (lCoinJumpHandler.ParentObject != null)
 			{
-				m_CoinJumpStartY = activePickupHandler.ParentObject.m_Transform.position.y - 1f;
+				m_CoinJumpStartY = lCoinJumpHandler.ParentObject.m_Transform.position.y - 1f;
 			}
 			else
 			{
@@ -4502,7 +4499,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	{
 		m_CurrentAnimationCurve = lCurve;
 		m_CurrentAnimationTime = lTime;
-		m_CurrentAnimatinoCallback = lCallback;
+		m_CurrentAnimationCallback = lCallback;
 		SetState(eState.Animation);
 	}
 
@@ -4514,8 +4511,8 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		{
 			return;
 		}
-		Vector3 lVec = m_HugoPos;
-		lVec.x = m_InterpolatedLanePosition.x;
+		Vector3 lEmitterPosition = m_HugoPos;
+		lEmitterPosition.x = m_InterpolatedLanePosition.x;
 		if (lActive)
 		{
 			if (AnimationPrefix != eAnimationPrefix.Board && AnimationPrefix != eAnimationPrefix.Grind)
@@ -4523,14 +4520,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				return;
 			}
 			m_BobShadow.SetActive(false);
-			ParticleSystem[] teleportEmitterStart = m_TeleportEmitterStart;
-			foreach (ParticleSystem particleSystem in teleportEmitterStart)
+			foreach (ParticleSystem lEmitter in m_TeleportEmitterStart)
 			{
-				if (particleSystem != null && !particleSystem.isPlaying)
+				if (lEmitter != null && !lEmitter.isPlaying)
 				{
-					particleSystem.Stop();
-					particleSystem.transform.localPosition = lVec;
-					particleSystem.Play();
+					lEmitter.Stop();
+					lEmitter.transform.localPosition = lEmitterPosition;
+					lEmitter.Play();
 					if (m_AudioTeleport != null)
 					{
 						m_AudioTeleport.PlayClip();
@@ -4546,14 +4542,13 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 		CancelInvoke("TeleportStartInvoke");
 		if (!m_HugoTransform.gameObject.activeSelf)
 		{
-			ParticleSystem[] teleportEmitterEnd = m_TeleportEmitterEnd;
-			foreach (ParticleSystem particleSystem2 in teleportEmitterEnd)
+			foreach (ParticleSystem lEmitter in m_TeleportEmitterEnd)
 			{
-				if (particleSystem2 != null && !particleSystem2.isPlaying)
+				if (lEmitter != null && !lEmitter.isPlaying)
 				{
-					particleSystem2.Stop();
-					particleSystem2.transform.localPosition = lVec;
-					particleSystem2.Play();
+					lEmitter.Stop();
+					lEmitter.transform.localPosition = lEmitterPosition;
+					lEmitter.Play();
 					break;
 				}
 			}
@@ -4625,7 +4620,7 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 				else
 				{
 					StopScyllaChase();
-					LooseSkateboard(false);
+					LoseSkateboard(false);
 				}
 				SingletonMonoBehaviour<MissionManager>.Instance.IncrementMissionScore(Mission.EObjectiveType.k_softHitObstacle, 1);
 			}
@@ -4658,20 +4653,20 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 	public void DrawJumpCurveGizmo(float lForwardVelocity, JumpPathData.eJumpType lJumpType, float lTimeStep)
 	{
 		float lMaxY;
-		List<Vector3> list = CalculateApproxLocalJumpPositions(lTimeStep, lForwardVelocity, lJumpType, true, out lMaxY);
+		List<Vector3> lPositions = CalculateApproxLocalJumpPositions(lTimeStep, lForwardVelocity, lJumpType, true, out lMaxY);
 		Gizmos.matrix = base.transform.localToWorldMatrix;
-		for (int i = 1; i < list.Count; i++)
+		for (int i = 1; i < lPositions.Count; i++)
 		{
-			Gizmos.DrawLine(list[i - 1], list[i]);
+			Gizmos.DrawLine(lPositions[i - 1], lPositions[i]);
 		}
 	}
 
 	public void CreateDebugCubeAtDistance(float pDistance, bool pUnscaledDistances)
 	{
-		float z = m_HugoTransform.position.z + (pDistance - (float)((!pUnscaledDistances) ? Distance : DistanceUnscaled));
-		Transform transform = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
-		transform.position = new Vector3(0f, 0f, z);
-		transform.localScale = new Vector3(0.5f, 20f, 0.5f);
+		float lZ = m_HugoTransform.position.z + (pDistance - ((!pUnscaledDistances) ? Distance : DistanceUnscaled));
+		Transform lCube = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
+		lCube.position = new Vector3(0f, 0f, lZ);
+		lCube.localScale = new Vector3(0.5f, 20f, 0.5f);
 	}
 
 	public void AddTokens(int lCount, bool lCheckForUnlocks)
