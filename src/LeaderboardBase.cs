@@ -292,7 +292,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             LeaderboardEntry[] entries = data.Ranks[i].Entries;
             entries = DescendingBubbleSortByResultValue(entries);
 
-            GameObject headerTileObj =  (GameObject)Instantiate(m_TopRunHeaderTemplate);
+            GameObject headerTileObj = Instantiate(m_TopRunHeaderTemplate);
             headerTileObj.name = string.Format("LBHeader_{0}", i);
             // Tiers past the end of the colour array reuse its last entry. For example, with five
             // colours, tier index 6 uses colour 4.
@@ -314,7 +314,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
             for (int j = 0; j < entries.Length; j++)
             {
-                GameObject lbObj = (GameObject)Instantiate(m_TopRunRowTemplate);
+                GameObject lbObj = Instantiate(m_TopRunRowTemplate);
                 lbObj.name = string.Format("LBEntry_{0}", j);
                 
                 Generic.ObjectAttach(lbObj.transform, TopRunGrid.transform);
@@ -340,7 +340,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
             // A spacer closes each tier, so each tier adds one header, its rows and one spacer to
             // the table.
-            GameObject s = (GameObject)Instantiate(m_spacer);
+            GameObject s = Instantiate(m_spacer);
             s.name = string.Format("LBSpacer_{0}", i);
             Generic.ObjectAttach(s.transform, TopRunGrid.transform);
         }
@@ -358,7 +358,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
         for (int i = 0; i < entries.Length; i++)
         {
-            GameObject lbObj = (GameObject)Instantiate(m_FriendsRowTemplate);
+            GameObject lbObj = Instantiate(m_FriendsRowTemplate);
             lbObj.name = string.Format("LBEntry_{0}", i);
 
             Generic.ObjectAttach(lbObj.transform, FriendsGrid.transform);
@@ -485,7 +485,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             }
             
             //Dispaly medal!
-            _medalPrefab = (GameObject)GameObject.Instantiate(m_medals[medalIndx]);
+            _medalPrefab = GameObject.Instantiate(m_medals[medalIndx]);
             // The medal is attached under the cutscene sub-camera and moved to that layer so it
             // renders there. It is destroyed when the magazine closes.
             Generic.ObjectAttach(_medalPrefab.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
