@@ -489,7 +489,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             // The medal is attached under the cutscene sub-camera and moved to that layer so it
             // renders there. It is destroyed when the magazine closes.
             Generic.ObjectAttach(_medalPrefab.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
-            Generic.ForceLayer(_medalPrefab, 19);
+            Generic.ForceLayer(_medalPrefab, eGameLayer.Cutscenes);
         }
         };
         SingletonMonoBehaviour<GameController>.Instance.fuzzNetter.Send(getLastWeeksRank, new FuzzNetClient.BasicFuzzNetter.Options() { networkErrorAsFuzzNetError = true });
