@@ -471,21 +471,21 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
                 GetLabel("ManagedLabel TopRunMagPrize").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.TopRunMag_Loser.ToString());
             }
 
-            UIButton overlyCloseButton = GetButton("ManagedButton TopRunOverlayClose");
+            UIButton overlayCloseButton = GetButton("ManagedButton TopRunOverlayClose");
             // Handlers are cleared first so that repeated collects do not stack close callbacks.
-            overlyCloseButton.onClick.Clear();
-            overlyCloseButton.onClick.Add(new EventDelegate(this, "CloseMagazineCallback"));
+            overlayCloseButton.onClick.Clear();
+            overlayCloseButton.onClick.Add(new EventDelegate(this, "CloseMagazineCallback"));
             
             // Any rank outside the medal array, including a negative one, shows the last medal.
             // For example, with five medals a rank of 7 or -1 uses index 4.
-            int medalIndx = response.Rank;
+            int medalIndex = response.Rank;
             if(response.Rank<0 || response.Rank >= m_medals.Length)
             {
-                medalIndx = m_medals.Length-1;
+                medalIndex = m_medals.Length-1;
             }
             
-            //Dispaly medal!
-            _medalPrefab = GameObject.Instantiate(m_medals[medalIndx]);
+            //Display medal!
+            _medalPrefab = GameObject.Instantiate(m_medals[medalIndex]);
             // The medal is attached under the cutscene sub-camera and moved to that layer so it
             // renders there. It is destroyed when the magazine closes.
             Generic.ObjectAttach(_medalPrefab.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
