@@ -40,7 +40,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
     public GameObject[] m_medals = new GameObject[5];
     private int _thisWeek;
     private UIPanel _lastPanel;
-    private GameObject _medalPrefab;
+    private GameObject _shownMedal;
 
     #endregion
 
@@ -485,11 +485,11 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             }
             
             //Display medal!
-            _medalPrefab = GameObject.Instantiate(m_medals[medalIndex]);
+            _shownMedal = GameObject.Instantiate(m_medals[medalIndex]);
             // The medal is attached under the cutscene sub-camera and moved to that layer so it
             // renders there. It is destroyed when the magazine closes.
-            Generic.ObjectAttach(_medalPrefab.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
-            Generic.ForceLayer(_medalPrefab, eGameLayer.Cutscenes);
+            Generic.ObjectAttach(_shownMedal.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
+            Generic.ForceLayer(_shownMedal, eGameLayer.Cutscenes);
         }
         };
         SingletonMonoBehaviour<GameController>.Instance.fuzzNetter.Send(getLastWeeksRank, new FuzzNetClient.BasicFuzzNetter.Options() { networkErrorAsFuzzNetError = true });
@@ -504,9 +504,9 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
         // This depends on the success path of the results request having set the last panel.
         SingletonMonoBehaviour<UI>.Instance.DisplayPanel(_lastPanel.name,true);
 
-        if( _medalPrefab != null )
+        if( _shownMedal != null )
         {
-            Destroy(_medalPrefab);
+            Destroy(_shownMedal);
         }
     }
     #endregion
