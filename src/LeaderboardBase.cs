@@ -149,9 +149,9 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
     }
 
     /// <summary>
-    /// Despite the name, this sorts by ascending rank index, in place, and returns the same array.
+    /// This sorts by ascending rank index, in place, and returns the same array.
     /// </summary>
-    private LeaderboardRank[] DescendingBubbleSortByRankID(LeaderboardRank[] data)
+    private LeaderboardRank[] AscendingBubbleSortByRankIndex(LeaderboardRank[] data)
     {
         bool swapped = true;
         while (swapped)
@@ -284,7 +284,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
         // Tiers are sorted by ascending rank index, so the loop position matches the tier names
         // and colours. Index 0 is the top tier.
-        data.Ranks = DescendingBubbleSortByRankID(data.Ranks);
+        data.Ranks = AscendingBubbleSortByRankIndex(data.Ranks);
         TopRunItems.Clear();
 
         for (int i = 0; i < data.Ranks.Length; i++)
