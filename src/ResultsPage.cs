@@ -134,13 +134,13 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             // A submit request is queued for every stat, even when it is not a new local best. The
             // achievement only fires when CheckBests reports a new best, and only for character
             // index 0 or 1.
-            if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestScore, (int)UiInstance.m_Score, lLeaderboardRequests)) {
+            if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestScore, UiInstance.m_Score, lLeaderboardRequests)) {
                 switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex) {
                     case 0:
-                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("TravelledTroll", (int)UiInstance.m_Score);
+                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("TravelledTroll", UiInstance.m_Score);
                         break;
                     case 1:
-                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlyingFootballer", (int)UiInstance.m_Score);
+                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlyingFootballer", UiInstance.m_Score);
                         break;
                 }
             }
@@ -154,13 +154,13 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
                         break;
                 }
             }
-            if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestCoins, (int)UiInstance.m_Coins, lLeaderboardRequests)) {
+            if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestCoins, UiInstance.m_Coins, lLeaderboardRequests)) {
                 switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex) {
                     case 0:
-                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("HugosFortune", (int)UiInstance.m_Coins);
+                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("HugosFortune", UiInstance.m_Coins);
                         break;
                     case 1:
-                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("RonaldosFortune", (int)UiInstance.m_Coins);
+                        SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("RonaldosFortune", UiInstance.m_Coins);
                         break;
                 }
             }
@@ -173,32 +173,32 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             MetricsManager.LogEvent("Run_Complete_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName);
             // submit metrics events
             MetricsManager.LogGoogleEvent("Run_Distance", "Distance", UiInstance.m_Distance);
-            MetricsManager.LogGoogleEvent("Run_Coins", "Coins", (int)UiInstance.m_Coins);
-            MetricsManager.LogGoogleEvent("Run_Score", "Score", (int)UiInstance.m_Score);
+            MetricsManager.LogGoogleEvent("Run_Coins", "Coins", UiInstance.m_Coins);
+            MetricsManager.LogGoogleEvent("Run_Score", "Score", UiInstance.m_Score);
             MetricsManager.LogGoogleEvent("Run_SkateboardsUsed", "Skateboards", UiInstance.UsedSkateboards);
             MetricsManager.LogGoogleEvent("Run_MaxGrindCombo", "Combo", SingletonMonoBehaviour<HugoController>.Instance.GrindComboSessionMax);
 
             // Coins go into the spendable balance and, separately, into the lifetime Stat_Coins
             // total below.
-            SingletonMonoBehaviour<User>.Instance.IncrementSetting("Currency_Coins", (int)UiInstance.m_Coins);
+            SingletonMonoBehaviour<User>.Instance.IncrementSetting("Currency_Coins", UiInstance.m_Coins);
 
             // The value IncrementSetting returns is what each challenge receives here.
-            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Millionaire", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Coins", (int)UiInstance.m_Coins));
-            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Dynamo", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Score", (int)UiInstance.m_Score));
+            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Millionaire", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Coins", UiInstance.m_Coins));
+            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Dynamo", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Score", UiInstance.m_Score));
             SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FallingWithStyle", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_AirTime", SingletonMonoBehaviour<HugoController>.Instance.AirTime));
             SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("Boardslider", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_GrindTime", SingletonMonoBehaviour<HugoController>.Instance.GrindTime));
-            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FastMoney", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_BoostCoins", (int)UiInstance.BoostCoins));
-            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("MagneticPersonality", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_MagneticCoins", (int)UiInstance.MagnetCoins));
-            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("GreatResponsibility", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Pickups", (int)UiInstance.PickupCounter));
+            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FastMoney", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_BoostCoins", UiInstance.BoostCoins));
+            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("MagneticPersonality", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_MagneticCoins", UiInstance.MagnetCoins));
+            SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("GreatResponsibility", SingletonMonoBehaviour<User>.Instance.IncrementSetting("Stat_Pickups", UiInstance.PickupCounter));
             // facebook analytics
             Dictionary<string, string> lFacebookParams = new Dictionary<string, string>();
             lFacebookParams.Add("Game", "1");
             // Integer division buckets the value and then rounds it up to the next hundred. For
             // example, 1234 becomes 1200 + 100 = 1300, an exact 1200 also becomes 1300, and 0
             // becomes 100.
-            lFacebookParams.Add("Score", (((int)UiInstance.m_Score / 100 * 100) + 100).ToString());
+            lFacebookParams.Add("Score", ((UiInstance.m_Score / 100 * 100) + 100).ToString());
             lFacebookParams.Add("Distance", (((UiInstance.m_Distance / 100 * 100) + 100)).ToString());
-            lFacebookParams.Add("Coins", ((((int)UiInstance.m_Coins / 100 * 100) + 100)).ToString());
+            lFacebookParams.Add("Coins", (((UiInstance.m_Coins / 100 * 100) + 100)).ToString());
             lFacebookParams.Add("Skateboards", UiInstance.UsedSkateboards.ToString());
             MetricsManager.LogEventWithParameters("Results", lFacebookParams, false);
             // Challenge stats are keyed by goal type plus the "_" + character suffix, so each
@@ -206,10 +206,10 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             if ((SingletonMonoBehaviour<ChallengeManager>.Instance.m_CanShowRewards) && (SingletonMonoBehaviour<ChallengeManager>.Instance.Stats != null)) {
                 Debug.Log("Adding challenge stats for character: " + SingletonMonoBehaviour<GameController>.Instance.CurrentCharacter);
                 var lCharacterSufix = "_" + SingletonMonoBehaviour<GameController>.Instance.CurrentCharacter;
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Coins + lCharacterSufix, (int)UiInstance.m_Coins);
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Coins + lCharacterSufix, UiInstance.m_Coins);
                 SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Distance + lCharacterSufix, UiInstance.m_Distance);
                 SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Grind + lCharacterSufix, UiInstance.m_GrindDistance);
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Score + lCharacterSufix, (int)UiInstance.m_Score);
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Score + lCharacterSufix, UiInstance.m_Score);
             }
             SingletonMonoBehaviour<ChallengeManager>.Instance.CheckStatsForRewards();
         }
@@ -327,7 +327,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         lLeaderboardRequests.Add(
             new HugoTrollRace2.LeaderboardOverride.SubmitScore() {
                 LeaderboardKey = HugoTrollRace2.Leaderboard.LeaderboardType.BestScore.ToString(),
-                Score = (int)UiInstance.m_Score
+                Score = UiInstance.m_Score
             }
         );
         lLeaderboardRequests.Add(
@@ -339,7 +339,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         lLeaderboardRequests.Add(
             new HugoTrollRace2.LeaderboardOverride.SubmitScore() {
                 LeaderboardKey = HugoTrollRace2.Leaderboard.LeaderboardType.BestCoins.ToString(),
-                Score = (int)UiInstance.m_Coins
+                Score = UiInstance.m_Coins
             }
         );
 
@@ -392,7 +392,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
                         lLeaderboardRequests.Add(
                             new HugoTrollRace2.LeaderboardOverride.SubmitScore() {
                                 LeaderboardKey = HugoTrollRace2.Leaderboard.LeaderboardType.BestScore.ToString(),
-                                Score = (int)UiInstance.m_Score
+                                Score = UiInstance.m_Score
                             }
                         );
                         lLeaderboardRequests.Add(
@@ -404,7 +404,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
                         lLeaderboardRequests.Add(
                             new HugoTrollRace2.LeaderboardOverride.SubmitScore() {
                                 LeaderboardKey = HugoTrollRace2.Leaderboard.LeaderboardType.BestCoins.ToString(),
-                                Score = (int)UiInstance.m_Coins
+                                Score = UiInstance.m_Coins
                             }
                         );
 
@@ -450,7 +450,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
 
 		// A tie is not a new best. The saved value is only overwritten by a strictly higher score,
 		// and a missing setting stays 0.
-		if (lNewSocre <= (int)lOldScore) {
+		if (lNewSocre <= lOldScore) {
 			// no newer and better score
 			return false;
 		}
@@ -511,12 +511,12 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         if (!m_awarded) {
             // per character stats
             SingletonMonoBehaviour<User>.Instance.IncrementSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TotalDistance", UiInstance.m_Distance);
-            SingletonMonoBehaviour<User>.Instance.IncrementSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TotalCoins", (int)UiInstance.m_Coins);
+            SingletonMonoBehaviour<User>.Instance.IncrementSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TotalCoins", UiInstance.m_Coins);
             int lBestScore = 0;
             SingletonMonoBehaviour<User>.Instance.GetSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TopRun", out lBestScore);
             // Only a strictly higher score replaces the character's stored top run.
-            if ((int)UiInstance.m_Score > lBestScore) {
-                SingletonMonoBehaviour<User>.Instance.SetSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TopRun", (int)UiInstance.m_Score);
+            if (UiInstance.m_Score > lBestScore) {
+                SingletonMonoBehaviour<User>.Instance.SetSetting("GameStat_" + SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName + "_TopRun", UiInstance.m_Score);
             }
         }
     }
