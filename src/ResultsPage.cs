@@ -53,9 +53,9 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             // stored incremented.
             if (lSessions + 1 >= 4) {
                 SingletonMonoBehaviour<User>.Instance.SetSetting("ResultsPageCounter", 0);
-                bool lLongedIn = false;
-                SingletonMonoBehaviour<User>.Instance.GetSetting("FacebookLoggedIn", out lLongedIn);
-                if (!lLongedIn)
+                bool lLoggedIn = false;
+                SingletonMonoBehaviour<User>.Instance.GetSetting("FacebookLoggedIn", out lLoggedIn);
+                if (!lLoggedIn)
                 {
                     SingletonMonoBehaviour<MessageManager>.Instance.CreateMessage("FacebookUpsell");
                 }
@@ -205,11 +205,11 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             // character builds up its own progress.
             if ((SingletonMonoBehaviour<ChallengeManager>.Instance.m_CanShowRewards) && (SingletonMonoBehaviour<ChallengeManager>.Instance.Stats != null)) {
                 Debug.Log("Adding challenge stats for character: " + SingletonMonoBehaviour<GameController>.Instance.CurrentCharacter);
-                var lCharacterSufix = "_" + SingletonMonoBehaviour<GameController>.Instance.CurrentCharacter;
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Coins + lCharacterSufix, UiInstance.m_Coins);
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Distance + lCharacterSufix, UiInstance.m_Distance);
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Grind + lCharacterSufix, UiInstance.m_GrindDistance);
-                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Score + lCharacterSufix, UiInstance.m_Score);
+                var lCharacterSuffix = "_" + SingletonMonoBehaviour<GameController>.Instance.CurrentCharacter;
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Coins + lCharacterSuffix, UiInstance.m_Coins);
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Distance + lCharacterSuffix, UiInstance.m_Distance);
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Grind + lCharacterSuffix, UiInstance.m_GrindDistance);
+                SingletonMonoBehaviour<ChallengeManager>.Instance.Stats.AddToStats(ChallengeManager.ChallengeGoalType.Score + lCharacterSuffix, UiInstance.m_Score);
             }
             SingletonMonoBehaviour<ChallengeManager>.Instance.CheckStatsForRewards();
         }
@@ -256,7 +256,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
     }
     void InvokeActionShot() {
     }
-    private void ActionShotCalback(Texture2D lImage) {
+    private void ActionShotCallback(Texture2D lImage) {
         m_HugoPhoto = lImage;
         GetTexture("ManagedTexture ActionShot").mainTexture = m_HugoPhoto;
         GetTexture("ManagedTexture ActionShot").gameObject.SetActive(true);
@@ -444,18 +444,18 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         }
     }
 }
-    private bool CheckBests(string lName, int lNewSocre) {
+    private bool CheckBests(string lName, int lNewScore) {
 		int lOldScore = 0;
         SingletonMonoBehaviour<User>.Instance.GetSetting(lName, out lOldScore);
 
 		// A tie is not a new best. The saved value is only overwritten by a strictly higher score,
 		// and a missing setting stays 0.
-		if (lNewSocre <= lOldScore) {
+		if (lNewScore <= lOldScore) {
 			// no newer and better score
 			return false;
 		}
 		// save the new best score and return yes
-		SingletonMonoBehaviour<User>.Instance.SetSetting(lName, lNewSocre);
+		SingletonMonoBehaviour<User>.Instance.SetSetting(lName, lNewScore);
 		return true;
 	}
     public void WatchReplayResults() {
