@@ -466,10 +466,10 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
     }
 	
 	public void OpenDoubleCoinsPopup(){
-		var _ = DisplayPanel("DoubleCoinsPopup");
+		var lPopup = DisplayPanel("DoubleCoinsPopup");
 		// Each close handler unsubscribes itself, so reopening the popup does not stack handlers.
 		// The cutscene object stays inactive while the popup is open.
-		_.gameObject.GetComponent<DoubleCoinPopup>().OnHidden += OnDoubleCoinsPopupClosed;
+		lPopup.gameObject.GetComponent<DoubleCoinPopup>().OnHidden += OnDoubleCoinsPopupClosed;
 		SingletonMonoBehaviour<CutsceneManager>.Instance.gameObject.SetActive(false);
 	}
 
@@ -480,9 +480,9 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
 
 	public void OpenBoostsPopup(){
 
-		var _ = DisplayPanel("MiniBoosts");
+		var lPopup = DisplayPanel("MiniBoosts");
 		// The MiniBoosts panel must carry a ShopBase component, or GetComponent returns null here.
-		_.GetComponent<ShopBase>().OnHidden += OnBoostsPopupClosed;
+		lPopup.GetComponent<ShopBase>().OnHidden += OnBoostsPopupClosed;
 		SingletonMonoBehaviour<CutsceneManager>.Instance.gameObject.SetActive(false);
 	}
 	
@@ -492,8 +492,8 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
 	}
 
 	public void OpenShopPopup(){
-		var _ = DisplayPanel("MiniShop");
-		_.GetComponent<ShopBase>().OnHidden += OnShopPopupClosed;
+		var lPopup = DisplayPanel("MiniShop");
+		lPopup.GetComponent<ShopBase>().OnHidden += OnShopPopupClosed;
 		SingletonMonoBehaviour<CutsceneManager>.Instance.gameObject.SetActive(false);
 	}
 
