@@ -384,8 +384,8 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             MoonBug.Log("[Facebook]Error response: " + lPostPhotoToFacebook.text);
             DisplayPanel("Wait", false);
             // Post failed, let's relogin so the next time we can post photo
-            UiInstance.MainMenuFacebookCallback((ConnectFacebookRequest) => {
-                if (ConnectFacebookRequest.fuzznetError == null) {
+            UiInstance.MainMenuFacebookCallback((lConnectFacebookRequest) => {
+                if (lConnectFacebookRequest.fuzznetError == null) {
                         // Resubmit all 3 attempts to leaderboard
                         SingletonMonoBehaviour<ChallengeManager>.Instance.ResubmitLeaderboardEntries();
                         var lLeaderboardRequests = new List<FuzzNetRequest>();
@@ -426,8 +426,8 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
             if ((lResponse == null) || (lResponse.ContainsKey("error"))) {
                 MoonBug.Log("[Facebook]Error uploading to Facebook. Attempting login now. Response:" + lPostPhotoToFacebook.text);
                 FacebookLoginManager.Singleton.Login(SingletonMonoBehaviour<GameController>.Instance.fuzzNetter);
-                UiInstance.MainMenuFacebookCallback((ConnectFacebookRequest) => {
-                    if (ConnectFacebookRequest.fuzznetError == null) {
+                UiInstance.MainMenuFacebookCallback((lConnectFacebookRequest) => {
+                    if (lConnectFacebookRequest.fuzznetError == null) {
                         // The retry only starts once the connect callback reports no error.
                         StartCoroutine(UploadFacebookPhotoAsync());
                     }
