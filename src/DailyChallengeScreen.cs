@@ -76,14 +76,14 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		{
 			if (lChallenges[i] != null)
 			{
-				gameObject = (GameObject)UnityEngine.Object.Instantiate(this.m_GoalTileTemplate);
+				gameObject = UnityEngine.Object.Instantiate(this.m_GoalTileTemplate);
 				gameObject.name = string.Format("DailyGoal_{0}", i);
 				Generic.ObjectAttach(gameObject.transform, this.m_GoalGrid.transform);
 				dailyChallengeTile = gameObject.GetComponent<DailyChallengeTile>();
 				dailyChallengeTile.Init(lChallenges[i], i);
 				// The index is compared with the list position, counting skipped null entries, so
 				// tile names and today's index stay aligned with the list.
-				if (i == (int)SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex)
+				if (i == SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex)
 				{
 					this.m_TodaysChallenge = (lChallenges[i] as SelnorelChallengeDaily);
 					this.m_TodayTile = dailyChallengeTile;
@@ -102,7 +102,7 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		// This is the offset of the row's centre, shifted by today's index. With 5 cells of 200:
 		// (1000 - 200) / 2 = 400, and index 2 gives 400 - 400 = 0.
 		float num = (this.m_GoalGrid.cellWidth * this.m_GoalGrid.GetChildList().Count - this.m_GoalGrid.cellWidth) * 0.5f;
-		num -= (int)SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex * this.m_GoalGrid.cellWidth;
+		num -= SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex * this.m_GoalGrid.cellWidth;
 		// A spring of strength 10 animates the scroll view to that offset instead of jumping.
 		SpringPanel.Begin(this.m_ScrollView.gameObject, new Vector3(num, 0f, 0f), 10f);
 		this._SetTodayPanelClaim();
