@@ -75,7 +75,7 @@ public class FriendChallengeScreen : MonoBehaviour
 				// have gaps.
 				if (lChallenges[i].State.Equals(ChallengeState.Waiting.ToString()))
 				{
-					gameObject = (GameObject)UnityEngine.Object.Instantiate(this.m_TileTemplate);
+					gameObject = UnityEngine.Object.Instantiate(this.m_TileTemplate);
 					gameObject.name = string.Format("EventTile_{0}", i);
 					Generic.ObjectAttach(gameObject.transform, this.m_ChallengeGrid.transform);
 					friendChallengeTile = gameObject.GetComponent<FriendChallengeTile>();
