@@ -248,13 +248,13 @@ public class ChallengeManager : SingletonMonoBehaviour<ChallengeManager>
 		switch ((ChallengeGoalType)Enum.Parse(typeof(ChallengeGoalType), pGoalType))
 		{
 		case ChallengeGoalType.Coins:
-			return (int)lUI.m_Coins;
+			return lUI.m_Coins;
 		case ChallengeGoalType.Distance:
 			return lUI.m_Distance;
 		case ChallengeGoalType.Grind:
 			return lUI.m_GrindDistance;
 		default:
-			return (int)lUI.m_Score;
+			return lUI.m_Score;
 		}
 	}
 
