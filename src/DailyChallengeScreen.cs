@@ -70,16 +70,16 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		this.m_ScrollViewPanel = this.m_ScrollView.GetComponent<UIPanel>();
 		this.m_ClaimButton = SingletonMonoBehaviour<UI>.Instance.GetButton("ManagedButton Claim Daily");
 		Generic.DestroyChildren(this.m_GoalGrid.gameObject);
-		GameObject gameObject = null;
+		GameObject tileObject = null;
 		DailyChallengeTile dailyChallengeTile = null;
 		for (int i = 0; i < lChallenges.Count; i++)
 		{
 			if (lChallenges[i] != null)
 			{
-				gameObject = UnityEngine.Object.Instantiate(this.m_GoalTileTemplate);
-				gameObject.name = string.Format("DailyGoal_{0}", i);
-				Generic.ObjectAttach(gameObject.transform, this.m_GoalGrid.transform);
-				dailyChallengeTile = gameObject.GetComponent<DailyChallengeTile>();
+				tileObject = UnityEngine.Object.Instantiate(this.m_GoalTileTemplate);
+				tileObject.name = string.Format("DailyGoal_{0}", i);
+				Generic.ObjectAttach(tileObject.transform, this.m_GoalGrid.transform);
+				dailyChallengeTile = tileObject.GetComponent<DailyChallengeTile>();
 				dailyChallengeTile.Init(lChallenges[i], i);
 				// The index is compared with the list position, counting skipped null entries, so
 				// tile names and today's index stay aligned with the list.
@@ -101,10 +101,10 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		this.m_ScrollView.m_BoundsOverAllowance = (this.m_ScrollViewPanel.finalClipRegion.z - this.m_GoalGrid.cellWidth) * 0.5f;
 		// This is the offset of the row's centre, shifted by today's index. With 5 cells of 200:
 		// (1000 - 200) / 2 = 400, and index 2 gives 400 - 400 = 0.
-		float num = (this.m_GoalGrid.cellWidth * this.m_GoalGrid.GetChildList().Count - this.m_GoalGrid.cellWidth) * 0.5f;
-		num -= SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex * this.m_GoalGrid.cellWidth;
+		float centreOffset = (this.m_GoalGrid.cellWidth * this.m_GoalGrid.GetChildList().Count - this.m_GoalGrid.cellWidth) * 0.5f;
+		centreOffset -= SingletonMonoBehaviour<ChallengeManager>.Instance.DailyChallengeIndex * this.m_GoalGrid.cellWidth;
 		// A spring of strength 10 animates the scroll view to that offset instead of jumping.
-		SpringPanel.Begin(this.m_ScrollView.gameObject, new Vector3(num, 0f, 0f), 10f);
+		SpringPanel.Begin(this.m_ScrollView.gameObject, new Vector3(centreOffset, 0f, 0f), 10f);
 		this._SetTodayPanelClaim();
 		this._SetTodayPanelNormal();
 		if (this.m_TodaysChallenge.m_IsComplete && !this.m_TodaysChallenge.m_Reward.m_IsCollected)
@@ -121,42 +121,42 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 
 	private void _SetTodayPanelClaim()
 	{
-		UILabel label = SingletonMonoBehaviour<UI>.Instance.GetLabel("ManagedLabel DailyChallengeClaim");
-		UISprite sprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Coin");
-		UISprite sprite2 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Gem");
-		UISprite sprite3 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Skateboard");
-		UISprite sprite4 = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Boost");
+		UILabel claimLabel = SingletonMonoBehaviour<UI>.Instance.GetLabel("ManagedLabel DailyChallengeClaim");
+		UISprite coinSprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Coin");
+		UISprite gemSprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Gem");
+		UISprite skateboardSprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Skateboard");
+		UISprite boostSprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite ClaimDaily Boost");
 		// Enum.Parse throws if the stored reward type names no enum value. A type missing from the
 		// switch leaves all four sprites as they were.
 		ChallengeManager.ChallengeRewardType challengeRewardType = (ChallengeManager.ChallengeRewardType)Enum.Parse(typeof(ChallengeManager.ChallengeRewardType), this.m_TodaysChallenge.m_Reward.m_RewardType);
 		switch (challengeRewardType)
 		{
 		case ChallengeManager.ChallengeRewardType.Coins:
-			sprite.gameObject.SetActive(true);
-			sprite2.gameObject.SetActive(false);
-			sprite3.gameObject.SetActive(false);
-			sprite4.gameObject.SetActive(false);
+			coinSprite.gameObject.SetActive(true);
+			gemSprite.gameObject.SetActive(false);
+			skateboardSprite.gameObject.SetActive(false);
+			boostSprite.gameObject.SetActive(false);
 			break;
 		case ChallengeManager.ChallengeRewardType.Skateboards:
-			sprite.gameObject.SetActive(false);
-			sprite2.gameObject.SetActive(false);
-			sprite3.gameObject.SetActive(true);
-			sprite4.gameObject.SetActive(false);
+			coinSprite.gameObject.SetActive(false);
+			gemSprite.gameObject.SetActive(false);
+			skateboardSprite.gameObject.SetActive(true);
+			boostSprite.gameObject.SetActive(false);
 			break;
 		case ChallengeManager.ChallengeRewardType.Gems:
-			sprite.gameObject.SetActive(false);
-			sprite2.gameObject.SetActive(true);
-			sprite3.gameObject.SetActive(false);
-			sprite4.gameObject.SetActive(false);
+			coinSprite.gameObject.SetActive(false);
+			gemSprite.gameObject.SetActive(true);
+			skateboardSprite.gameObject.SetActive(false);
+			boostSprite.gameObject.SetActive(false);
 			break;
 		case ChallengeManager.ChallengeRewardType.Boosts:
-			sprite.gameObject.SetActive(false);
-			sprite2.gameObject.SetActive(false);
-			sprite3.gameObject.SetActive(false);
-			sprite4.gameObject.SetActive(true);
+			coinSprite.gameObject.SetActive(false);
+			gemSprite.gameObject.SetActive(false);
+			skateboardSprite.gameObject.SetActive(false);
+			boostSprite.gameObject.SetActive(true);
 			break;
 		}
-		string text = string.Concat(new object[]
+		string claimText = string.Concat(new object[]
 		{
 			"Claim ",
 			this.m_TodaysChallenge.m_Reward.m_RewardValue,
@@ -165,11 +165,11 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		});
 		// This makes the reward singular, so "Claim 1 Coins" becomes "Claim 1 Coin". Only one
 		// trailing "s" is removed.
-		if (this.m_TodaysChallenge.m_Reward.m_RewardValue == 1 && text.EndsWith("s"))
+		if (this.m_TodaysChallenge.m_Reward.m_RewardValue == 1 && claimText.EndsWith("s"))
 		{
-			text = text.Substring(0, text.Length - 1);
+			claimText = claimText.Substring(0, claimText.Length - 1);
 		}
-		label.text = text;
+		claimLabel.text = claimText;
 		// The handler list is replaced rather than added to, so repeated setup never stacks claim
 		// handlers.
 		this.m_ClaimButton.onClick = new List<EventDelegate>
@@ -209,27 +209,27 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 			}
 			// Each '#' in the summary becomes the target value.
 			this.m_GoalLabel.text = SingletonMonoBehaviour<ChallengeManager>.Instance.GetSummary(this.m_TodaysChallenge).Replace("#", this.m_TodaysChallenge.m_TargetValue.ToString());
-			string text = string.Empty;
+			string conditionText = string.Empty;
 			GameController.Character challengeCharacter = SingletonMonoBehaviour<ChallengeManager>.Instance.GetChallengeCharacter(this.m_TodaysChallenge);
 			// The condition text joins the character and single-run parts with ", ". When both are
 			// absent it falls back to the "in any way" text.
 			if (challengeCharacter != GameController.Character.Any)
 			{
-				text += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_Character.ToString()).Replace("#", challengeCharacter.ToString());
+				conditionText += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_Character.ToString()).Replace("#", challengeCharacter.ToString());
 			}
 			if (this.m_TodaysChallenge.m_InSingleRun)
 			{
-				if (text.Length > 0)
+				if (conditionText.Length > 0)
 				{
-					text += ", ";
+					conditionText += ", ";
 				}
-				text += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_SingleRun.ToString());
+				conditionText += SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_SingleRun.ToString());
 			}
-			if (text.Length == 0)
+			if (conditionText.Length == 0)
 			{
-				text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_InAnyWay.ToString());
+				conditionText = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.Condition_InAnyWay.ToString());
 			}
-			this.m_ConditionLabel.text = text;
+			this.m_ConditionLabel.text = conditionText;
 		}
 	}
 
