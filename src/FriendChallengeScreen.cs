@@ -63,7 +63,7 @@ public class FriendChallengeScreen : MonoBehaviour
 	{
 		this._HideIndicators();
 		Generic.DestroyChildren(this.m_ChallengeGrid.gameObject);
-		GameObject gameObject = null;
+		GameObject tileObject = null;
 		FriendChallengeTile friendChallengeTile = null;
 		// The no-challenges indicator shows only for an empty list. A list with no Waiting entries
 		// leaves the grid empty with no indicator shown.
@@ -75,10 +75,10 @@ public class FriendChallengeScreen : MonoBehaviour
 				// have gaps.
 				if (lChallenges[i].State.Equals(ChallengeState.Waiting.ToString()))
 				{
-					gameObject = UnityEngine.Object.Instantiate(this.m_TileTemplate);
-					gameObject.name = string.Format("EventTile_{0}", i);
-					Generic.ObjectAttach(gameObject.transform, this.m_ChallengeGrid.transform);
-					friendChallengeTile = gameObject.GetComponent<FriendChallengeTile>();
+					tileObject = UnityEngine.Object.Instantiate(this.m_TileTemplate);
+					tileObject.name = string.Format("EventTile_{0}", i);
+					Generic.ObjectAttach(tileObject.transform, this.m_ChallengeGrid.transform);
+					friendChallengeTile = tileObject.GetComponent<FriendChallengeTile>();
 					friendChallengeTile.Init(lChallenges[i]);
 				}
 			}
