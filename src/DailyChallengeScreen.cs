@@ -57,7 +57,7 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 
 	public void Init()
 	{
-		SingletonMonoBehaviour<ChallengeManager>.Instance.RequestDailyChallenges(new Action<List<SelnorelChallengeBasic>>(this._ChallengeCallback));
+		SingletonMonoBehaviour<ChallengeManager>.Instance.RequestDailyChallenges(this._ChallengeCallback);
 	}
 
 	/// <summary>
@@ -174,7 +174,7 @@ public class DailyChallengeScreen : SingletonMonoBehaviour<DailyChallengeScreen>
 		// handlers.
 		this.m_ClaimButton.onClick = new List<EventDelegate>
 		{
-			new EventDelegate(new EventDelegate.Callback(this._ClaimButtonPressed))
+			new EventDelegate(this._ClaimButtonPressed)
 		};
 	}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using SelnoRelClient.HugoTrollRace2.FriendChallenge;
 using UnityEngine;
@@ -36,7 +35,7 @@ public class FriendChallengeScreen : MonoBehaviour
 		if (ConnectivityMonitor.Primary.CurrentlyOnline && FB.IsLoggedIn)
 		{
 			this.m_LoadingIndicator.SetActive(true);
-			SingletonMonoBehaviour<ChallengeManager>.Instance.RequestFriendChallenges(new Action<List<FriendChallenge>>(this._DisplayChallenges));
+			SingletonMonoBehaviour<ChallengeManager>.Instance.RequestFriendChallenges(this._DisplayChallenges);
 		}
 		else
 		{
