@@ -254,19 +254,19 @@ public class LeaderboardsScreen : LeaderboardBase<LeaderboardsScreen>
     {
         for (int i = 0; i < _tabs.Length; i++)
         {
-            Transform tab = transform.FindChild(string.Format("MainPanel/Inner/{0}/SignedOut", _tabs[i]));
+            Transform tabSignedOut = transform.FindChild(string.Format("MainPanel/Inner/{0}/SignedOut", _tabs[i]));
             Transform tabSignedIn = transform.FindChild(string.Format("MainPanel/Inner/{0}/SignedIn", _tabs[i]));
 
             // The signed-out view shows when logged out or offline, but data is still requested
             // below whenever logged in, even offline.
             if (!FacebookLoginManager.Singleton.IsLoggedIn() || !ConnectivityMonitor.Primary.CurrentlyOnline)
             {
-                tab.gameObject.SetActive(true);
+                tabSignedOut.gameObject.SetActive(true);
                 tabSignedIn.gameObject.SetActive(false);
             }
             else
             {
-                tab.gameObject.SetActive(false);
+                tabSignedOut.gameObject.SetActive(false);
                 tabSignedIn.gameObject.SetActive(true);
             }
         }
