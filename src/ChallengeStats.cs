@@ -123,7 +123,7 @@ public class ChallengeStats
 			m_StatsData.Add(lChallengeID, lChallengeData);
 		}
 
-		// does it alraedy exist?
+		// does it already exist?
 		if (lChallengeData.ContainsKey(lStatsKey))
 		{
 			// Values accumulate. A negative value lowers the count. Every call saves the whole
@@ -244,7 +244,7 @@ public class ChallengeStats
 	/// </summary>
 	public void ResetDailyStats()
 	{
-		// just remove it from the dicitonary
+		// just remove it from the dictionary
 		RemoveChallenge(DAILY_CHALLENGE_ID);
 	}
 
