@@ -309,7 +309,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             headerBest.color = rcd.Header.FgColor;
             // Only the first four tiers have names. Later tiers show a numbered rank instead, so
             // index 4 is shown as rank 5.
-            headerTitle.text = i < _rankNames.Length ? _rankNames[i] : string.Format(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("Rank_x"), i + 1); ;
+            headerTitle.text = i < _rankNames.Length ? _rankNames[i] : string.Format(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("Rank_x"), i + 1);
             headerTitle.color = rcd.Header.FgColor;
 
             for (int j = 0; j < entries.Length; j++)
