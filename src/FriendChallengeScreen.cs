@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using SelnoRelClient.HugoTrollRace2.FriendChallenge;
 using UnityEngine;
@@ -36,7 +35,7 @@ public class FriendChallengeScreen : MonoBehaviour
 		if (ConnectivityMonitor.Primary.CurrentlyOnline && FB.IsLoggedIn)
 		{
 			this.m_LoadingIndicator.SetActive(true);
-			SingletonMonoBehaviour<ChallengeManager>.Instance.RequestFriendChallenges(new Action<List<FriendChallenge>>(this._DisplayChallenges));
+			SingletonMonoBehaviour<ChallengeManager>.Instance.RequestFriendChallenges(this._DisplayChallenges);
 		}
 		else
 		{
@@ -63,7 +62,7 @@ public class FriendChallengeScreen : MonoBehaviour
 	{
 		this._HideIndicators();
 		Generic.DestroyChildren(this.m_ChallengeGrid.gameObject);
-		GameObject gameObject = null;
+		GameObject tileObject = null;
 		FriendChallengeTile friendChallengeTile = null;
 		// The no-challenges indicator shows only for an empty list. A list with no Waiting entries
 		// leaves the grid empty with no indicator shown.
@@ -75,10 +74,10 @@ public class FriendChallengeScreen : MonoBehaviour
 				// have gaps.
 				if (lChallenges[i].State.Equals(ChallengeState.Waiting.ToString()))
 				{
-					gameObject = (GameObject)UnityEngine.Object.Instantiate(this.m_TileTemplate);
-					gameObject.name = string.Format("EventTile_{0}", i);
-					Generic.ObjectAttach(gameObject.transform, this.m_ChallengeGrid.transform);
-					friendChallengeTile = gameObject.GetComponent<FriendChallengeTile>();
+					tileObject = UnityEngine.Object.Instantiate(this.m_TileTemplate);
+					tileObject.name = string.Format("EventTile_{0}", i);
+					Generic.ObjectAttach(tileObject.transform, this.m_ChallengeGrid.transform);
+					friendChallengeTile = tileObject.GetComponent<FriendChallengeTile>();
 					friendChallengeTile.Init(lChallenges[i]);
 				}
 			}

@@ -40,7 +40,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
     public GameObject[] m_medals = new GameObject[5];
     private int _thisWeek;
     private UIPanel _lastPanel;
-    private GameObject _medalPrefab;
+    private GameObject _shownMedal;
 
     #endregion
 
@@ -149,9 +149,9 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
     }
 
     /// <summary>
-    /// Despite the name, this sorts by ascending rank index, in place, and returns the same array.
+    /// This sorts by ascending rank index, in place, and returns the same array.
     /// </summary>
-    private LeaderboardRank[] DescendingBubbleSortByRankID(LeaderboardRank[] data)
+    private LeaderboardRank[] AscendingBubbleSortByRankIndex(LeaderboardRank[] data)
     {
         bool swapped = true;
         while (swapped)
@@ -284,7 +284,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
         // Tiers are sorted by ascending rank index, so the loop position matches the tier names
         // and colours. Index 0 is the top tier.
-        data.Ranks = DescendingBubbleSortByRankID(data.Ranks);
+        data.Ranks = AscendingBubbleSortByRankIndex(data.Ranks);
         TopRunItems.Clear();
 
         for (int i = 0; i < data.Ranks.Length; i++)
@@ -292,7 +292,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             LeaderboardEntry[] entries = data.Ranks[i].Entries;
             entries = DescendingBubbleSortByResultValue(entries);
 
-            GameObject headerTileObj =  (GameObject)Instantiate(m_TopRunHeaderTemplate);
+            GameObject headerTileObj = Instantiate(m_TopRunHeaderTemplate);
             headerTileObj.name = string.Format("LBHeader_{0}", i);
             // Tiers past the end of the colour array reuse its last entry. For example, with five
             // colours, tier index 6 uses colour 4.
@@ -309,12 +309,12 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
             headerBest.color = rcd.Header.FgColor;
             // Only the first four tiers have names. Later tiers show a numbered rank instead, so
             // index 4 is shown as rank 5.
-            headerTitle.text = i < _rankNames.Length ? _rankNames[i] : string.Format(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("Rank_x"), i + 1); ;
+            headerTitle.text = i < _rankNames.Length ? _rankNames[i] : string.Format(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("Rank_x"), i + 1);
             headerTitle.color = rcd.Header.FgColor;
 
             for (int j = 0; j < entries.Length; j++)
             {
-                GameObject lbObj = (GameObject)Instantiate(m_TopRunRowTemplate);
+                GameObject lbObj = Instantiate(m_TopRunRowTemplate);
                 lbObj.name = string.Format("LBEntry_{0}", j);
                 
                 Generic.ObjectAttach(lbObj.transform, TopRunGrid.transform);
@@ -340,7 +340,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
             // A spacer closes each tier, so each tier adds one header, its rows and one spacer to
             // the table.
-            GameObject s = (GameObject)Instantiate(m_spacer);
+            GameObject s = Instantiate(m_spacer);
             s.name = string.Format("LBSpacer_{0}", i);
             Generic.ObjectAttach(s.transform, TopRunGrid.transform);
         }
@@ -358,7 +358,7 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
 
         for (int i = 0; i < entries.Length; i++)
         {
-            GameObject lbObj = (GameObject)Instantiate(m_FriendsRowTemplate);
+            GameObject lbObj = Instantiate(m_FriendsRowTemplate);
             lbObj.name = string.Format("LBEntry_{0}", i);
 
             Generic.ObjectAttach(lbObj.transform, FriendsGrid.transform);
@@ -471,25 +471,25 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
                 GetLabel("ManagedLabel TopRunMagPrize").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.TopRunMag_Loser.ToString());
             }
 
-            UIButton overlyCloseButton = GetButton("ManagedButton TopRunOverlayClose");
+            UIButton overlayCloseButton = GetButton("ManagedButton TopRunOverlayClose");
             // Handlers are cleared first so that repeated collects do not stack close callbacks.
-            overlyCloseButton.onClick.Clear();
-            overlyCloseButton.onClick.Add(new EventDelegate(this, "CloseMagazineCallback"));
+            overlayCloseButton.onClick.Clear();
+            overlayCloseButton.onClick.Add(new EventDelegate(this, "CloseMagazineCallback"));
             
             // Any rank outside the medal array, including a negative one, shows the last medal.
             // For example, with five medals a rank of 7 or -1 uses index 4.
-            int medalIndx = response.Rank;
+            int medalIndex = response.Rank;
             if(response.Rank<0 || response.Rank >= m_medals.Length)
             {
-                medalIndx = m_medals.Length-1;
+                medalIndex = m_medals.Length-1;
             }
             
-            //Dispaly medal!
-            _medalPrefab = (GameObject)GameObject.Instantiate(m_medals[medalIndx]);
+            //Display medal!
+            _shownMedal = GameObject.Instantiate(m_medals[medalIndex]);
             // The medal is attached under the cutscene sub-camera and moved to that layer so it
             // renders there. It is destroyed when the magazine closes.
-            Generic.ObjectAttach(_medalPrefab.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
-            Generic.ForceLayer(_medalPrefab, 19);
+            Generic.ObjectAttach(_shownMedal.transform, SingletonMonoBehaviour<CutsceneManager>.Instance.m_SubCutsceneCameraGameObject.transform);
+            Generic.ForceLayer(_shownMedal, eGameLayer.Cutscenes);
         }
         };
         SingletonMonoBehaviour<GameController>.Instance.fuzzNetter.Send(getLastWeeksRank, new FuzzNetClient.BasicFuzzNetter.Options() { networkErrorAsFuzzNetError = true });
@@ -504,9 +504,9 @@ public class LeaderboardBase<T> : UISingletonScreen<T> where T : class {
         // This depends on the success path of the results request having set the last panel.
         SingletonMonoBehaviour<UI>.Instance.DisplayPanel(_lastPanel.name,true);
 
-        if( _medalPrefab != null )
+        if( _shownMedal != null )
         {
-            Destroy(_medalPrefab);
+            Destroy(_shownMedal);
         }
     }
     #endregion
