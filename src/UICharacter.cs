@@ -319,62 +319,62 @@ public class UICharacter : UIScreen
 		string lThumbnailPath = string.Empty;
 		string lCharacterName = SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName;
 
-		string powerString = string.Empty;
+		string lEquippedItem = string.Empty;
 
 		//equipped item
 		if (m_CurrentCatagory == "Filter")
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), out powerString );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), out lEquippedItem );
 		}
 		else
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCatagory ), out powerString );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCatagory ), out lEquippedItem );
 		}
 		
-		foreach( StoreItem lItemII in lStoreFront.Items )
+		foreach( StoreItem lStoreItem in lStoreFront.Items )
 		{
 			//enabled
-			if( lItemII.ItemEnabled == false ) continue;
+			if( lStoreItem.ItemEnabled == false ) continue;
 
 			//character
-			if( lItemII.CheckCharacter( lCharacterName ) == false ) continue;
+			if( lStoreItem.CheckCharacter( lCharacterName ) == false ) continue;
 
 			//names
-			if (CharacterManager.CheckHidden(lItemII) == true) continue;
-            if ( lItemII.CheckPerformance() == false ) continue;
+			if (CharacterManager.CheckHidden(lStoreItem) == true) continue;
+            if ( lStoreItem.CheckPerformance() == false ) continue;
 
 			lItemGo = (GameObject)Instantiate(m_OutfitItem);
-			lItemGo.name = string.Format( "{0}_{1}", lCatagory, lItemII.ItemId.ToString() );
+			lItemGo.name = string.Format( "{0}_{1}", lCatagory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach(lItem, m_ItemGrid.transform);
 
 			//thumbnail
 			if (m_CurrentCatagory == "Filter")
 			{
-				lThumbnailPath = lItemII.GetGenericThumbnailPath();
+				lThumbnailPath = lStoreItem.GetGenericThumbnailPath();
 			}
 			else
 			{
-				lThumbnailPath = lItemII.GetThumbnailPath(lCharacterName);
+				lThumbnailPath = lStoreItem.GetThumbnailPath(lCharacterName);
 			}
 
 			lItem.GetComponent<UITexture>().mainTexture = (Texture2D)Resources.Load(lThumbnailPath, typeof(Texture2D));
 
 			//offscreen prep
-			PrepareOutfitItem( lItem, lItemII );
+			PrepareOutfitItem( lItem, lStoreItem );
 
 			//equiped
-			if (powerString == lItemII.Name)
+			if (lEquippedItem == lStoreItem.Name)
 			{
-				m_CurrentEquipItem = lItemII.ItemId;
+				m_CurrentEquipItem = lStoreItem.ItemId;
 
 				if( lItemFocus == -1 )
 				{
-					lItemFocus = lItemII.ItemId;
+					lItemFocus = lStoreItem.ItemId;
 				}
 			}
 			//focus
-			if( lItemFocus == lItemII.ItemId )
+			if( lItemFocus == lStoreItem.ItemId )
 			{
 				OutfitItemDisplay( lItemGo.name );
 				m_ThumbnailTransform = lItemGo.transform;
@@ -702,18 +702,18 @@ public class UICharacter : UIScreen
 		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
 		m_CurrentCharacter = int.Parse( lStoreItem.Name.Replace( "Character", string.Empty ) );
 
-		bool lLocked = true;
+		bool lUnlocked = true;
 
 		//do the first one seperately
 		if( m_CurrentCharacter == 0 )
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( "UnlockedHugo", out lLocked );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( "UnlockedHugo", out lUnlocked );
 		}
 
 		GetButton( "ManagedButton CharacterFreeTrial" ).gameObject.SetActive( false );
 
 		// refresh buttons
-		if( lLocked == true )
+		if( lUnlocked == true )
 		{
 			GetButton( "ManagedButton CharacterLocked" ).gameObject.SetActive( false );
 
@@ -744,15 +744,15 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<HugoController>.Instance.PlayAnimationInstant( "Idle" );
 
-		int lTotalScore = 0;
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalDistance", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TotalDistance" ).text = lTotalScore.ToString();
+		int lStat = 0;
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalDistance", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TotalDistance" ).text = lStat.ToString();
 
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalCoins", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TotalCoins" ).text = lTotalScore.ToString();
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalCoins", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TotalCoins" ).text = lStat.ToString();
 
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TopRun", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TopRun" ).text = lTotalScore.ToString();
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TopRun", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TopRun" ).text = lStat.ToString();
 
 		GetTokens();
 		GetLabel( "ManagedLabel TotalTokens" ).text = string.Format( "{0}/{1}", m_Tokens.ToString(), SingletonMonoBehaviour<CharacterManager>.Instance.MaxTokens.ToString() );
@@ -1239,8 +1239,8 @@ public class UICharacter : UIScreen
 				SetParticleSystem( lMagnetParticle );
 				break;
 			case eSkateboardPower.Invincibility :
-				ParticleSystem lInvincibiltyParticle = SingletonMonoBehaviour<PickupManager>.Instance.GetPickupLoopingEffect( "Pickup_Invincibility" );
-				SetParticleSystem( lInvincibiltyParticle );
+				ParticleSystem lInvincibilityParticle = SingletonMonoBehaviour<PickupManager>.Instance.GetPickupLoopingEffect( "Pickup_Invincibility" );
+				SetParticleSystem( lInvincibilityParticle );
 				break;
 			case eSkateboardPower.TrailEffect :
 				if( SingletonMonoBehaviour<HugoController>.Instance.TrailEmitter == null || SingletonMonoBehaviour<HugoController>.Instance.TrailEmitter.isPlaying == false )
@@ -1394,15 +1394,15 @@ public class UICharacter : UIScreen
 		DisplaySkateboardPower( lUpgradeIndex, true );
 	}
 
-	public void ToggleDescription(int idx)
+	public void ToggleDescription(int lUpgradeIndex)
 	{
 		for(var i = 0; i < 3; ++i)
 		{
-			UpdateButtonSprite( "ManagedButton Upgrade" + i + " Background", idx == i? "yellow_box" : "grey_box");
+			UpdateButtonSprite( "ManagedButton Upgrade" + i + " Background", lUpgradeIndex == i? "yellow_box" : "grey_box");
 		}
 
 		UILabel lPowerLabel = GetLabel("ManagedLabel CharacterPower");
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, idx ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
 		if( lSkateboardPower != null )
 		{
@@ -1494,19 +1494,19 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<AwardManager>.Instance.OnOutfitPurchased();
 		//CheckOutfitAchievements
-		int _numPurchased = SingletonMonoBehaviour<CharacterManager>.Instance.FindFullOwnedOutfits((eAvatar)SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex, 2, true).Length;
+		int lNumPurchased = SingletonMonoBehaviour<CharacterManager>.Instance.FindFullOwnedOutfits((eAvatar)SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex, 2, true).Length;
 		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 0) //if is Hugo 
 		{
-			if (_numPurchased == 1) //if First Outfit was Buyed
+			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FancyPants");
-			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlashHugo", _numPurchased);
+			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlashHugo", lNumPurchased);
 		}
 
 		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 1) //if is Ronaldo 
 		{
-			if (_numPurchased == 1) //if First Outfit was Buyed
+			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("SuitedAndBooted");
-			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("DressedToImpress", _numPurchased);
+			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("DressedToImpress", lNumPurchased);
 		}
 	}
 
