@@ -32,7 +32,7 @@ public class UICharacter : UIScreen
 	private int m_SelectedCharacter = 0;
 	private int m_CurrentEquipItem = 0;
 	private StoreItem m_CurrentCItem = null;
-	private string m_CurrentCatagory = string.Empty;
+	private string m_CurrentCategory = string.Empty;
 	
 	private ExitCallback m_ExitCallback = null;
 	private OutfitItemDisplayCallback m_ItemDisplayCallback = null;
@@ -106,10 +106,10 @@ public class UICharacter : UIScreen
 			else
 			{
 				Screen_Outfit();
-				m_CurrentCatagory = lStoreFront.Name;
+				m_CurrentCategory = lStoreFront.Name;
 				this.CancelInvokeFF( "OutfitStartInvoke" );
 				this.CancelInvokeFF("OutfitCatagoryFocus");
-				this.InvokeFrameFF( "OutfitCatagoryFocus", 1, m_CurrentCatagory, lItemID );
+				this.InvokeFrameFF( "OutfitCatagoryFocus", 1, m_CurrentCategory, lItemID );
 			}
 		}
 		SingletonMonoBehaviour<GameController>.Instance.BackButtonFN = Screen_CharactersExit;
@@ -262,7 +262,7 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation("Idle");
 
-        m_CurrentCatagory = string.Empty;
+        m_CurrentCategory = string.Empty;
 		this.InvokeFrameFF("OutfitCatagoryFocus", 1, "Torso", -1 );
 
 		DisplayPanel("Outfits", true);
@@ -274,7 +274,7 @@ public class UICharacter : UIScreen
 
 	void OutfitExitCallback()
 	{
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_box");
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_box");
 		DisplayPanel("Outfits", false);
 		GetButton("ManagedButton Character_Outfits").GetComponentInChildren<RazzleDazzle>().SetActive(false);
 		SingletonMonoBehaviour<CharacterManager>.Instance.RefreshCharacter();
@@ -289,29 +289,29 @@ public class UICharacter : UIScreen
 	void OutfitCatagoryCallback()
 	{
 		//old catagory 
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_box");
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_box");
 		
 		OutfitCatagoryFocus( UIButton.current.name.Split(' ')[1] );
 	}
 
-	public void OutfitCatagoryFocus( string lCatagory, int lItemFocus = -1 )
+	public void OutfitCatagoryFocus( string lCategory, int lItemFocus = -1 )
 	{
-		if (string.IsNullOrEmpty(m_CurrentCatagory) == false)
+		if (string.IsNullOrEmpty(m_CurrentCategory) == false)
 		{
-			if (m_CurrentCatagory != "Filter")
+			if (m_CurrentCategory != "Filter")
 			{
-				CharacterManager.eAvatarSegments lAvatarSeg = (CharacterManager.eAvatarSegments)System.Enum.Parse(typeof(CharacterManager.eAvatarSegments), m_CurrentCatagory);
+				CharacterManager.eAvatarSegments lAvatarSeg = (CharacterManager.eAvatarSegments)System.Enum.Parse(typeof(CharacterManager.eAvatarSegments), m_CurrentCategory);
 	            SingletonMonoBehaviour<CharacterManager>.Instance.LoadItem(lAvatarSeg);
 			}
 		}
 		//new catagory
-		m_CurrentCatagory = lCatagory;
+		m_CurrentCategory = lCategory;
 		
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_dark_box");//help the user know what catagory option is selected
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_dark_box");//help the user know what catagory option is selected
 
 		//grid stuff
 		m_ItemGrid.gameObject.DestroyChildren();
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( lCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( lCategory );
  		
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -322,13 +322,13 @@ public class UICharacter : UIScreen
 		string lEquippedItem = string.Empty;
 
 		//equipped item
-		if (m_CurrentCatagory == "Filter")
+		if (m_CurrentCategory == "Filter")
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), out lEquippedItem );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCategory ), out lEquippedItem );
 		}
 		else
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCatagory ), out lEquippedItem );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCategory ), out lEquippedItem );
 		}
 		
 		foreach( StoreItem lStoreItem in lStoreFront.Items )
@@ -344,12 +344,12 @@ public class UICharacter : UIScreen
             if ( lStoreItem.CheckPerformance() == false ) continue;
 
 			lItemGo = (GameObject)Instantiate(m_OutfitItem);
-			lItemGo.name = string.Format( "{0}_{1}", lCatagory, lStoreItem.ItemId.ToString() );
+			lItemGo.name = string.Format( "{0}_{1}", lCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach(lItem, m_ItemGrid.transform);
 
 			//thumbnail
-			if (m_CurrentCatagory == "Filter")
+			if (m_CurrentCategory == "Filter")
 			{
 				lThumbnailPath = lStoreItem.GetGenericThumbnailPath();
 			}
@@ -404,12 +404,12 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCItem = lStoreItem;
 
 		// refresh description
 		Transform lItemPanel = GetPanel( "Outfits" ).transform.FindChild( "SelectionPanel/ItemPanel" );
-		GetLabel("ManagedLabel CharacterTitle").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lStoreItem.Name.Replace( "_" + m_CurrentCatagory, string.Empty ) );
+		GetLabel("ManagedLabel CharacterTitle").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lStoreItem.Name.Replace( "_" + m_CurrentCategory, string.Empty ) );
 		
 		OutfitPowerManager.OutfitPower lOutfitPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetPower( lStoreItem.Name );
 		if( lOutfitPower != null && lOutfitPower.m_PowerType != eOutfitPower.None )
@@ -501,19 +501,19 @@ public class UICharacter : UIScreen
 
 	void Outfit_CenterFinishCallback()
 	{
-		if( m_CurrentCatagory == "Filter" )
+		if( m_CurrentCategory == "Filter" )
 		{
 			SingletonMonoBehaviour<CharacterManager>.Instance.ChangeFilter( m_CurrentCItem.Name );
 		}
 		else
 		{
-            SingletonMonoBehaviour<CharacterManager>.Instance.ChangeItem(m_CurrentCatagory, m_CurrentCItem.Name);
+            SingletonMonoBehaviour<CharacterManager>.Instance.ChangeItem(m_CurrentCategory, m_CurrentCItem.Name);
 		}
 		SingletonMonoBehaviour<CharacterManager>.Instance.RenderAvatar();
 		if( SingletonMonoBehaviour<HugoController>.Instance.IsAnimationPlaying( "Idle" ) == true )
 		{
 			//select anim
-			switch( m_CurrentCatagory ) 
+			switch( m_CurrentCategory ) 
 			{ 
 				case "Hat" : 
 				case "Filter" : 
@@ -530,20 +530,20 @@ public class UICharacter : UIScreen
 
 	public void Outfit_EquipCallback()
 	{
-		if( m_CurrentCatagory == "Filter" )
+		if( m_CurrentCategory == "Filter" )
 		{
-			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), m_CurrentCItem.Name );
+			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}", m_CurrentCategory ), m_CurrentCItem.Name );
 		}
 		else
 		{
-			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCatagory ), m_CurrentCItem.Name );
+			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCategory ), m_CurrentCItem.Name );
 		}
 
 		m_CurrentEquipItem = m_CurrentCItem.ItemId;
-		OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) ); 		
+		OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) ); 		
 		
 		//select anim
-		switch( m_CurrentCatagory ) 
+		switch( m_CurrentCategory ) 
 		{ 
 			case "Hat" : 
 			case "Accessory" : 
@@ -559,7 +559,7 @@ public class UICharacter : UIScreen
 		// analytics
 		string eventName = "Cosmetic_Equip";
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
-		parameters.Add(m_CurrentCatagory, m_CurrentCItem.ItemId.ToString());
+		parameters.Add(m_CurrentCategory, m_CurrentCItem.ItemId.ToString());
 		MetricsManager.LogEventWithParameters(eventName, parameters);
 	}
 
@@ -569,7 +569,7 @@ public class UICharacter : UIScreen
 		{
 			Purchase( m_CurrentCItem );
 			GetButton( "ManagedButton CharacterBuy" ).gameObject.SetActive( false );
-			OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) );//refresh as free
+			OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) );//refresh as free
 			Outfit_EquipCallback();
 			
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation( "Purchase" );
@@ -603,7 +603,7 @@ public class UICharacter : UIScreen
 		GetLabel( "ManagedLabel CharacterTitle2" ).enabled = true;
 		GetLabel( "ManagedLabel CharacterTitle2" ).text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("CharacterName" + m_CurrentCharacter.ToString());
 		
-		m_CurrentCatagory = "Character";
+		m_CurrentCategory = "Character";
 		m_SelectedCharacter = m_CurrentCharacter = SingletonMonoBehaviour<CharacterManager>.Instance.m_CharacterIndex;
 
 
@@ -642,7 +642,7 @@ public class UICharacter : UIScreen
 
 	public void CharacterStartInvoke()
 	{
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCategory );
 
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -653,7 +653,7 @@ public class UICharacter : UIScreen
 			if( lStoreFront.Items[i].ItemEnabled == false ) continue;
 
 			lItemGo = (GameObject)Instantiate( m_OutfitItem );
-			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCatagory, lStoreItem.ItemId.ToString() );
+			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
 			lThumbnailPath = string.Format( "Thumbnails/{0}", lStoreItem.Name );
@@ -699,7 +699,7 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCharacter = int.Parse( lStoreItem.Name.Replace( "Character", string.Empty ) );
 
 		bool lUnlocked = true;
@@ -810,7 +810,7 @@ public class UICharacter : UIScreen
 
 		GetButton( "ManagedButton Character_Skateboards" ).GetComponentInChildren<RazzleDazzle>().SetActive( true);
 
-		m_CurrentCatagory = "Skateboard";
+		m_CurrentCategory = "Skateboard";
 
 		ResetMainButtons();
 		GetButton( "ManagedButton CharacterSelect" ).onClick = new List<EventDelegate>() { new EventDelegate( this, "Skateboard_EquipCallback" ) };
@@ -833,7 +833,7 @@ public class UICharacter : UIScreen
 
 	public void SkateboardStartInvoke( int lFocusItemId )
 	{
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCategory );
 
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -851,7 +851,7 @@ public class UICharacter : UIScreen
 			if( GetUpgrade( lStoreItem ) != 0 ) continue;
 
 			lItemGo = (GameObject)Instantiate( m_OutfitItem );
-			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCatagory, lStoreItem.ItemId.ToString() );
+			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
 
@@ -945,7 +945,7 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCItem = lStoreItem;
 
 		// refresh description
@@ -1049,7 +1049,7 @@ public class UICharacter : UIScreen
 		
 		for( int i = 0; i < 3; i++ )
 		{
-			lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, i ) );
+			lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, i ) );
 			if( lStoreItem != null )
 			{
 				lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
@@ -1155,7 +1155,7 @@ public class UICharacter : UIScreen
 		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_Skateboard", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), m_CurrentCItem.Name );
 		
 		m_CurrentEquipItem = m_CurrentCItem.ItemId;
-		SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) );
+		SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) );
 		
 		if( SingletonMonoBehaviour<HugoController>.Instance.IsAnimationPlaying( "BoardCycle" ) )
 		{
@@ -1173,7 +1173,7 @@ public class UICharacter : UIScreen
 		{
 		    Purchase( m_CurrentCItem, false );
 			GetButton( "ManagedButton CharacterBuy" ).gameObject.SetActive( false );
-			SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) ) ;
+			SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) ) ;
 			Skateboard_EquipCallback();
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation( "BoardSwitch03" );
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimationQueued( "BoardCycle" );
@@ -1185,7 +1185,7 @@ public class UICharacter : UIScreen
 		if( SingletonMonoBehaviour<User>.Instance.CheckPurchase( m_CurrentCItem.ItemId ) || m_CurrentCItem.Costs.Length == 0 )
 		{
 			int lUpgradeIndex = UpgradeIndex();
-			StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+			StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 			if( lStoreItem != null )
 			{
 			    if( SingletonMonoBehaviour<StoreManager>.Instance.Purchase( lStoreItem, Skateboard_UpgradeBuyCallback ) == true )
@@ -1216,7 +1216,7 @@ public class UICharacter : UIScreen
 
 	void DisplaySkateboardPower( int lUpgradeIndex, bool lPreview )
 	{
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );			
 
 		string lPowerAnimName = string.Format( "Board{0}", lSkateboardPower.m_PowerType.ToString() );
@@ -1334,7 +1334,7 @@ public class UICharacter : UIScreen
 		UpgradeButtons( lUpgradeIndex, eUpgradeState.On, true );
 		SkateboardChangeSetting( lUpgradeIndex , false );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
 		switch( lSkateboardPower.m_PowerType )
 		{
@@ -1402,7 +1402,7 @@ public class UICharacter : UIScreen
 		}
 
 		UILabel lPowerLabel = GetLabel("ManagedLabel CharacterPower");
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
 		if( lSkateboardPower != null )
 		{
@@ -1474,18 +1474,18 @@ public class UICharacter : UIScreen
 	void Purchase( StoreItem lStoreItem, bool lUpgrade = false )
 	{
 		//analytics hook
-		MetricsManager.LogGoogleEvent( "Purchase", m_CurrentCatagory, lStoreItem.Name, lStoreItem.ItemId );
+		MetricsManager.LogGoogleEvent( "Purchase", m_CurrentCategory, lStoreItem.Name, lStoreItem.ItemId );
 
 		SingletonMonoBehaviour<User>.Instance.Purchase( lStoreItem.ItemId );
 		if( lUpgrade == false )
 		{
-			if( m_CurrentCatagory == "Skateboard" )
+			if( m_CurrentCategory == "Skateboard" )
 			{
 				SingletonMonoBehaviour<User>.Instance.SetSetting( "Outfit_Skateboard", lStoreItem.Name );
 			}
 			else
 			{
-				SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCatagory ), lStoreItem.Name );
+				SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCategory ), lStoreItem.Name );
 			}
 			m_ThumbnailTransform.FindChild("Sprite Owned").gameObject.SetActive( true );
 			m_ThumbnailTransform.FindChild("Label Discount").gameObject.SetActive( false );
