@@ -343,7 +343,7 @@ public class UICharacter : UIScreen
 			if (CharacterManager.CheckHidden(lStoreItem) == true) continue;
             if ( lStoreItem.CheckPerformance() == false ) continue;
 
-			lItemGo = (GameObject)Instantiate(m_OutfitItem);
+			lItemGo = Instantiate(m_OutfitItem);
 			lItemGo.name = string.Format( "{0}_{1}", lCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach(lItem, m_ItemGrid.transform);
@@ -652,7 +652,7 @@ public class UICharacter : UIScreen
 			StoreItem lStoreItem = lStoreFront.Items[i];
 			if( lStoreFront.Items[i].ItemEnabled == false ) continue;
 
-			lItemGo = (GameObject)Instantiate( m_OutfitItem );
+			lItemGo = Instantiate( m_OutfitItem );
 			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
@@ -850,7 +850,7 @@ public class UICharacter : UIScreen
 			if( lStoreItem.CheckCharacter( lCharacterName ) == false ) continue;
 			if( GetUpgrade( lStoreItem ) != 0 ) continue;
 
-			lItemGo = (GameObject)Instantiate( m_OutfitItem );
+			lItemGo = Instantiate( m_OutfitItem );
 			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
