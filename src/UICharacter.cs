@@ -1352,19 +1352,19 @@ public class UICharacter : UIScreen
 
 	void SkateboardChangeSetting( int lUpgradeIndex, bool lState )
 	{		
-		int settingsResult = 0;
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), out settingsResult );
+		int lCurrentSetting = 0;
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), out lCurrentSetting );
 		
 		if (lState)
 		{
-			settingsResult |= (1 << (lUpgradeIndex & 0x1f));
+			lCurrentSetting |= (1 << lUpgradeIndex);
 		}
 		else
 		{
-			settingsResult ^= (1 << (lUpgradeIndex & 0x1f));
+			lCurrentSetting ^= (1 << lUpgradeIndex);
 		}
 
-		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), settingsResult );
+		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), lCurrentSetting );
 	}
 
 	int UpgradeIndex()
