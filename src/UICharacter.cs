@@ -1495,14 +1495,14 @@ public class UICharacter : UIScreen
 		SingletonMonoBehaviour<AwardManager>.Instance.OnOutfitPurchased();
 		//CheckOutfitAchievements
 		int lNumPurchased = SingletonMonoBehaviour<CharacterManager>.Instance.FindFullOwnedOutfits((eAvatar)SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex, 2, true).Length;
-		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 0) //if is Hugo 
+		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == (int)eAvatar.Hugo) //if is Hugo 
 		{
 			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FancyPants");
 			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlashHugo", lNumPurchased);
 		}
 
-		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 1) //if is Ronaldo 
+		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == (int)eAvatar.Ronaldo) //if is Ronaldo 
 		{
 			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("SuitedAndBooted");
