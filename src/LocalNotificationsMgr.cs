@@ -50,7 +50,7 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
     public class RandomTextSelector
     {
         string[] textIds;
-        int id = 0;
+        int nextIndex = 0;
 
         public RandomTextSelector(string[] pTextIds)
         {
@@ -68,13 +68,13 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
             if (textIds.Length == 0)
                 return null;
 
-            if (id >= textIds.Length)
+            if (nextIndex >= textIds.Length)
             {
-                id = 0;
+                nextIndex = 0;
                 Random_Shuffle.Shuffle(textIds);
             }
 
-            return textIds[id++];
+            return textIds[nextIndex++];
         }
 
         public string GetNextTextLocalised()
@@ -151,13 +151,13 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
 
         public string ToJSON()
         {
-            List<string> replayObject = new List<string>();
+            List<string> serialisedNotifications = new List<string>();
             for (int i = 0; i < notifications.Count; i++)
             {
-                replayObject.Add(notifications[i].ToJSON());
+                serialisedNotifications.Add(notifications[i].ToJSON());
             }
 
-            return MiniJSON.Json.Serialize(replayObject);
+            return MiniJSON.Json.Serialize(serialisedNotifications);
         }
 
         public void FromJSON(string json)
@@ -230,7 +230,7 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
     {
         // Skips scheduling on quit if a pause already scheduled notifications, so the same set is
         // not added twice.
-        if (!HasCreatedNotitifications())
+        if (!HasCreatedNotifications())
             CreateLocalNotifications();
     }
 
@@ -242,10 +242,7 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
             ClearLocalNotifications();
     }
 
-    /// <summary>
-    /// The name is kept as spelled here, since callers use it.
-    /// </summary>
-    bool HasCreatedNotitifications()
+    bool HasCreatedNotifications()
     {
         return nextNotificationId > 0;
     }
