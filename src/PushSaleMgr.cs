@@ -82,17 +82,17 @@ public class PushSaleMgr : SingletonMonoBehaviour<PushSaleMgr>
 
     private void TriggerDebugBulletin(string pJSON, float pExpiryMinutes, bool randomId)
     {
-        PushSalesBulletin tempBulletin = (PushSalesBulletin)SelnoRelClient.SelnoRelClientTools.ConvertObject((Json.Deserialize(pJSON)) as Dictionary<string, object>);
+        PushSalesBulletin debugBulletin = (PushSalesBulletin)SelnoRelClient.SelnoRelClientTools.ConvertObject((Json.Deserialize(pJSON)) as Dictionary<string, object>);
         // With randomId false the identifier is always the same, so a second run is dropped as a
         // duplicate while the first sale is still active.
-        tempBulletin.Identifier = "Test Bulletin:" + (randomId ? UnityEngine.Random.Range(0, int.MaxValue) : 0);
-        tempBulletin.StartTimestamp = 0;
+        debugBulletin.Identifier = "Test Bulletin:" + (randomId ? UnityEngine.Random.Range(0, int.MaxValue) : 0);
+        debugBulletin.StartTimestamp = 0;
         // The expiry is given in minutes and converted to milliseconds. For example, 3 minutes is
         // 180000.
-        tempBulletin.EndTimestamp = SelnoRelTime.DateTimeToEpoch(SelnoRelTime.UtcNow, false) + (long)(pExpiryMinutes * 60f * 1000f);
-        tempBulletin.TimeWindow = 0;
+        debugBulletin.EndTimestamp = SelnoRelTime.DateTimeToEpoch(SelnoRelTime.UtcNow, false) + (long)(pExpiryMinutes * 60f * 1000f);
+        debugBulletin.TimeWindow = 0;
 
         Debug.Log("[PushSalePopup] Triggering debug sale");
-        BulletinManager.Instance.HandleBulletins(new Bulletin[] { tempBulletin });
+        BulletinManager.Instance.HandleBulletins(new Bulletin[] { debugBulletin });
     }
 }
