@@ -32,7 +32,7 @@ public class UICharacter : UIScreen
 	private int m_SelectedCharacter = 0;
 	private int m_CurrentEquipItem = 0;
 	private StoreItem m_CurrentCItem = null;
-	private string m_CurrentCatagory = string.Empty;
+	private string m_CurrentCategory = string.Empty;
 	
 	private ExitCallback m_ExitCallback = null;
 	private OutfitItemDisplayCallback m_ItemDisplayCallback = null;
@@ -106,10 +106,10 @@ public class UICharacter : UIScreen
 			else
 			{
 				Screen_Outfit();
-				m_CurrentCatagory = lStoreFront.Name;
+				m_CurrentCategory = lStoreFront.Name;
 				this.CancelInvokeFF( "OutfitStartInvoke" );
 				this.CancelInvokeFF("OutfitCatagoryFocus");
-				this.InvokeFrameFF( "OutfitCatagoryFocus", 1, m_CurrentCatagory, lItemID );
+				this.InvokeFrameFF( "OutfitCatagoryFocus", 1, m_CurrentCategory, lItemID );
 			}
 		}
 		SingletonMonoBehaviour<GameController>.Instance.BackButtonFN = Screen_CharactersExit;
@@ -262,7 +262,7 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation("Idle");
 
-        m_CurrentCatagory = string.Empty;
+        m_CurrentCategory = string.Empty;
 		this.InvokeFrameFF("OutfitCatagoryFocus", 1, "Torso", -1 );
 
 		DisplayPanel("Outfits", true);
@@ -274,7 +274,7 @@ public class UICharacter : UIScreen
 
 	void OutfitExitCallback()
 	{
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_box");
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_box");
 		DisplayPanel("Outfits", false);
 		GetButton("ManagedButton Character_Outfits").GetComponentInChildren<RazzleDazzle>().SetActive(false);
 		SingletonMonoBehaviour<CharacterManager>.Instance.RefreshCharacter();
@@ -289,29 +289,29 @@ public class UICharacter : UIScreen
 	void OutfitCatagoryCallback()
 	{
 		//old catagory 
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_box");
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_box");
 		
 		OutfitCatagoryFocus( UIButton.current.name.Split(' ')[1] );
 	}
 
-	public void OutfitCatagoryFocus( string lCatagory, int lItemFocus = -1 )
+	public void OutfitCatagoryFocus( string lCategory, int lItemFocus = -1 )
 	{
-		if (string.IsNullOrEmpty(m_CurrentCatagory) == false)
+		if (string.IsNullOrEmpty(m_CurrentCategory) == false)
 		{
-			if (m_CurrentCatagory != "Filter")
+			if (m_CurrentCategory != "Filter")
 			{
-				CharacterManager.eAvatarSegments lAvatarSeg = (CharacterManager.eAvatarSegments)System.Enum.Parse(typeof(CharacterManager.eAvatarSegments), m_CurrentCatagory);
+				CharacterManager.eAvatarSegments lAvatarSeg = (CharacterManager.eAvatarSegments)System.Enum.Parse(typeof(CharacterManager.eAvatarSegments), m_CurrentCategory);
 	            SingletonMonoBehaviour<CharacterManager>.Instance.LoadItem(lAvatarSeg);
 			}
 		}
 		//new catagory
-		m_CurrentCatagory = lCatagory;
+		m_CurrentCategory = lCategory;
 		
-		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCatagory), "grey_dark_box");//help the user know what catagory option is selected
+		UpdateButtonSprite(string.Format("ManagedButton {0}", m_CurrentCategory), "grey_dark_box");//help the user know what catagory option is selected
 
 		//grid stuff
 		m_ItemGrid.gameObject.DestroyChildren();
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( lCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( lCategory );
  		
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -319,62 +319,62 @@ public class UICharacter : UIScreen
 		string lThumbnailPath = string.Empty;
 		string lCharacterName = SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName;
 
-		string powerString = string.Empty;
+		string lEquippedItem = string.Empty;
 
 		//equipped item
-		if (m_CurrentCatagory == "Filter")
+		if (m_CurrentCategory == "Filter")
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), out powerString );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}", m_CurrentCategory ), out lEquippedItem );
 		}
 		else
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCatagory ), out powerString );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Outfit_{0}_{1}", lCharacterName, m_CurrentCategory ), out lEquippedItem );
 		}
 		
-		foreach( StoreItem lItemII in lStoreFront.Items )
+		foreach( StoreItem lStoreItem in lStoreFront.Items )
 		{
 			//enabled
-			if( lItemII.ItemEnabled == false ) continue;
+			if( lStoreItem.ItemEnabled == false ) continue;
 
 			//character
-			if( lItemII.CheckCharacter( lCharacterName ) == false ) continue;
+			if( lStoreItem.CheckCharacter( lCharacterName ) == false ) continue;
 
 			//names
-			if (CharacterManager.CheckHidden(lItemII) == true) continue;
-            if ( lItemII.CheckPerformance() == false ) continue;
+			if (CharacterManager.CheckHidden(lStoreItem) == true) continue;
+            if ( lStoreItem.CheckPerformance() == false ) continue;
 
-			lItemGo = (GameObject)Instantiate(m_OutfitItem);
-			lItemGo.name = string.Format( "{0}_{1}", lCatagory, lItemII.ItemId.ToString() );
+			lItemGo = Instantiate(m_OutfitItem);
+			lItemGo.name = string.Format( "{0}_{1}", lCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach(lItem, m_ItemGrid.transform);
 
 			//thumbnail
-			if (m_CurrentCatagory == "Filter")
+			if (m_CurrentCategory == "Filter")
 			{
-				lThumbnailPath = lItemII.GetGenericThumbnailPath();
+				lThumbnailPath = lStoreItem.GetGenericThumbnailPath();
 			}
 			else
 			{
-				lThumbnailPath = lItemII.GetThumbnailPath(lCharacterName);
+				lThumbnailPath = lStoreItem.GetThumbnailPath(lCharacterName);
 			}
 
 			lItem.GetComponent<UITexture>().mainTexture = (Texture2D)Resources.Load(lThumbnailPath, typeof(Texture2D));
 
 			//offscreen prep
-			PrepareOutfitItem( lItem, lItemII );
+			PrepareOutfitItem( lItem, lStoreItem );
 
 			//equiped
-			if (powerString == lItemII.Name)
+			if (lEquippedItem == lStoreItem.Name)
 			{
-				m_CurrentEquipItem = lItemII.ItemId;
+				m_CurrentEquipItem = lStoreItem.ItemId;
 
 				if( lItemFocus == -1 )
 				{
-					lItemFocus = lItemII.ItemId;
+					lItemFocus = lStoreItem.ItemId;
 				}
 			}
 			//focus
-			if( lItemFocus == lItemII.ItemId )
+			if( lItemFocus == lStoreItem.ItemId )
 			{
 				OutfitItemDisplay( lItemGo.name );
 				m_ThumbnailTransform = lItemGo.transform;
@@ -404,12 +404,12 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCItem = lStoreItem;
 
 		// refresh description
 		Transform lItemPanel = GetPanel( "Outfits" ).transform.FindChild( "SelectionPanel/ItemPanel" );
-		GetLabel("ManagedLabel CharacterTitle").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lStoreItem.Name.Replace( "_" + m_CurrentCatagory, string.Empty ) );
+		GetLabel("ManagedLabel CharacterTitle").text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lStoreItem.Name.Replace( "_" + m_CurrentCategory, string.Empty ) );
 		
 		OutfitPowerManager.OutfitPower lOutfitPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetPower( lStoreItem.Name );
 		if( lOutfitPower != null && lOutfitPower.m_PowerType != eOutfitPower.None )
@@ -501,19 +501,19 @@ public class UICharacter : UIScreen
 
 	void Outfit_CenterFinishCallback()
 	{
-		if( m_CurrentCatagory == "Filter" )
+		if( m_CurrentCategory == "Filter" )
 		{
 			SingletonMonoBehaviour<CharacterManager>.Instance.ChangeFilter( m_CurrentCItem.Name );
 		}
 		else
 		{
-            SingletonMonoBehaviour<CharacterManager>.Instance.ChangeItem(m_CurrentCatagory, m_CurrentCItem.Name);
+            SingletonMonoBehaviour<CharacterManager>.Instance.ChangeItem(m_CurrentCategory, m_CurrentCItem.Name);
 		}
 		SingletonMonoBehaviour<CharacterManager>.Instance.RenderAvatar();
 		if( SingletonMonoBehaviour<HugoController>.Instance.IsAnimationPlaying( "Idle" ) == true )
 		{
 			//select anim
-			switch( m_CurrentCatagory ) 
+			switch( m_CurrentCategory ) 
 			{ 
 				case "Hat" : 
 				case "Filter" : 
@@ -530,20 +530,20 @@ public class UICharacter : UIScreen
 
 	public void Outfit_EquipCallback()
 	{
-		if( m_CurrentCatagory == "Filter" )
+		if( m_CurrentCategory == "Filter" )
 		{
-			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}", m_CurrentCatagory ), m_CurrentCItem.Name );
+			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}", m_CurrentCategory ), m_CurrentCItem.Name );
 		}
 		else
 		{
-			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCatagory ), m_CurrentCItem.Name );
+			SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCategory ), m_CurrentCItem.Name );
 		}
 
 		m_CurrentEquipItem = m_CurrentCItem.ItemId;
-		OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) ); 		
+		OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) ); 		
 		
 		//select anim
-		switch( m_CurrentCatagory ) 
+		switch( m_CurrentCategory ) 
 		{ 
 			case "Hat" : 
 			case "Accessory" : 
@@ -559,7 +559,7 @@ public class UICharacter : UIScreen
 		// analytics
 		string eventName = "Cosmetic_Equip";
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
-		parameters.Add(m_CurrentCatagory, m_CurrentCItem.ItemId.ToString());
+		parameters.Add(m_CurrentCategory, m_CurrentCItem.ItemId.ToString());
 		MetricsManager.LogEventWithParameters(eventName, parameters);
 	}
 
@@ -569,7 +569,7 @@ public class UICharacter : UIScreen
 		{
 			Purchase( m_CurrentCItem );
 			GetButton( "ManagedButton CharacterBuy" ).gameObject.SetActive( false );
-			OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) );//refresh as free
+			OutfitItemDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) );//refresh as free
 			Outfit_EquipCallback();
 			
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation( "Purchase" );
@@ -603,7 +603,7 @@ public class UICharacter : UIScreen
 		GetLabel( "ManagedLabel CharacterTitle2" ).enabled = true;
 		GetLabel( "ManagedLabel CharacterTitle2" ).text = SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation("CharacterName" + m_CurrentCharacter.ToString());
 		
-		m_CurrentCatagory = "Character";
+		m_CurrentCategory = "Character";
 		m_SelectedCharacter = m_CurrentCharacter = SingletonMonoBehaviour<CharacterManager>.Instance.m_CharacterIndex;
 
 
@@ -642,7 +642,7 @@ public class UICharacter : UIScreen
 
 	public void CharacterStartInvoke()
 	{
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCategory );
 
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -652,8 +652,8 @@ public class UICharacter : UIScreen
 			StoreItem lStoreItem = lStoreFront.Items[i];
 			if( lStoreFront.Items[i].ItemEnabled == false ) continue;
 
-			lItemGo = (GameObject)Instantiate( m_OutfitItem );
-			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCatagory, lStoreItem.ItemId.ToString() );
+			lItemGo = Instantiate( m_OutfitItem );
+			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
 			lThumbnailPath = string.Format( "Thumbnails/{0}", lStoreItem.Name );
@@ -699,21 +699,21 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCharacter = int.Parse( lStoreItem.Name.Replace( "Character", string.Empty ) );
 
-		bool lLocked = true;
+		bool lUnlocked = true;
 
 		//do the first one seperately
 		if( m_CurrentCharacter == 0 )
 		{
-			SingletonMonoBehaviour<User>.Instance.GetSetting( "UnlockedHugo", out lLocked );
+			SingletonMonoBehaviour<User>.Instance.GetSetting( "UnlockedHugo", out lUnlocked );
 		}
 
 		GetButton( "ManagedButton CharacterFreeTrial" ).gameObject.SetActive( false );
 
 		// refresh buttons
-		if( lLocked == true )
+		if( lUnlocked == true )
 		{
 			GetButton( "ManagedButton CharacterLocked" ).gameObject.SetActive( false );
 
@@ -744,15 +744,15 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<HugoController>.Instance.PlayAnimationInstant( "Idle" );
 
-		int lTotalScore = 0;
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalDistance", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TotalDistance" ).text = lTotalScore.ToString();
+		int lStat = 0;
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalDistance", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TotalDistance" ).text = lStat.ToString();
 
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalCoins", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TotalCoins" ).text = lTotalScore.ToString();
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TotalCoins", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TotalCoins" ).text = lStat.ToString();
 
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TopRun", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lTotalScore );
-		GetLabel( "ManagedLabel TopRun" ).text = lTotalScore.ToString();
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "GameStat_{0}_TopRun", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), out lStat );
+		GetLabel( "ManagedLabel TopRun" ).text = lStat.ToString();
 
 		GetTokens();
 		GetLabel( "ManagedLabel TotalTokens" ).text = string.Format( "{0}/{1}", m_Tokens.ToString(), SingletonMonoBehaviour<CharacterManager>.Instance.MaxTokens.ToString() );
@@ -810,7 +810,7 @@ public class UICharacter : UIScreen
 
 		GetButton( "ManagedButton Character_Skateboards" ).GetComponentInChildren<RazzleDazzle>().SetActive( true);
 
-		m_CurrentCatagory = "Skateboard";
+		m_CurrentCategory = "Skateboard";
 
 		ResetMainButtons();
 		GetButton( "ManagedButton CharacterSelect" ).onClick = new List<EventDelegate>() { new EventDelegate( this, "Skateboard_EquipCallback" ) };
@@ -833,7 +833,7 @@ public class UICharacter : UIScreen
 
 	public void SkateboardStartInvoke( int lFocusItemId )
 	{
-		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCatagory );
+		StoreFront lStoreFront = SingletonMonoBehaviour<StoreManager>.Instance.FindStoreFront( m_CurrentCategory );
 
 		GameObject lItemGo = null;
 		Transform lItem = null;
@@ -850,8 +850,8 @@ public class UICharacter : UIScreen
 			if( lStoreItem.CheckCharacter( lCharacterName ) == false ) continue;
 			if( GetUpgrade( lStoreItem ) != 0 ) continue;
 
-			lItemGo = (GameObject)Instantiate( m_OutfitItem );
-			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCatagory, lStoreItem.ItemId.ToString() );
+			lItemGo = Instantiate( m_OutfitItem );
+			lItemGo.name = string.Format( "{0}_{1}", m_CurrentCategory, lStoreItem.ItemId.ToString() );
 			lItem = lItemGo.transform;
 			Generic.ObjectAttach( lItem, m_ItemGrid.transform );
 
@@ -945,7 +945,7 @@ public class UICharacter : UIScreen
 		string[] lNames = lName.Split ('_');
 		int lId = int.Parse( lNames[1] );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCatagory, lId );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemID( m_CurrentCategory, lId );
 		m_CurrentCItem = lStoreItem;
 
 		// refresh description
@@ -1049,7 +1049,7 @@ public class UICharacter : UIScreen
 		
 		for( int i = 0; i < 3; i++ )
 		{
-			lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, i ) );
+			lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, i ) );
 			if( lStoreItem != null )
 			{
 				lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
@@ -1155,7 +1155,7 @@ public class UICharacter : UIScreen
 		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_Skateboard", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName ), m_CurrentCItem.Name );
 		
 		m_CurrentEquipItem = m_CurrentCItem.ItemId;
-		SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) );
+		SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) );
 		
 		if( SingletonMonoBehaviour<HugoController>.Instance.IsAnimationPlaying( "BoardCycle" ) )
 		{
@@ -1173,7 +1173,7 @@ public class UICharacter : UIScreen
 		{
 		    Purchase( m_CurrentCItem, false );
 			GetButton( "ManagedButton CharacterBuy" ).gameObject.SetActive( false );
-			SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCatagory, m_CurrentCItem.ItemId ) ) ;
+			SkateboardDisplay( string.Format( "{0}_{1}", m_CurrentCategory, m_CurrentCItem.ItemId ) ) ;
 			Skateboard_EquipCallback();
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimation( "BoardSwitch03" );
 			SingletonMonoBehaviour<HugoController>.Instance.PlayAnimationQueued( "BoardCycle" );
@@ -1185,7 +1185,7 @@ public class UICharacter : UIScreen
 		if( SingletonMonoBehaviour<User>.Instance.CheckPurchase( m_CurrentCItem.ItemId ) || m_CurrentCItem.Costs.Length == 0 )
 		{
 			int lUpgradeIndex = UpgradeIndex();
-			StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+			StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 			if( lStoreItem != null )
 			{
 			    if( SingletonMonoBehaviour<StoreManager>.Instance.Purchase( lStoreItem, Skateboard_UpgradeBuyCallback ) == true )
@@ -1216,7 +1216,7 @@ public class UICharacter : UIScreen
 
 	void DisplaySkateboardPower( int lUpgradeIndex, bool lPreview )
 	{
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );			
 
 		string lPowerAnimName = string.Format( "Board{0}", lSkateboardPower.m_PowerType.ToString() );
@@ -1239,8 +1239,8 @@ public class UICharacter : UIScreen
 				SetParticleSystem( lMagnetParticle );
 				break;
 			case eSkateboardPower.Invincibility :
-				ParticleSystem lInvincibiltyParticle = SingletonMonoBehaviour<PickupManager>.Instance.GetPickupLoopingEffect( "Pickup_Invincibility" );
-				SetParticleSystem( lInvincibiltyParticle );
+				ParticleSystem lInvincibilityParticle = SingletonMonoBehaviour<PickupManager>.Instance.GetPickupLoopingEffect( "Pickup_Invincibility" );
+				SetParticleSystem( lInvincibilityParticle );
 				break;
 			case eSkateboardPower.TrailEffect :
 				if( SingletonMonoBehaviour<HugoController>.Instance.TrailEmitter == null || SingletonMonoBehaviour<HugoController>.Instance.TrailEmitter.isPlaying == false )
@@ -1334,7 +1334,7 @@ public class UICharacter : UIScreen
 		UpgradeButtons( lUpgradeIndex, eUpgradeState.On, true );
 		SkateboardChangeSetting( lUpgradeIndex , false );
 
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
 		switch( lSkateboardPower.m_PowerType )
 		{
@@ -1352,19 +1352,19 @@ public class UICharacter : UIScreen
 
 	void SkateboardChangeSetting( int lUpgradeIndex, bool lState )
 	{		
-		int settingsResult = 0;
-		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), out settingsResult );
+		int lCurrentSetting = 0;
+		SingletonMonoBehaviour<User>.Instance.GetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), out lCurrentSetting );
 		
 		if (lState)
 		{
-			settingsResult |= (1 << (lUpgradeIndex & 0x1f));
+			lCurrentSetting |= (1 << lUpgradeIndex);
 		}
 		else
 		{
-			settingsResult ^= (1 << (lUpgradeIndex & 0x1f));
+			lCurrentSetting ^= (1 << lUpgradeIndex);
 		}
 
-		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), settingsResult );
+		SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Skateboard_Setting_{0}", m_CurrentCItem.Name ), lCurrentSetting );
 	}
 
 	int UpgradeIndex()
@@ -1394,15 +1394,15 @@ public class UICharacter : UIScreen
 		DisplaySkateboardPower( lUpgradeIndex, true );
 	}
 
-	public void ToggleDescription(int idx)
+	public void ToggleDescription(int lUpgradeIndex)
 	{
 		for(var i = 0; i < 3; ++i)
 		{
-			UpdateButtonSprite( "ManagedButton Upgrade" + i + " Background", idx == i? "yellow_box" : "grey_box");
+			UpdateButtonSprite( "ManagedButton Upgrade" + i + " Background", lUpgradeIndex == i? "yellow_box" : "grey_box");
 		}
 
 		UILabel lPowerLabel = GetLabel("ManagedLabel CharacterPower");
-		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCatagory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, idx ) );
+		StoreItem lStoreItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName( m_CurrentCategory, string.Format( "{0}_Upgrade{1}", m_CurrentCItem.Name, lUpgradeIndex ) );
 		OutfitPowerManager.SkateboardPower lSkateboardPower = SingletonMonoBehaviour<OutfitPowerManager>.Instance.GetSkateboardPower( lStoreItem.Name );
 		if( lSkateboardPower != null )
 		{
@@ -1474,18 +1474,18 @@ public class UICharacter : UIScreen
 	void Purchase( StoreItem lStoreItem, bool lUpgrade = false )
 	{
 		//analytics hook
-		MetricsManager.LogGoogleEvent( "Purchase", m_CurrentCatagory, lStoreItem.Name, lStoreItem.ItemId );
+		MetricsManager.LogGoogleEvent( "Purchase", m_CurrentCategory, lStoreItem.Name, lStoreItem.ItemId );
 
 		SingletonMonoBehaviour<User>.Instance.Purchase( lStoreItem.ItemId );
 		if( lUpgrade == false )
 		{
-			if( m_CurrentCatagory == "Skateboard" )
+			if( m_CurrentCategory == "Skateboard" )
 			{
 				SingletonMonoBehaviour<User>.Instance.SetSetting( "Outfit_Skateboard", lStoreItem.Name );
 			}
 			else
 			{
-				SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCatagory ), lStoreItem.Name );
+				SingletonMonoBehaviour<User>.Instance.SetSetting( string.Format( "Outfit_{0}_{1}", SingletonMonoBehaviour<CharacterManager>.Instance.CharacterName, m_CurrentCategory ), lStoreItem.Name );
 			}
 			m_ThumbnailTransform.FindChild("Sprite Owned").gameObject.SetActive( true );
 			m_ThumbnailTransform.FindChild("Label Discount").gameObject.SetActive( false );
@@ -1494,19 +1494,19 @@ public class UICharacter : UIScreen
 
 		SingletonMonoBehaviour<AwardManager>.Instance.OnOutfitPurchased();
 		//CheckOutfitAchievements
-		int _numPurchased = SingletonMonoBehaviour<CharacterManager>.Instance.FindFullOwnedOutfits((eAvatar)SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex, 2, true).Length;
-		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 0) //if is Hugo 
+		int lNumPurchased = SingletonMonoBehaviour<CharacterManager>.Instance.FindFullOwnedOutfits((eAvatar)SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex, 2, true).Length;
+		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == (int)eAvatar.Hugo) //if is Hugo 
 		{
-			if (_numPurchased == 1) //if First Outfit was Buyed
+			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FancyPants");
-			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlashHugo", _numPurchased);
+			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlashHugo", lNumPurchased);
 		}
 
-		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == 1) //if is Ronaldo 
+		if (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex == (int)eAvatar.Ronaldo) //if is Ronaldo 
 		{
-			if (_numPurchased == 1) //if First Outfit was Buyed
+			if (lNumPurchased == 1) //if First Outfit was Buyed
 				SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("SuitedAndBooted");
-			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("DressedToImpress", _numPurchased);
+			SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("DressedToImpress", lNumPurchased);
 		}
 	}
 
