@@ -271,7 +271,7 @@ public class MoonBug : MonoBehaviour
 
     // hierarchy
     List<Transform> m_RootTransformList;
-    Transform m_SelectedTransfrom = null;
+    Transform m_SelectedTransform = null;
     List<Transform> m_HierarchySelection;
     bool m_HierarchyTransformLocal = true;
     private string[] m_SystemToolbarLabels = {"Unity","OS","Device"};
@@ -311,7 +311,7 @@ public class MoonBug : MonoBehaviour
     bool m_tNoData;
     string m_tPageName = "";
     int m_tPageBits;
-    int m_tLenght;
+    int m_tLength;
 
     /// <summary>
     /// While an instance that is not Off exists, the message goes straight into the overlay list
@@ -1185,15 +1185,15 @@ public class MoonBug : MonoBehaviour
 		{
 			m_tPageBits = 0;
 			m_tPos = condition.IndexOf('[');
-			m_tLenght = 0;
+			m_tLength = 0;
 			m_tPageName = "";
 			while(m_tPos > -1)
 			{
 				m_tPos++;
-				m_tLenght = condition.IndexOf(']', m_tPos) - m_tPos;
+				m_tLength = condition.IndexOf(']', m_tPos) - m_tPos;
 				// A '[' with no ']' after it ends the scan.
-				if(m_tLenght < 0) break;
-				m_tPageName = condition.Substring(m_tPos, m_tLenght);
+				if(m_tLength < 0) break;
+				m_tPageName = condition.Substring(m_tPos, m_tLength);
 				for(int i = 0; i < m_PageList.Count; i++)
 				{
 					if(m_PageList[i] == m_tPageName)
@@ -1204,7 +1204,7 @@ public class MoonBug : MonoBehaviour
 				}
 				// The search continues after the tag just read, so several tags can each add a
 				// bit.
-				m_tPos = condition.IndexOf('[', m_tPos+m_tLenght);
+				m_tPos = condition.IndexOf('[', m_tPos+m_tLength);
 			}
 			if(m_tPageBits == 0) m_tPageBits = 1;
 
@@ -1388,7 +1388,7 @@ public class MoonBug : MonoBehaviour
         m_HierarchyTransformLocal = GUILayout.Toggle(m_HierarchyTransformLocal, "Local Transform", GUILayout.Height(32));
         GUILayout.EndHorizontal();
 
-        HierarchyDisplayTransform(m_SelectedTransfrom);
+        HierarchyDisplayTransform(m_SelectedTransform);
 
         GUILayout.Box("", "Line", GUILayout.Height(2));
 
@@ -1424,7 +1424,7 @@ public class MoonBug : MonoBehaviour
                 if(m_tNoData)
 				{
 					m_HierarchySelection[0] = m_RootTransformList[m_tCount];
-                    m_SelectedTransfrom = m_HierarchySelection[0];
+                    m_SelectedTransform = m_HierarchySelection[0];
 				}
 			}
         }
@@ -1476,7 +1476,7 @@ public class MoonBug : MonoBehaviour
 							{
 								m_HierarchySelection[lLevel] = lTransform;
 							}
-							m_SelectedTransfrom = lTransform;
+							m_SelectedTransform = lTransform;
 						}
 					}
 				}
@@ -1516,7 +1516,7 @@ public class MoonBug : MonoBehaviour
     {
 		m_ScrollPos = Vector2.zero;
         m_HierarchySelection[0] = null;
-        m_SelectedTransfrom = null;
+        m_SelectedTransform = null;
 		// FindObjectsOfType returns only active objects. Roots are the transforms with no parent.
 		Transform[] lAllTransforms = FindObjectsOfType<Transform>();
         m_RootTransformList = new List<Transform>();
