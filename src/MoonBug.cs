@@ -534,7 +534,7 @@ public class MoonBug : MonoBehaviour
         {
             if(m_State == eBehaviors.On)
             {
-                Init_Inital();
+                Init_Initial();
             }
             // The callback is registered again here as well as in InitMoonBug.
             Application.RegisterLogCallback( UnityLogCallback );
@@ -600,12 +600,12 @@ public class MoonBug : MonoBehaviour
     /// This is the closed state: no window is drawn, and every frame only polls for the open
     /// gesture.
     /// </summary>
-    private void Init_Inital()
+    private void Init_Initial()
     {
-        m_UpdateScreen = Update_Inital;
+        m_UpdateScreen = Update_Initial;
         m_DrawScreen = null;
     }
-    private void Update_Inital()
+    private void Update_Initial()
     {
         switch(Application.platform)
         {
@@ -694,7 +694,7 @@ public class MoonBug : MonoBehaviour
     }
 	private void Draw_Menu(int lWindowID)
 	{
-        if (TopBar(Init_Inital)) return;
+        if (TopBar(Init_Initial)) return;
 
         // GUI.changed also picks up toolbar changes, so the next Repaint measures the window
         // height again.
@@ -2152,7 +2152,7 @@ public class MoonBug : MonoBehaviour
             switch(m_State)
             {
                 case eBehaviors.On:
-                    Init_Inital();
+                    Init_Initial();
                     break;
 
                 case eBehaviors.Off:
