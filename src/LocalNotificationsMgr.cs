@@ -223,7 +223,7 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
         challengeTextSelector = new RandomTextSelector(dailyChallengeTextIds);
 
         // register debug notification setting with moonbug
-        MoonBug.AddToggle(MoonBugMenus.Techincal, "Debug Local Notifications", debugNotification, (newState) => debugNotification = newState);
+        MoonBug.AddToggle(MoonBugMenus.Technical, "Debug Local Notifications", debugNotification, (newState) => debugNotification = newState);
     }
 
     public void OnApplicationQuit()

@@ -3,5 +3,5 @@
 /// </summary>
 public static class MoonBugMenus
 {
-	public const int Techincal = -1;
+	public const int Technical = -1;
 }
