@@ -483,11 +483,11 @@ public class MoonBug : MonoBehaviour
     /// <summary>
     /// Page must be 0, 1 or 2. Each call appends one line to that page.
     /// </summary>
-    public static void ApplicationData(int lPage, string lDate)
+    public static void ApplicationData(int lPage, string lData)
 	{
 		if(m_Instance!=null)
 		{
-			m_Instance._ApplicationData(lPage, lDate);
+			m_Instance._ApplicationData(lPage, lData);
 		}
 	}
 
@@ -1352,7 +1352,7 @@ public class MoonBug : MonoBehaviour
 
 		GUI.DragWindow();
 	}
-	private void _ApplicationData(int lPage, string lDate)
+	private void _ApplicationData(int lPage, string lData)
 	{
 		if(lPage < m_ApplicationList.Length)
 		{
@@ -1360,7 +1360,7 @@ public class MoonBug : MonoBehaviour
 			{
 				m_ApplicationList[lPage] = new List<string>();
 			}
-			m_ApplicationList[lPage].Add(lDate);
+			m_ApplicationList[lPage].Add(lData);
 		}
 	}
 
