@@ -1040,7 +1040,7 @@ public class MoonBug : MonoBehaviour
 			m_CalculateSize = true;
 		}
 
-		int tCount = 0;
+		int lShownCount = 0;
 
 		switch(m_ToolbarIndex)
 		{
@@ -1049,7 +1049,7 @@ public class MoonBug : MonoBehaviour
 
 				GUILayout.BeginArea(m_ScrollViewRect);
 				GUILayout.BeginVertical();
-				tCount = 0;
+				lShownCount = 0;
 				for(int i = 0; i < m_ConsoleLog.Count; i++)
 				{
 					// A log is shown only if its LogType bit is set in m_FilterType and it shares
@@ -1058,12 +1058,12 @@ public class MoonBug : MonoBehaviour
 					if((m_FilterType & 1 << (int)m_ConsoleLog[i].m_Type) != 0 && (m_Filter & m_ConsoleLog[i].m_Page) != 0)
 					{
 						m_ConsoleLog[i].Display(eLogPassage.Time);
-						tCount++;
+						lShownCount++;
 					}
 				}
 				// The measurement is skipped when nothing is shown, so the last content height
 				// stays.
-				if(Event.current.type == EventType.Repaint && tCount > 0)
+				if(Event.current.type == EventType.Repaint && lShownCount > 0)
 				{
 					Rect lGUIRect = GUILayoutUtility.GetLastRect();
 					m_ScrollViewRect.height = lGUIRect.yMax + 4;
