@@ -1,5 +1,5 @@
 /// <summary>
-/// Where the game's own MoonBug toggles go: the slot of MoonBug.AddToggle, -1 taking the first free one.
+/// Where the game's own MoonBug toggles go: the slot of MoonBug.AddToggle, -1 taking the highest free one.
 /// </summary>
 public static class MoonBugMenus
 {
