@@ -271,7 +271,7 @@ public class MoonBug : MonoBehaviour
 
     // hierarchy
     List<Transform> m_RootTransformList;
-    Transform m_SelectedTransfrom = null;
+    Transform m_SelectedTransform = null;
     List<Transform> m_HierarchySelection;
     bool m_HierarchyTransformLocal = true;
     private string[] m_SystemToolbarLabels = {"Unity","OS","Device"};
@@ -311,7 +311,7 @@ public class MoonBug : MonoBehaviour
     bool m_tNoData;
     string m_tPageName = "";
     int m_tPageBits;
-    int m_tLenght;
+    int m_tLength;
 
     /// <summary>
     /// While an instance that is not Off exists, the message goes straight into the overlay list
@@ -483,11 +483,11 @@ public class MoonBug : MonoBehaviour
     /// <summary>
     /// Page must be 0, 1 or 2. Each call appends one line to that page.
     /// </summary>
-    public static void ApplicationData(int lPage, string lDate)
+    public static void ApplicationData(int lPage, string lData)
 	{
 		if(m_Instance!=null)
 		{
-			m_Instance._ApplicationData(lPage, lDate);
+			m_Instance._ApplicationData(lPage, lData);
 		}
 	}
 
@@ -534,7 +534,7 @@ public class MoonBug : MonoBehaviour
         {
             if(m_State == eBehaviors.On)
             {
-                Init_Inital();
+                Init_Initial();
             }
             // The callback is registered again here as well as in InitMoonBug.
             Application.RegisterLogCallback( UnityLogCallback );
@@ -600,12 +600,12 @@ public class MoonBug : MonoBehaviour
     /// This is the closed state: no window is drawn, and every frame only polls for the open
     /// gesture.
     /// </summary>
-    private void Init_Inital()
+    private void Init_Initial()
     {
-        m_UpdateScreen = Update_Inital;
+        m_UpdateScreen = Update_Initial;
         m_DrawScreen = null;
     }
-    private void Update_Inital()
+    private void Update_Initial()
     {
         switch(Application.platform)
         {
@@ -694,7 +694,7 @@ public class MoonBug : MonoBehaviour
     }
 	private void Draw_Menu(int lWindowID)
 	{
-        if (TopBar(Init_Inital)) return;
+        if (TopBar(Init_Initial)) return;
 
         // GUI.changed also picks up toolbar changes, so the next Repaint measures the window
         // height again.
@@ -1040,7 +1040,7 @@ public class MoonBug : MonoBehaviour
 			m_CalculateSize = true;
 		}
 
-		int tCount = 0;
+		int lShownCount = 0;
 
 		switch(m_ToolbarIndex)
 		{
@@ -1049,7 +1049,7 @@ public class MoonBug : MonoBehaviour
 
 				GUILayout.BeginArea(m_ScrollViewRect);
 				GUILayout.BeginVertical();
-				tCount = 0;
+				lShownCount = 0;
 				for(int i = 0; i < m_ConsoleLog.Count; i++)
 				{
 					// A log is shown only if its LogType bit is set in m_FilterType and it shares
@@ -1058,12 +1058,12 @@ public class MoonBug : MonoBehaviour
 					if((m_FilterType & 1 << (int)m_ConsoleLog[i].m_Type) != 0 && (m_Filter & m_ConsoleLog[i].m_Page) != 0)
 					{
 						m_ConsoleLog[i].Display(eLogPassage.Time);
-						tCount++;
+						lShownCount++;
 					}
 				}
 				// The measurement is skipped when nothing is shown, so the last content height
 				// stays.
-				if(Event.current.type == EventType.Repaint && tCount > 0)
+				if(Event.current.type == EventType.Repaint && lShownCount > 0)
 				{
 					Rect lGUIRect = GUILayoutUtility.GetLastRect();
 					m_ScrollViewRect.height = lGUIRect.yMax + 4;
@@ -1185,15 +1185,15 @@ public class MoonBug : MonoBehaviour
 		{
 			m_tPageBits = 0;
 			m_tPos = condition.IndexOf('[');
-			m_tLenght = 0;
+			m_tLength = 0;
 			m_tPageName = "";
 			while(m_tPos > -1)
 			{
 				m_tPos++;
-				m_tLenght = condition.IndexOf(']', m_tPos) - m_tPos;
+				m_tLength = condition.IndexOf(']', m_tPos) - m_tPos;
 				// A '[' with no ']' after it ends the scan.
-				if(m_tLenght < 0) break;
-				m_tPageName = condition.Substring(m_tPos, m_tLenght);
+				if(m_tLength < 0) break;
+				m_tPageName = condition.Substring(m_tPos, m_tLength);
 				for(int i = 0; i < m_PageList.Count; i++)
 				{
 					if(m_PageList[i] == m_tPageName)
@@ -1204,7 +1204,7 @@ public class MoonBug : MonoBehaviour
 				}
 				// The search continues after the tag just read, so several tags can each add a
 				// bit.
-				m_tPos = condition.IndexOf('[', m_tPos+m_tLenght);
+				m_tPos = condition.IndexOf('[', m_tPos+m_tLength);
 			}
 			if(m_tPageBits == 0) m_tPageBits = 1;
 
@@ -1352,7 +1352,7 @@ public class MoonBug : MonoBehaviour
 
 		GUI.DragWindow();
 	}
-	private void _ApplicationData(int lPage, string lDate)
+	private void _ApplicationData(int lPage, string lData)
 	{
 		if(lPage < m_ApplicationList.Length)
 		{
@@ -1360,7 +1360,7 @@ public class MoonBug : MonoBehaviour
 			{
 				m_ApplicationList[lPage] = new List<string>();
 			}
-			m_ApplicationList[lPage].Add(lDate);
+			m_ApplicationList[lPage].Add(lData);
 		}
 	}
 
@@ -1388,7 +1388,7 @@ public class MoonBug : MonoBehaviour
         m_HierarchyTransformLocal = GUILayout.Toggle(m_HierarchyTransformLocal, "Local Transform", GUILayout.Height(32));
         GUILayout.EndHorizontal();
 
-        HierarchyDisplayTransform(m_SelectedTransfrom);
+        HierarchyDisplayTransform(m_SelectedTransform);
 
         GUILayout.Box("", "Line", GUILayout.Height(2));
 
@@ -1424,7 +1424,7 @@ public class MoonBug : MonoBehaviour
                 if(m_tNoData)
 				{
 					m_HierarchySelection[0] = m_RootTransformList[m_tCount];
-                    m_SelectedTransfrom = m_HierarchySelection[0];
+                    m_SelectedTransform = m_HierarchySelection[0];
 				}
 			}
         }
@@ -1476,7 +1476,7 @@ public class MoonBug : MonoBehaviour
 							{
 								m_HierarchySelection[lLevel] = lTransform;
 							}
-							m_SelectedTransfrom = lTransform;
+							m_SelectedTransform = lTransform;
 						}
 					}
 				}
@@ -1516,7 +1516,7 @@ public class MoonBug : MonoBehaviour
     {
 		m_ScrollPos = Vector2.zero;
         m_HierarchySelection[0] = null;
-        m_SelectedTransfrom = null;
+        m_SelectedTransform = null;
 		// FindObjectsOfType returns only active objects. Roots are the transforms with no parent.
 		Transform[] lAllTransforms = FindObjectsOfType<Transform>();
         m_RootTransformList = new List<Transform>();
@@ -2152,7 +2152,7 @@ public class MoonBug : MonoBehaviour
             switch(m_State)
             {
                 case eBehaviors.On:
-                    Init_Inital();
+                    Init_Initial();
                     break;
 
                 case eBehaviors.Off:
