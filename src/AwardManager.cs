@@ -346,14 +346,14 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
         }
     }
 
-    public void OnEscapedFromSculla()
+    public void OnEscapedFromScylla()
     {
         List<AwardModel> list;
         if (awardModelsMap.TryGetValue(eAwardConditionType.EscapeScullaXTimes, out list))
         {
             for (int i = 0; i < list.Count; i++)
             {
-                list[i].OnEscapedFromSculla();
+                list[i].OnEscapedFromScylla();
                 EvaluateModel(list[i], false);
             }
         }

@@ -396,7 +396,7 @@ public class AwardModel
         isDirty = true;
     }
 
-    public void OnEscapedFromSculla()
+    public void OnEscapedFromScylla()
     {
         if (data.conditionType != eAwardConditionType.EscapeScullaXTimes)
             return;
