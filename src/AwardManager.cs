@@ -156,7 +156,7 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
             break;
             case GameController.State.Result:
             // Coins are read from the UI counter at the moment the Result state begins.
-            OnRunEnded((int)SingletonMonoBehaviour<UI>.Instance.m_Coins);
+            OnRunEnded(SingletonMonoBehaviour<UI>.Instance.m_Coins);
             break;   
         }
     }

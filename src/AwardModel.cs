@@ -192,10 +192,10 @@ public class AwardModel
         case eAwardConditionType.GrindMultiplierX:
         case eAwardConditionType.EscapeScullaXTimes:
         case eAwardConditionType.UseXOfPickupY:
-            pProgress = Mathf.Clamp01((float)counterA / (float)data.conditions[level].paramX);
+            pProgress = Mathf.Clamp01((float)counterA / data.conditions[level].paramX);
             break;
         case eAwardConditionType.XDailyChallenges:
-            pProgress = Mathf.Clamp01((float)SingletonMonoBehaviour<LetterPickupManager>.Instance.DailyChallengeDaysCompleted / (float)data.conditions[level].paramX);
+            pProgress = Mathf.Clamp01((float)SingletonMonoBehaviour<LetterPickupManager>.Instance.DailyChallengeDaysCompleted / data.conditions[level].paramX);
             break;
         case eAwardConditionType.CompleteXMissions:
             {
@@ -205,7 +205,7 @@ public class AwardModel
                     startNo = data.conditions[level-1].paramX;
                 // Tiers count from the previous tier's target. With targets 10 and 25 and 16
                 // missions done at level 1, progress is (16-10)/(25-10) = 0.4.
-                pProgress = Mathf.Clamp01((float)(metTotal - startNo) / (float)(data.conditions[level].paramX - startNo));
+                pProgress = Mathf.Clamp01((float)(metTotal - startNo) / (data.conditions[level].paramX - startNo));
                 break;
             }
         case eAwardConditionType.OwnXNewBoards:
@@ -214,7 +214,7 @@ public class AwardModel
                 int startNo = 0;
                 if (level > 0)
                     startNo = data.conditions[level-1].paramX;
-                pProgress = Mathf.Clamp01((float)(boardCount - startNo) / (float)(data.conditions[level].paramX - startNo));
+                pProgress = Mathf.Clamp01((float)(boardCount - startNo) / (data.conditions[level].paramX - startNo));
                 break;
             }
         case eAwardConditionType.OwnXFullOutfitsForCharacterY:
@@ -223,13 +223,13 @@ public class AwardModel
                 int startNo = 0;
                 // startNo is always 0 here, so each tier counts all owned outfits for that
                 // character.
-                pProgress = Mathf.Clamp01((float)(outfitCount - startNo) / (float)(data.conditions[level].paramX - startNo));
+                pProgress = Mathf.Clamp01((float)(outfitCount - startNo) / (data.conditions[level].paramX - startNo));
                 break;
             }
             case eAwardConditionType.ReachRankXInYWeeks:
             // The required rank is held in paramX, and counterA counts consecutive qualifying
             // weeks.
-            pProgress = Mathf.Clamp01((float)(counterA) / (float)data.conditions[level].paramY); // param y is number of weeks
+            pProgress = Mathf.Clamp01((float)counterA / data.conditions[level].paramY); // param y is number of weeks
             break;
         case eAwardConditionType.CollectExactlyXCoins:
             // Going over the target resets progress to 0. Progress reaches 1 only when the exact
@@ -237,7 +237,7 @@ public class AwardModel
             if (counterA > data.conditions[level].paramX)
                 pProgress = 0;
             else
-                pProgress = (float)counterA / (float)data.conditions[level].paramX;
+                pProgress = (float)counterA / data.conditions[level].paramX;
             break;
         default:
             throw new System.NotImplementedException("eAwardConditionType." + data.conditionType.ToString());
