@@ -98,13 +98,13 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
 		{
 			if (awardModels == null)
 				return 0;
-			int rVal = 0;
+			int pendingCount = 0;
 			for (int i = 0; i < awardModels.Count; i++) 
 			{
 				if (awardModels[i].state == AwardModel.eState.CollectPending)
-					rVal++;
+					pendingCount++;
 			}
-			return rVal;
+			return pendingCount;
 		}
 	}
     	
