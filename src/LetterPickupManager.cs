@@ -410,10 +410,9 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
             // streak.
             if (SingletonMonoBehaviour<CharacterManager>.Instance.IsBonusCharacterUnlocked() == false)
             {
-                eAvatar HUGO = eAvatar.Hugo;
                 SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("TheGreatDane");
 
-                string itemName = string.Format("Character{0:d2}", (int)HUGO);
+                string itemName = string.Format("Character{0:d2}", (int)eAvatar.Hugo);
                 StoreItem hugoItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName("Character", itemName);
 
                 SingletonMonoBehaviour<CharacterManager>.Instance.SetBonusCharacterUnlocked();
