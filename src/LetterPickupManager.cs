@@ -424,14 +424,14 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
             else
             {
 				
-				string type;
+				string rewardIcon;
                 if (SingletonMonoBehaviour<GameController>.Instance.dailyRewards[DailyChallengeIndexSafe].rewardType == DailyReward.RewardType.Coins)
                 {
-                    type = "Icon_Graphic_CoinBag";
+                    rewardIcon = "Icon_Graphic_CoinBag";
                 }
                 else
                 {
-                    type = "Icon_Graphic_MysteryBox_gold";
+                    rewardIcon = "Icon_Graphic_MysteryBox_gold";
                 }
 
 				BrivaRo.Metrics.MetricsManager.LogEvent("Misc", "DailyWord_Complete");
