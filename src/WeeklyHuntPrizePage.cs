@@ -79,7 +79,7 @@ void OnDisable() {
 		WeeklyHuntManager.Instance.CollectPrize();
 
         Transform hugoToken = HugoController.Instance.m_CutsceneMysteryBox.transform.FindChild("Hugo_Token");
-        GameObject prizeObject = (GameObject)Instantiate(weeklyHuntReward.m_rewardModel);
+        GameObject prizeObject = Instantiate(weeklyHuntReward.m_rewardModel);
         weeklyHuntPrize = prizeObject.transform;
 
         Generic.ObjectAttach(weeklyHuntPrize, HugoController.Instance.m_CutsceneMysteryBox.transform);
@@ -153,7 +153,7 @@ void OnDisable() {
         {
             // The cast truncates. For a target of 40 at 0.75 progress this shows 30, and the full
             // 40 appears only on the final frame.
-            int interimValue = (int)Mathf.Lerp(0.0f, (float)weeklyHuntTarget, (1.0f - (weeklyHuntAnimRemain / kWeeklyHuntAnimDuration)));
+            int interimValue = (int)Mathf.Lerp(0.0f, weeklyHuntTarget, (1.0f - (weeklyHuntAnimRemain / kWeeklyHuntAnimDuration)));
             label.text = string.Format(weeklyHuntType, interimValue, LocalisationManager.Instance.GetLocalisationPlural(weeklyHuntReward.m_Id, interimValue));
         }
     }
