@@ -34,7 +34,7 @@ public class Magazine : UIScreen
 
     private string m_AnimationName = string.Empty;
 
-    private ITrackObjectTrackView m_ITrackObjectTrackView;
+    private ITrackObjectTrackView m_CutsceneObject;
 
     public override void OnEnable()
     {
@@ -133,10 +133,10 @@ public class Magazine : UIScreen
 			m_RenderTexture.Release();
 		}
 
-        if (m_ITrackObjectTrackView != null)
+        if (m_CutsceneObject != null)
         {
-            Destroy(m_ITrackObjectTrackView.gameObject);
-            m_ITrackObjectTrackView = null;
+            Destroy(m_CutsceneObject.gameObject);
+            m_CutsceneObject = null;
         }
     }
     
@@ -153,19 +153,19 @@ public class Magazine : UIScreen
                 m_AnimationName = "Flat_Sequence";
 
                 eCollisionCutsceneType lCollisionCutsceneType;
-                m_ITrackObjectTrackView = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType);
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType);
 
-                if (m_ITrackObjectTrackView != null)
-                    Generic.ForceLayer(m_ITrackObjectTrackView.gameObject, eGameLayer.Cutscenes);
+                if (m_CutsceneObject != null)
+                    Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
             break;
             case UI.eMagazineState.Death_Trample:
                 m_AnimationName = "Tram_Sequence";
 
                 eCollisionCutsceneType lCollisionCutsceneType2;
-                m_ITrackObjectTrackView = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType2);
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType2);
 
-                if (m_ITrackObjectTrackView != null)
-                    Generic.ForceLayer(m_ITrackObjectTrackView.gameObject, eGameLayer.Cutscenes);
+                if (m_CutsceneObject != null)
+                    Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
             break;
         }
 
