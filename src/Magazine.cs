@@ -152,8 +152,8 @@ public class Magazine : UIScreen
             case UI.eMagazineState.Death_Obsticle:
                 m_AnimationName = "Flat_Sequence";
 
-                eCollisionCutsceneType lCollisionCutsceneType;
-                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType);
+                eCollisionCutsceneType lObstacleCutsceneType;
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lObstacleCutsceneType);
 
                 if (m_CutsceneObject != null)
                     Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
@@ -161,8 +161,8 @@ public class Magazine : UIScreen
             case UI.eMagazineState.Death_Trample:
                 m_AnimationName = "Tram_Sequence";
 
-                eCollisionCutsceneType lCollisionCutsceneType2;
-                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType2);
+                eCollisionCutsceneType lTrampleCutsceneType;
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lTrampleCutsceneType);
 
                 if (m_CutsceneObject != null)
                     Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
