@@ -98,13 +98,13 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
 		{
 			if (awardModels == null)
 				return 0;
-			int rVal = 0;
+			int pendingCount = 0;
 			for (int i = 0; i < awardModels.Count; i++) 
 			{
 				if (awardModels[i].state == AwardModel.eState.CollectPending)
-					rVal++;
+					pendingCount++;
 			}
-			return rVal;
+			return pendingCount;
 		}
 	}
     	
@@ -156,7 +156,7 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
             break;
             case GameController.State.Result:
             // Coins are read from the UI counter at the moment the Result state begins.
-            OnRunEnded((int)SingletonMonoBehaviour<UI>.Instance.m_Coins);
+            OnRunEnded(SingletonMonoBehaviour<UI>.Instance.m_Coins);
             break;   
         }
     }
@@ -346,14 +346,14 @@ public class AwardManager : SingletonMonoBehaviour<AwardManager>
         }
     }
 
-    public void OnEscapedFromSculla()
+    public void OnEscapedFromScylla()
     {
         List<AwardModel> list;
         if (awardModelsMap.TryGetValue(eAwardConditionType.EscapeScullaXTimes, out list))
         {
             for (int i = 0; i < list.Count; i++)
             {
-                list[i].OnEscapedFromSculla();
+                list[i].OnEscapedFromScylla();
                 EvaluateModel(list[i], false);
             }
         }

@@ -410,10 +410,9 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
             // streak.
             if (SingletonMonoBehaviour<CharacterManager>.Instance.IsBonusCharacterUnlocked() == false)
             {
-                eAvatar HUGO = eAvatar.Hugo;
                 SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("TheGreatDane");
 
-                string itemName = string.Format("Character{0:d2}", (int)HUGO);
+                string itemName = string.Format("Character{0:d2}", (int)eAvatar.Hugo);
                 StoreItem hugoItem = SingletonMonoBehaviour<StoreManager>.Instance.FindItemName("Character", itemName);
 
                 SingletonMonoBehaviour<CharacterManager>.Instance.SetBonusCharacterUnlocked();
@@ -425,14 +424,14 @@ class LetterPickupManager : SingletonMonoBehaviour<LetterPickupManager>
             else
             {
 				
-				string type;
+				string rewardIcon;
                 if (SingletonMonoBehaviour<GameController>.Instance.dailyRewards[DailyChallengeIndexSafe].rewardType == DailyReward.RewardType.Coins)
                 {
-                    type = "Icon_Graphic_CoinBag";
+                    rewardIcon = "Icon_Graphic_CoinBag";
                 }
                 else
                 {
-                    type = "Icon_Graphic_MysteryBox_gold";
+                    rewardIcon = "Icon_Graphic_MysteryBox_gold";
                 }
 
 				BrivaRo.Metrics.MetricsManager.LogEvent("Misc", "DailyWord_Complete");

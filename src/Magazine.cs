@@ -34,7 +34,7 @@ public class Magazine : UIScreen
 
     private string m_AnimationName = string.Empty;
 
-    private ITrackObjectTrackView m_ITrackObjectTrackView;
+    private ITrackObjectTrackView m_CutsceneObject;
 
     public override void OnEnable()
     {
@@ -133,10 +133,10 @@ public class Magazine : UIScreen
 			m_RenderTexture.Release();
 		}
 
-        if (m_ITrackObjectTrackView != null)
+        if (m_CutsceneObject != null)
         {
-            Destroy(m_ITrackObjectTrackView.gameObject);
-            m_ITrackObjectTrackView = null;
+            Destroy(m_CutsceneObject.gameObject);
+            m_CutsceneObject = null;
         }
     }
     
@@ -152,20 +152,20 @@ public class Magazine : UIScreen
             case UI.eMagazineState.Death_Obsticle:
                 m_AnimationName = "Flat_Sequence";
 
-                eCollisionCutsceneType lCollisionCutsceneType;
-                m_ITrackObjectTrackView = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType);
+                eCollisionCutsceneType lObstacleCutsceneType;
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lObstacleCutsceneType);
 
-                if (m_ITrackObjectTrackView != null)
-                    Generic.ForceLayer(m_ITrackObjectTrackView.gameObject, eGameLayer.Cutscenes);
+                if (m_CutsceneObject != null)
+                    Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
             break;
             case UI.eMagazineState.Death_Trample:
                 m_AnimationName = "Tram_Sequence";
 
-                eCollisionCutsceneType lCollisionCutsceneType2;
-                m_ITrackObjectTrackView = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lCollisionCutsceneType2);
+                eCollisionCutsceneType lTrampleCutsceneType;
+                m_CutsceneObject = TrackSystemHelper.TryCreateCutsceneObject(HugoController.Instance.DamageCollider, m_RenderRootTransform.position, m_RenderRootTransform.rotation, out lTrampleCutsceneType);
 
-                if (m_ITrackObjectTrackView != null)
-                    Generic.ForceLayer(m_ITrackObjectTrackView.gameObject, eGameLayer.Cutscenes);
+                if (m_CutsceneObject != null)
+                    Generic.ForceLayer(m_CutsceneObject.gameObject, eGameLayer.Cutscenes);
             break;
         }
 
