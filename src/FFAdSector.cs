@@ -63,28 +63,28 @@ public class FFAdSector
 	/// </summary>
 	public void showAd(Action<FFAdverts.AdDisplayResult> callback)
 	{
-		bool flag = false;
+		bool shown = false;
 		for (int i = 0; i < this._providers.Count; i++)
 		{
 			if (this._providers[i].isAvailable(this.sectorType))
 			{
 				string eventName = "AdvertShown";
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				dictionary.Add("Network", this._providers[i].getName());
-				dictionary.Add("Space", this.sectorName);
-				MetricsManager.LogEventWithParameters(eventName, dictionary, false);
+				Dictionary<string, string> parameters = new Dictionary<string, string>();
+				parameters.Add("Network", this._providers[i].getName());
+				parameters.Add("Space", this.sectorName);
+				MetricsManager.LogEventWithParameters(eventName, parameters, false);
 				// The callback goes on to the provider, so on success this class never calls it.
 				this._providers[i].showAd(this.sectorType, callback);
-				flag = true;
+				shown = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!shown)
 		{
-			string eventName2 = "AdvertFailedToShow";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("Space", this.sectorName);
-			MetricsManager.LogEventWithParameters(eventName2, dictionary, false);
+			string eventName = "AdvertFailedToShow";
+			Dictionary<string, string> parameters = new Dictionary<string, string>();
+			parameters.Add("Space", this.sectorName);
+			MetricsManager.LogEventWithParameters(eventName, parameters, false);
 			if (callback != null)
 			{
 				callback(FFAdverts.AdDisplayResult.Failed);
