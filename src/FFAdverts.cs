@@ -430,10 +430,10 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 				return false;
 			}
 			
-			FFAdSector fabSector = findSector(sector);
-			if(fabSector != null)
+			FFAdSector adSector = findSector(sector);
+			if(adSector != null)
 			{
-				return fabSector.isReady();
+				return adSector.isReady();
 			}
 		}
 		
@@ -463,9 +463,9 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 	
 	public void triggerSector(AdSector sector, Action<AdDisplayResult> callback)
 	{
-		FFAdSector fabSector = findSector(sector);
+		FFAdSector adSector = findSector(sector);
 		
-		if(fabSector != null && fabSector.isReady())
+		if(adSector != null && adSector.isReady())
 		{
 			switch(sector)
 			{
@@ -486,7 +486,7 @@ public class FFAdverts : SingletonMonoBehaviour<FFAdverts>
 				}
 			}			
 			
-			fabSector.showAd((AdDisplayResult result) =>
+			adSector.showAd((AdDisplayResult result) =>
 			{
 				if(sector == AdSector.SAVE_ME)
 				{
