@@ -138,15 +138,15 @@ namespace BrivaRo.Metrics
         }
 
         /// <summary>
-        /// lName here is the Google category and lAction is the game's event name.
+        /// lAction here is the game's event name.
         /// </summary>
-        void _InternalLogEvent( string lName, string lAction, string lLabel, long lValue )
+        void _InternalLogEvent( string lCategory, string lAction, string lLabel, long lValue )
         {
             if( m_GoogleAnalytics != null )
             {
                 m_GoogleAnalytics.LogEvent(
                     new EventHitBuilder()
-                        .SetEventCategory(lName)
+                        .SetEventCategory(lCategory)
                         .SetEventAction(lAction)
                         .SetEventLabel(lLabel)
                         .SetEventValue(lValue)
@@ -157,7 +157,7 @@ namespace BrivaRo.Metrics
                 MetricsManager.LogError(
                     string.Format(
                         "[GoogleAnalyticsModule] Not initialised but tried to log event: {0}"
-                        , lName
+                        , lCategory
                     )
                 );
             }
