@@ -156,7 +156,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
         {
             //Generate time delta
             GaTimedEventData gaTimedEvent = m_GaTimedEventsPending[lEventName];
-            long elapsedTicks = (System.DateTime.Now.Ticks - gaTimedEvent.startTick) / System.TimeSpan.TicksPerMillisecond;
+            long elapsedMilliseconds = (System.DateTime.Now.Ticks - gaTimedEvent.startTick) / System.TimeSpan.TicksPerMillisecond;
 
 
             if (lParameters != null)
@@ -186,13 +186,13 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
                     m_GoogleAnalytics.LogTiming(new TimingHitBuilder().SetTimingCategory(lEventName)
                         .SetTimingName(keyValuePair.Key)
                         .SetTimingLabel(keyValuePair.Value)
-                        .SetTimingInterval(elapsedTicks));
+                        .SetTimingInterval(elapsedMilliseconds));
                 }
             }
             else
             {
                 //Just log the event
-                m_GoogleAnalytics.LogTiming(new TimingHitBuilder().SetTimingCategory(lEventName).SetTimingInterval(elapsedTicks));
+                m_GoogleAnalytics.LogTiming(new TimingHitBuilder().SetTimingCategory(lEventName).SetTimingInterval(elapsedMilliseconds));
             }
 
             m_GaTimedEventsPending.Remove(lEventName);
@@ -244,7 +244,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
     {
     }
 
-public static void GlobalStatS(string lEventName, Dictionary<string, int> lParameters = null)
+public static void GlobalStats(string lEventName, Dictionary<string, int> lParameters = null)
     {
         if (lParameters != null)
         {
