@@ -21,7 +21,7 @@ public class HSSMetrics : MonoBehaviour
 	public const string CAT_TUTORIAL		= "Tutorial";
 	public const string CAT_GOOGLE_AD_SHOWN 						= "AdvertShown";
 	public const string CAT_GOOGLE_AD_FAILED 						= "AdvertFailedToShow";
-	public const string CAT_GOOGLE_MISSON_COMPLETE 					= "NewMissionComplete";
+	public const string CAT_GOOGLE_MISSION_COMPLETE 					= "NewMissionComplete";
 	public const string CAT_GOOGLE_PURCHASE 						= "Purchase";
 	public const string CAT_GOOGLE_TIME_BETWEEN_SESSIONS			= "TimeBetweenSessions";
 	public const string CAT_GOOGLE_DAILY_STREAK						= "DailyChallengeStreak";
@@ -51,7 +51,7 @@ public class HSSMetrics : MonoBehaviour
 	{
 		CAT_GOOGLE_AD_SHOWN,
 		CAT_GOOGLE_AD_FAILED,
-		CAT_GOOGLE_MISSON_COMPLETE,
+		CAT_GOOGLE_MISSION_COMPLETE,
 		CAT_GOOGLE_PURCHASE,
 		CAT_GOOGLE_TIME_BETWEEN_SESSIONS,
 		CAT_GOOGLE_DAILY_STREAK,
@@ -78,7 +78,6 @@ public class HSSMetrics : MonoBehaviour
 		// Google Analytics receives only its own category names, never the gameplay categories.
 		lModule.SetCategoryFilter(GOOGLE_CATS);
 
-		MetricsModule lModuleRef = lModule;
 		Dictionary<string, object> lInitParams = new Dictionary<string, object>();
 		
 		lInitParams.Add(GoogleAnalyticsModule.INIT_PARAM_BUNDLE, "com.example.superskater");
@@ -88,7 +87,7 @@ public class HSSMetrics : MonoBehaviour
 		
 		// Init runs before the module is registered. If it fails the module is still added and its
 		// events are reported as errors.
-		lModuleRef.Init(lInitParams);
+		lModule.Init(lInitParams);
 		
 		BrivaRo.Metrics.MetricsManager.AddModule(lModule);
 
@@ -98,12 +97,11 @@ public class HSSMetrics : MonoBehaviour
 		// filters.
 		lModule.SetCategoryFilter(ALL_CATS);
 
-		MetricsModule lFlurryModuleRef = lModule;
 		Dictionary<string, object> lFlurryInitParams = new Dictionary<string, object>();
 		
 		lFlurryInitParams.Add(FlurryAnalyticsModule.INIT_PARAM_KEY, BuildConfig.GetData("DEBUG_FlurryKey"));
 		
-		lFlurryModuleRef.Init(lFlurryInitParams);
+		lModule.Init(lFlurryInitParams);
 		
 		BrivaRo.Metrics.MetricsManager.AddModule(lModule);
 	}
