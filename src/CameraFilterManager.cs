@@ -73,7 +73,7 @@ public class CameraFilterManager : SingletonMonoBehaviour<CameraFilterManager> {
 	        // The type is looked up by name at run time; the name must match a loaded class.
 	        _ActiveFilter = SingletonMonoBehaviour<CameraController>.Instance.mainCamera.gameObject.AddComponent(
 	            System.Type.GetType(lBestPerformanceFilter.filterType.FilterComponent)
-	        ) as Component;
+	        );
 
 	        SetupFilterParams(lBestPerformanceFilter, _ActiveFilter);
 		}
