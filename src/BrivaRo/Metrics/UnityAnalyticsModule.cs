@@ -23,7 +23,7 @@ namespace BrivaRo.Metrics
             // More than 10 entries, or a null dictionary, drops the event with a message.
             if( lParams != null && lParams.Count >= 0 && lParams.Count <= 10 )
             {
-                AnalyticsResult lResult = Analytics.CustomEvent(lName, lParams);
+                Analytics.CustomEvent(lName, lParams);
             }
             else if( lParams != null && lParams.Count > 10 )
             {
@@ -40,7 +40,7 @@ namespace BrivaRo.Metrics
             base.LogTransaction( lCategory, lProductId, lPrice, lCurrency, lReceipt, lSignature );
 
             // Receipt and signature are passed through unchanged for Unity to handle.
-            AnalyticsResult lResult = Analytics.Transaction(lProductId, lPrice, lCurrency, lReceipt, lSignature);
+            Analytics.Transaction(lProductId, lPrice, lCurrency, lReceipt, lSignature);
         }
     }
 }
