@@ -8,7 +8,7 @@ public class CameraBehaviourFollowTrack : CameraBehaviour
 	public float m_Height = 1.0f;
 	public float m_Distance = 3.0f;
 
-    private Vector3 m_tVector3 = Vector3.zero;
+    private Vector3 m_tHeightOffset = Vector3.zero;
     private Vector3 m_tDelta = Vector3.zero;
 
     private Vector3 m_tLaneOrientation = Vector3.zero;
@@ -22,9 +22,9 @@ public class CameraBehaviourFollowTrack : CameraBehaviour
 
 		position = HugoController.Instance.InterpolatedLanePosition;
         
-        m_tVector3 = Vector3.zero;
-        m_tVector3.y = m_Height;
-		position += m_tVector3 - (m_tDelta * m_Distance);
+        m_tHeightOffset = Vector3.zero;
+        m_tHeightOffset.y = m_Height;
+		position += m_tHeightOffset - (m_tDelta * m_Distance);
 
         // The transform is written before LookAt so the look rotation is computed from this
         // frame's position.
