@@ -102,12 +102,12 @@ public class ChallengeRewardScreen : SingletonMonoBehaviour<ChallengeRewardScree
 
 		// Exactly one reward uses the singular text. Zero or several use the plural. "#" in the
 		// text is replaced by the count, for example "#" becomes "3" for three rewards.
-		var lString = lRewards.Count == 1 
+		var lMessageKey = lRewards.Count == 1 
 			? LocalisationEnum.Challenge_GoalsUnlocked_Single.ToString()
 			: LocalisationEnum.Challenge_GoalsUnlocked_Multiple.ToString();
 
 		UISingletonScreen<Message>.Instance.DisplaySimpleMessage(SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(LocalisationEnum.GoalRewards.ToString()),
-		                                                         SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lString).Replace ("#", lRewards.Count.ToString()), 
+		                                                         SingletonMonoBehaviour<LocalisationManager>.Instance.GetLocalisation(lMessageKey).Replace ("#", lRewards.Count.ToString()), 
 		                                                         RewardsNotificationCallback);
 	}
 
