@@ -49,10 +49,10 @@ public class LastPlayedHelper : SingletonMonoBehaviour<LastPlayedHelper>
 			DateTime dtNow = System.DateTime.Now;
 			long lDiff = dtNow.Ticks - lPrefTick;
 
-			// 600,000,000 ticks is one minute, so gaps of 5 minutes or less are not logged.
-			if(lDiff > (this.m_MinimumIntervalMinutes * 600000000L))
+			// Gaps of m_MinimumIntervalMinutes (5) minutes or less are not logged.
+			if(lDiff > (this.m_MinimumIntervalMinutes * TimeSpan.TicksPerMinute))
 			{
-				string lBucket = this._GetBucketForInterval(Mathf.FloorToInt(lDiff / 600000000L));
+				string lBucket = this._GetBucketForInterval(Mathf.FloorToInt(lDiff / TimeSpan.TicksPerMinute));
 				BrivaRo.Metrics.MetricsManager.LogEvent("TimeBetweenSessions", lBucket, new Dictionary<string, object>() { { lBucket, 1 } });
 				// The stored time is only updated when a gap is logged, so short breaks add up.
 				SingletonMonoBehaviour<User>.Instance.SetSetting(LastPlayedHelper.PREFS_KEY, System.DateTime.Now.Ticks);
