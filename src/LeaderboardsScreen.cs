@@ -154,7 +154,7 @@ public class LeaderboardsScreen : LeaderboardBase<LeaderboardsScreen>
         for (int i=0; i<entries.Length; i++)
         {
             //Instantiate the row.
-            GameObject newRow = (GameObject)Instantiate(m_CollectRowTemplate);
+            GameObject newRow = Instantiate(m_CollectRowTemplate);
             newRow.name = string.Format("LBEntry_{0}", i);
             Generic.ObjectAttach(newRow.transform, CollectGrid.transform);
 
