@@ -89,7 +89,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
     bool Toggle(OptimisationControl lOptimisationControl)
     {
         //Toggle
-        m_CurrentBits = m_CurrentBits ^ (1 << (lOptimisationControl.m_Bit & 31));
+        m_CurrentBits = m_CurrentBits ^ (1 << lOptimisationControl.m_Bit);
 
         //update UI
         if ((m_CurrentBits & 1 << lOptimisationControl.m_Bit) != 0)
