@@ -154,8 +154,8 @@ public class OutfitPowerManager : SingletonMonoBehaviour<OutfitPowerManager>
 			default:	break;
 		}
 
-		// eOutfitPower.None is compared as 0 here, so unmapped pickups fall through to 1.
-		if(lPower !=0 && this.m_CurrentPowers.ContainsKey(lPower))
+		// Unmapped pickups stay at eOutfitPower.None and fall through to 1.
+		if(lPower != eOutfitPower.None && this.m_CurrentPowers.ContainsKey(lPower))
 			return (this.m_CurrentPowers[lPower].m_Value * 0.01f) + 1.0f;
 
 		return 1.0f;
