@@ -89,7 +89,7 @@ public class MetricsManager : SingletonMonoBehaviour<MetricsManager>
     
     public static void LogEventWithParameters(string lEventName, Dictionary<string, string> lParameters, bool lIsTimed = false)
     {
-        //Generate required parameter.
+        //Flurry takes at most 10 parameters per event.
         if (lParameters.Count > 10)
         {
             Debug.LogError("Max parameters for flurry (10) exceeded for event:" + lEventName +
