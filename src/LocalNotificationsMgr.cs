@@ -17,7 +17,7 @@ public class LocalNotificationsMgr : SingletonMonoBehaviour<LocalNotificationsMg
 
     [Tooltip("When enabled, the app will create an extra local push notification on minimise that will fire in one minute for testing")]
     public bool debugNotification = false;
-    #region Varible declarations
+    #region Variable declarations
     [UILocalisation]
     [UnityEngine.Serialization.FormerlySerializedAs("notificationTextIds")]
     public string[] idleTextIds;
