@@ -223,7 +223,7 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         DisplayPanel("Resume", false);
         GetButton("ManagedButton EveryPlayResult").gameObject.SetActive(SingletonMonoBehaviour<HugoVideoRecorder>.Instance.IsEveryplaySupported);
 
-        var lResultUI = DisplayPanel("Result");
+        DisplayPanel("Result");
         // The signed-out tabs show when either offline or not logged in. Leaderboard data is only
         // requested when both checks pass.
         if (!ConnectivityMonitor.Primary.CurrentlyOnline || !FacebookLoginManager.Singleton.IsLoggedIn()) {
@@ -282,7 +282,6 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
 		ResultSetLeaderboardTab(ELeaderboardTab.kTopRun);
 	}
     private void ResultSetLeaderboardTab(ELeaderboardTab pTab) {
-        UIPanel lParent = this.GetComponent<UIPanel>();
 		switch (pTab) {
 		case ELeaderboardTab.kHighScores:
 			GetSprite("ManagedSprite TopRun Tab").gameObject.SetActive(false);
