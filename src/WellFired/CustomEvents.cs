@@ -181,8 +181,8 @@ public class USNGUIFadeScreenEvent : USEventBase
         {
             m_FadePanel = SingletonMonoBehaviour<UI>.Instance.DisplayPanel("CutsceneFlash", true);
 
-            UISprite fadePanel = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite CutsceneFlash");
-            fadePanel.color = fadeColour;
+            UISprite fadeSprite = SingletonMonoBehaviour<UI>.Instance.GetSprite("ManagedSprite CutsceneFlash");
+            fadeSprite.color = fadeColour;
         }
     }
 }
