@@ -236,7 +236,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 
 	
 	/// <summary>
-	/// processes point and checks against threashold
+	/// processes point and checks against threshold
 	/// </summary>
     private bool ProcessPoint(Vector3 position) 
 	{
@@ -284,7 +284,7 @@ public class SwipeInterpreter : SingletonMonoBehaviour<SwipeInterpreter>
 
             float ang = 0.25f;
 
-            // left and right
+            // up and down
             if (direction.y > ang) {
                 m_InputController.SetState(InputController.State.Up, true);
             }
