@@ -53,7 +53,7 @@ public class ResMan
 
 	public static bool hasInstance { get { return _Instance != null; }  }
 
-	// Call this when Application.isPlaying is no longer true,  e.g. in the edtior
+	// Call this when Application.isPlaying is no longer true,  e.g. in the editor
 	public static void DestroyInstance()
 	{
 		// Only drops the reference. Loaded themes and contexts go with the old object.
