@@ -76,7 +76,7 @@ public class MoonBug : MonoBehaviour
     private Vector2 m_ScrollPos;
     //
     private Rect m_WindowRect;
-    private Rect m_OLDWindowRect;
+    private Rect m_MinimumWindowRect;
     private Rect m_TitleRect;
     private Rect m_ExitRect;
     private Rect m_OptionRect;
@@ -591,7 +591,7 @@ public class MoonBug : MonoBehaviour
 			}
 			else
 			{
-				m_OLDWindowRect = GUI.Window(0x101, m_OLDWindowRect, TopBarMinimum, "");
+				m_MinimumWindowRect = GUI.Window(0x101, m_MinimumWindowRect, TopBarMinimum, "");
 			}
 		}
 	}
@@ -2220,10 +2220,10 @@ public class MoonBug : MonoBehaviour
 		if(GUI.Button(m_MinimumRect, "^"))
         {
             m_Minimum = true;
-			m_OLDWindowRect.x = m_WindowRect.x;
-			m_OLDWindowRect.y = m_WindowRect.y;
-			m_OLDWindowRect.width = 200;
-			m_OLDWindowRect.height = m_MinimumRect.height;
+			m_MinimumWindowRect.x = m_WindowRect.x;
+			m_MinimumWindowRect.y = m_WindowRect.y;
+			m_MinimumWindowRect.width = 200;
+			m_MinimumWindowRect.height = m_MinimumRect.height;
             return true;
         }
         else
@@ -2240,8 +2240,8 @@ public class MoonBug : MonoBehaviour
         if (GUI.Button(m_MinimumRect, "^"))
         {
             m_Minimum = false;
-			m_WindowRect.x = m_OLDWindowRect.x;
-			m_WindowRect.y = m_OLDWindowRect.y;
+			m_WindowRect.x = m_MinimumWindowRect.x;
+			m_WindowRect.y = m_MinimumWindowRect.y;
         }
         GUI.DragWindow();
     }
