@@ -2352,10 +2352,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 							case eAnimationPrefix.OnFoot:
 								switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex)
 								{
-								case 0:
+								case (int)eAvatar.Hugo:
 									m_AudioLand.PlayClip();
 									break;
-								case 1:
+								case (int)eAvatar.Ronaldo:
 									m_AudioRonaldoLand.PlayClip();
 									break;
 								}
@@ -3360,10 +3360,10 @@ public class HugoController : SingletonMonoBehaviour<HugoController>
 			{
 				switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex)
 				{
-				case 0:
+				case (int)eAvatar.Hugo:
 					m_AudioDuck.PlayClip();
 					break;
-				case 1:
+				case (int)eAvatar.Ronaldo:
 					m_AudioRonaldoDuck.PlayClip();
 					break;
 				}
