@@ -705,7 +705,7 @@ public class UICharacter : UIScreen
 		bool lUnlocked = true;
 
 		//do the first one seperately
-		if( m_CurrentCharacter == 0 )
+		if( m_CurrentCharacter == (int)eAvatar.Hugo )
 		{
 			SingletonMonoBehaviour<User>.Instance.GetSetting( "UnlockedHugo", out lUnlocked );
 		}
