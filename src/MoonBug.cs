@@ -366,7 +366,7 @@ public class MoonBug : MonoBehaviour
 		}
 	}
 
-    public static class MoonBugSlot { public const int AnyFree = -1; }
+    public static class MoonBugPosition { public const int BottomLeft = -1; }
     /// <summary>
     /// Pass -1 as lIndex to take a free slot. The return value is the slot that was used, which
     /// RemoveFunction needs later.

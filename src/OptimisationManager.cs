@@ -29,7 +29,7 @@ public class OptimisationManager : SingletonMonoBehaviour<OptimisationManager>
     #region Setup
     void Start ()
     {
-        MoonBug.AddFunction(MoonBug.MoonBugSlot.AnyFree, "Optimisation", DisplayUI);
+        MoonBug.AddFunction(MoonBug.MoonBugPosition.BottomLeft, "Optimisation", DisplayUI);
     }
 
     /// <summary>
