@@ -132,34 +132,34 @@ public class ResultsPage : LeaderboardBase<ResultsPage> {
         if (!m_awarded) {
             List<FuzzNetRequest> lLeaderboardRequests = new List<FuzzNetRequest>();
             // A submit request is queued for every stat, even when it is not a new local best. The
-            // achievement only fires when CheckBests reports a new best, and only for character
-            // index 0 or 1.
+            // achievement only fires when CheckBests reports a new best, and only for
+            // character Hugo or Ronaldo.
             if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestScore, UiInstance.m_Score, lLeaderboardRequests)) {
                 switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex) {
-                    case 0:
+                    case (int)eAvatar.Hugo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("TravelledTroll", UiInstance.m_Score);
                         break;
-                    case 1:
+                    case (int)eAvatar.Ronaldo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("FlyingFootballer", UiInstance.m_Score);
                         break;
                 }
             }
             if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestDistance, UiInstance.m_Distance, lLeaderboardRequests)) {
                 switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex) {
-                    case 0:
+                    case (int)eAvatar.Hugo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("RunHugoRun", UiInstance.m_Distance);
                         break;
-                    case 1:
+                    case (int)eAvatar.Ronaldo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("RunRonaldoRun", UiInstance.m_Distance);
                         break;
                 }
             }
             if (CheckBestsAndSubmitToServer(HugoTrollRace2.Leaderboard.LeaderboardType.BestCoins, UiInstance.m_Coins, lLeaderboardRequests)) {
                 switch (SingletonMonoBehaviour<CharacterManager>.Instance.CharacterIndex) {
-                    case 0:
+                    case (int)eAvatar.Hugo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("HugosFortune", UiInstance.m_Coins);
                         break;
-                    case 1:
+                    case (int)eAvatar.Ronaldo:
                         SingletonMonoBehaviour<FFAchievementManager>.Instance.CompleteChallenge("RonaldosFortune", UiInstance.m_Coins);
                         break;
                 }
